@@ -1,0 +1,7 @@
+namespace ValleTec.Burning
+{
+    public class IsoBurnerSettings : BurnSettings
+    {
+        public string ImagePath = "";
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValleTec.Burning
+{
+    public enum MediaType
+    {
+        None,
+        CD,
+        DVD,
+        Bluray
+    }
+}

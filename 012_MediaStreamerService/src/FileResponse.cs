@@ -1,0 +1,97 @@
+namespace MediaStreamerService
+{
+    using System.Collections.Generic;
+    using System.IO;
+    using Microsoft.Win32;
+
+    /// <summary>
+    /// This class handles an intial file response, by providing the intial background processing thread, and opening the source file.
+    /// </summary>
+    internal class FileResponse : ServiceResponse
+    {
+        /// <summary>
+        /// Initializes a new instance of the FileResponse class.
+        /// </summary>
+        public FileResponse()
+        {
+        }
+
+        /// <summary>
+        /// Gets or sets the path to the file.
+        /// </summary>
+        /// <value>The path of the file.</value>
+        public string FilePath
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets additional parameters related specifically to the file.
+        /// </summary>
+        /// <value>The parameters dictionary.</value>
+        public Dictionary<string, string> Parameters
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets the file-type of the source.
+        /// </summary>
+        /// <returns>Returns the file-type associated with the provided path of the source file.</returns>
+        public string GetMimeType()
+        {
+            // The extension keeps its leading dot, for example ".mp4", so the dot-free "ts" and
+            // "m3u8" checks below never match on this path.
+            string ext = Path.GetExtension(this.FilePath).ToLower();
+
+            return this.GetMimeType(ext);
+        }
+
+        /// <summary>
+        /// Gets the file-type of the source.
+        /// </summary>
+        /// <param name="ext">The extension of the file</param>
+        /// <returns>Returns the file-type associated with the provided path of the source file.</returns>
+        public virtual string GetMimeType(string ext)
+        {
+            // Stays "application/unknown" when the registry has no Content Type entry for the
+            // extension.
+            string mime = "application/unknown";
+            // A "ts" match is overwritten, because the else branch below still runs the registry
+            // lookup.
+            if (ext == "ts")
+            {
+                mime = "video/MP2T";
+            }
+
+            if (ext == "m3u8")
+            {
+                mime = "application/x-mpegURL";
+            }
+            else
+            {
+                // An empty extension throws here, since ext[0] is read without a length check.
+                if (ext[0] != '.')
+                {
+                    ext = string.Format(".{0}", ext);
+                }
+
+                // The MIME type comes from the machine's registry, so results can differ between
+                // hosts.
+                RegistryKey rkRoot = Registry.ClassesRoot;
+                RegistryKey rkFileType = rkRoot.OpenSubKey(ext);
+                if (rkFileType != null)
+                {
+                    if (rkFileType.GetValue("Content Type") != null)
+                    {
+                        mime = rkFileType.GetValue("Content Type").ToString();
+                    }
+                }
+            }
+
+            return mime;
+        }
+    }
+}

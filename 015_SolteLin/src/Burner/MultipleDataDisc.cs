@@ -1,0 +1,5 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Forms;
+
+namespace SolteLin.Burner {
+}
