@@ -204,9 +204,9 @@ namespace ValleTec.Burning
 
                 switch (MediaProfile)
                 {
-                    case MediaProfile.CD_ROM:
-                    case MediaProfile.CD_R:
-                    case MediaProfile.CD_RW:
+                    case MediaProfile.CdRom:
+                    case MediaProfile.CdR:
+                    case MediaProfile.CdRw:
                         return true;
                     default:
                         return false;
@@ -222,13 +222,13 @@ namespace ValleTec.Burning
 
                 switch (MediaProfile)
                 {
-                    case MediaProfile.CD_R:
-                    case MediaProfile.CD_RW:
-                    case MediaProfile.DVD_PR_SL:
-                    case MediaProfile.DVD_RW_RO:
-                    case MediaProfile.DVD_RW_SO:
-                    case MediaProfile.DVD_PR_DL:
-                    case MediaProfile.DVD_PR_DL_LJ:
+                    case MediaProfile.CdR:
+                    case MediaProfile.CdRw:
+                    case MediaProfile.DvdMinusRSeq:
+                    case MediaProfile.DvdMinusRwRo:
+                    case MediaProfile.DvdMinusRwSeq:
+                    case MediaProfile.DvdMinusRDLSeq:
+                    case MediaProfile.DvdMinusRDLJump:
                         return true;
                     default:
                         return false;
@@ -244,17 +244,17 @@ namespace ValleTec.Burning
 
                 switch (MediaProfile)
                 {
-                    case MediaProfile.DVD_ROM:
-                    case MediaProfile.DVD_PR_SL:
-                    case MediaProfile.DVD_PR_DL:
-                    case MediaProfile.DVD_PR_DL_LJ:
-                    case MediaProfile.DVD_RAM:
-                    case MediaProfile.DVD_RW_RO:
-                    case MediaProfile.DVD_RW_SO:
-                    case MediaProfile.DVD_PR_RO:
-                    case MediaProfile.DVD_PR_SO:
-                    case MediaProfile.DVD_PR_DL_RO:
-                    case MediaProfile.DVD_PR_DL_SO:
+                    case MediaProfile.DvdRom:
+                    case MediaProfile.DvdMinusRSeq:
+                    case MediaProfile.DvdMinusRDLSeq:
+                    case MediaProfile.DvdMinusRDLJump:
+                    case MediaProfile.DvdRamRw:
+                    case MediaProfile.DvdMinusRwRo:
+                    case MediaProfile.DvdMinusRwSeq:
+                    case MediaProfile.DvdPlusRw:
+                    case MediaProfile.DvdPlusR:
+                    case MediaProfile.DvdPlusRwDL:
+                    case MediaProfile.DvdPlusRDL:
                         return true;
                     default:
                         return false;
@@ -270,11 +270,11 @@ namespace ValleTec.Burning
 
                 switch (MediaProfile)
                 {
-                    case MediaProfile.PROFILE_BD_ROM:
-                    case MediaProfile.PROFILE_BD_R_SRM:
-                    case MediaProfile.PROFILE_BD_R_RRM:
-                    case MediaProfile.PROFILE_BD_RE:
-                    case MediaProfile.PROFILE_NO_PROFILE:
+                    case MediaProfile.BdRom:
+                    case MediaProfile.BdRSrm:
+                    case MediaProfile.BdRRrm:
+                    case MediaProfile.BdRe:
+                    case MediaProfile.BdRSrmPow:
                         return true;
                     default:
                         return false;
@@ -288,7 +288,7 @@ namespace ValleTec.Burning
             {
                 if (m_device != null)
                 {
-                    if (m_device.MediaState == MediaReady.READY)
+                    if (m_device.MediaState == MediaReady.Present)
                         return true;
                     else
                         return false;
@@ -357,7 +357,7 @@ namespace ValleTec.Burning
                 // With no device the profile is UNKNOWN. The IsCD, IsDVD, IsBD and CanSimulate
                 // checks then return false, and MediaProfileString returns the localized unknown
                 // text.
-                if (m_device == null) return (MediaProfile)MediaProfile.UNKNOWN;
+                if (m_device == null) return (MediaProfile)MediaProfile.Unknown;
                 return m_device.MediaProfile;
             }
         }
@@ -368,37 +368,37 @@ namespace ValleTec.Burning
             {
                 switch (MediaProfile)
                 {
-                    case MediaProfile.CD_ROM:
+                    case MediaProfile.CdRom:
                         return "CD-ROM";
-                    case MediaProfile.CD_R:
+                    case MediaProfile.CdR:
                         return "CD-R";
-                    case MediaProfile.CD_RW:
+                    case MediaProfile.CdRw:
                         return "CD-RW";
-                    case MediaProfile.DVD_ROM:
+                    case MediaProfile.DvdRom:
                         return "DVD-ROM";
-                    case MediaProfile.DVD_PR_SL:
+                    case MediaProfile.DvdMinusRSeq:
                         return "DVD-R";
-                    case MediaProfile.DVD_PR_DL:
-                    case MediaProfile.DVD_PR_DL_LJ:
+                    case MediaProfile.DvdMinusRDLSeq:
+                    case MediaProfile.DvdMinusRDLJump:
                         return "DVD-R DL";
-                    case MediaProfile.DVD_RAM:
+                    case MediaProfile.DvdRamRw:
                         return "DVD-RAM";
-                    case MediaProfile.DVD_RW_RO:
-                    case MediaProfile.DVD_RW_SO:
+                    case MediaProfile.DvdMinusRwRo:
+                    case MediaProfile.DvdMinusRwSeq:
                         return "DVD-RW";
-                    case MediaProfile.DVD_PR_RO:
+                    case MediaProfile.DvdPlusRw:
                         return "DVD+RW";
-                    case MediaProfile.DVD_PR_SO:
+                    case MediaProfile.DvdPlusR:
                         return "DVD+R";
-                    case MediaProfile.DVD_PR_DL_SO:
+                    case MediaProfile.DvdPlusRDL:
                         return "DVD+R DL";
-                    case MediaProfile.PROFILE_BD_ROM:
+                    case MediaProfile.BdRom:
                         return "BD-ROM";
-                    case MediaProfile.PROFILE_NO_PROFILE:
-                    case MediaProfile.PROFILE_BD_R_SRM:
-                    case MediaProfile.PROFILE_BD_R_RRM:
+                    case MediaProfile.BdRSrmPow:
+                    case MediaProfile.BdRSrm:
+                    case MediaProfile.BdRRrm:
                         return "BD-R";
-                    case MediaProfile.PROFILE_BD_RE:
+                    case MediaProfile.BdRe:
                         return "BD-RE";
                     default:
                         return Lang.GetText("TEXT_BURNING_UNKNOWN");
@@ -490,18 +490,28 @@ namespace ValleTec.Burning
 
         public DeviceInfo[] EnumerateDevices()
         {
-            // Waits until no other enumeration is running. Every exit path below must reset
-            // m_IsEnumDevices, or later callers wait forever.
+            // Waits until no other enumeration is running. The finally block resets
+            // m_IsEnumDevices on every exit path, so later callers do not wait forever.
             while (m_IsEnumDevices)
             {
                 Thread.Sleep(100);
             }
 
             m_IsEnumDevices = true;
-
-            if (!m_isOpen)
+            try
+            {
+                return EnumerateDevicesCore();
+            }
+            finally
             {
                 m_IsEnumDevices = false;
+            }
+        }
+
+        private DeviceInfo[] EnumerateDevicesCore()
+        {
+            if (!m_isOpen)
+            {
                 throw new BurnerException(BURNER_NOT_OPEN, BURNER_NOT_OPEN_TEXT);
             }
 
@@ -513,7 +523,6 @@ namespace ValleTec.Burning
             if (0 == numDevices)
             {
                 deviceEnum.Dispose();
-                m_IsEnumDevices = false;
                 throw new BurnerException(NO_DEVICES, NO_DEVICES_TEXT);
             }
 
@@ -569,7 +578,6 @@ namespace ValleTec.Burning
                 m_deviceArray.Add(newDeviceInfo);
             }
 
-            m_IsEnumDevices = false;
             return (DeviceInfo[])m_deviceArray.ToArray(typeof(DeviceInfo));
         }
 
@@ -685,7 +693,7 @@ namespace ValleTec.Burning
             MediaProfile profileType = m_device.MediaProfile;
             // Only CD-RW and the two DVD-RW profiles can be erased. Other rewritable media go
             // through Format instead.
-            if (MediaProfile.DVD_RW_SO != profileType && MediaProfile.DVD_RW_RO != profileType && MediaProfile.CD_RW != profileType)
+            if (MediaProfile.DvdMinusRwSeq != profileType && MediaProfile.DvdMinusRwRo != profileType && MediaProfile.CdRw != profileType)
                 throw new BurnerException(ERASE_NOT_SUPPORTED, ERASE_NOT_SUPPORTED_TEXT);
 
             // Blank media is left untouched unless Force is set. In that case no progress events
@@ -714,7 +722,7 @@ namespace ValleTec.Burning
             MediaProfile profileType = m_device.MediaProfile;
             // Only DVD-RW (both profiles), DVD+RW and BD-RE can be formatted. Every other profile
             // throws FORMAT_NOT_SUPPORTED before any handler is attached.
-            if (MediaProfile.DVD_RW_SO != profileType && MediaProfile.DVD_RW_RO != profileType && MediaProfile.DVD_PR_RO != profileType && MediaProfile.PROFILE_BD_RE != profileType)
+            if (MediaProfile.DvdMinusRwSeq != profileType && MediaProfile.DvdMinusRwRo != profileType && MediaProfile.DvdPlusRw != profileType && MediaProfile.BdRe != profileType)
                 throw new BurnerException(FORMAT_NOT_SUPPORTED, FORMAT_NOT_SUPPORTED_TEXT);
 
             // Format progress reaches callers only while this handler is attached. It is detached
@@ -727,16 +735,16 @@ namespace ValleTec.Burning
             switch (profileType)
             {
                 // DVD-RW
-                case MediaProfile.DVD_RW_RO:
+                case MediaProfile.DvdMinusRwRo:
                     result = m_device.Format(settings.Quick ? FormatType.FORMAT_TYPE_QUICK : FormatType.FORMAT_TYPE_FULL);
                     break;
 
-                case MediaProfile.DVD_RW_SO:
+                case MediaProfile.DvdMinusRwSeq:
                     result = m_device.Format(settings.Quick ? FormatType.FORMAT_TYPE_QUICK : FormatType.FORMAT_TYPE_FULL);
                     break;
 
                 // DVD+RW
-                case MediaProfile.DVD_PR_RO:
+                case MediaProfile.DvdPlusRw:
                     {
                         // The background format state picks the format type. A completed disc is
                         // reformatted only when Force is set. Other states leave result true and
@@ -780,7 +788,7 @@ namespace ValleTec.Burning
                     break;
 
                 // BD-RE
-                case MediaProfile.PROFILE_BD_RE:
+                case MediaProfile.BdRe:
                     result = m_device.FormatBD(BDFormatType.BD_FORMAT_TYPE_CERT, settings.Quick ? BDFormatSubType.BD_FORMAT_SUBTYPE_QUICK : BDFormatSubType.BD_FORMAT_SUBTYPE_FULL);
 
                     if (!settings.Quick)
@@ -864,10 +872,11 @@ namespace ValleTec.Burning
                 if (written2 > 0) System.Runtime.InteropServices.Marshal.Copy(buffer, 0, lpBuffer2, written2 * blockSize);
 
                 // Since this method does not affect global counters in order not to affect file system sizes, just call UnlockOutputBuffer
-                device.UnlockOutputBuffer(_number);
+                // Only the blocks that were locked are committed; the rest go in the next round.
+                device.UnlockOutputBuffer(written1 + written2);
 
                 // Decrease number of blocks left to write
-                blocksToWrite -= _number;
+                blocksToWrite -= written1 + written2;
             }
         }
         #endregion

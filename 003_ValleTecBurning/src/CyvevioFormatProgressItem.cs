@@ -67,7 +67,7 @@ namespace ValleTec.Burning
                 MediaProfile currentProfile = m_Burner.MediaProfile;
 
                 // DVD+RW and BD-RE are formatted.
-                if ((MediaProfile.DVDPlusRW == currentProfile) || (MediaProfile.BDRE == currentProfile))//Plus RW and BD-RE
+                if ((MediaProfile.DvdPlusRw == currentProfile) || (MediaProfile.BdRe == currentProfile))//Plus RW and BD-RE
                 {
                     FormatSettings prP7RWSettings = new FormatSettings();
                     prP7RWSettings.Force = this.Force;
@@ -84,7 +84,7 @@ namespace ValleTec.Burning
                         ErrorMessage = ex.Message;
                     }
                 }
-                else if ((MediaProfile.DVDMinusRWSeq == currentProfile) || (MediaProfile.DVDMinusRWRO == currentProfile) || (MediaProfile.CDRW == currentProfile))//Minus RW and CD-RW
+                else if ((MediaProfile.DvdMinusRwSeq == currentProfile) || (MediaProfile.DvdMinusRwRo == currentProfile) || (MediaProfile.CdRw == currentProfile))//Minus RW and CD-RW
                 {
                     EraseSettings eraseSettings = new EraseSettings();
                     eraseSettings.Force = this.Force;

@@ -63,7 +63,7 @@ namespace ValleTec.Burning
             try
             {
                 string imagePath = settings.ImagePath;
-                if (m_device.MediaState == MediaReady.Blank)
+                if (m_device.MediaState == MediaReady.Present)
                 {
                     // CD images are always written with TAO.
                     if (MediaType.CD == m_MediaType)
@@ -119,7 +119,7 @@ namespace ValleTec.Burning
         /// </summary>
         public void CreateImage(ImageCreatorSettings settings)
         {
-            //Check if media is blank
+            //Check for a device
             Device dev = m_device;
 
             if (dev == null)
@@ -140,16 +140,15 @@ namespace ValleTec.Burning
             try
             {
                 string imagePath = settings.ImagePath;
-                // Only media whose state is Blank passes this check. Anything else throws not
-                // ready.
-                if (dev.MediaState == MediaReady.Blank)
+                // Only a present medium passes this check. Anything else throws not ready.
+                if (dev.MediaState == MediaReady.Present)
                 {
                     m_OriginalMediaProfile = dev.MediaProfile;
                     if (dev.MediaIsCD)
                     {
                         m_MediaType = MediaType.CD;
                         // Raw16 reads the subchannel as well; User reads only user data.
-                        CDCopyReadMethod readMethod = settings.ReadSubChannel ? CDCopyReadMethod.Raw16 : CDCopyReadMethod.User;
+                        CDCopyReadMethod readMethod = settings.ReadSubChannel ? CDCopyReadMethod.FullRaw : CDCopyReadMethod.ISO2048;
                         if (!copy.CreateImageFromCD(imagePath, dev, readMethod))
                         {
                             // For a read failure the device is passed as the source, with no
@@ -205,16 +204,16 @@ namespace ValleTec.Burning
             string message = "";
             switch (args.Status)
             {
-                case DiscCopyStatus.Data:
+                case DiscCopyStatus.ReadingData:
                     message = Lang.GetText("TEXT_BURNING_STATUS_READINGDATA");
                     break;
-                case DiscCopyStatus.TOCInfo:
+                case DiscCopyStatus.ReadingTOC:
                     message = Lang.GetText("TEXT_BURNING_STATUS_READINGTOC");
                     break;
-                case DiscCopyStatus.WriteData:
+                case DiscCopyStatus.WritingData:
                     message = Lang.GetText("TEXT_BURNING_STATUS_WRITINGDATA");
                     break;
-                case DiscCopyStatus.WriteLeadout:
+                case DiscCopyStatus.WritingLeadOut:
                     message = Lang.GetText("TEXT_BURNING_STATUS_WRITINGLEADOUT");
                     break;
             }

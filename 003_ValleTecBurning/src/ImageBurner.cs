@@ -61,7 +61,7 @@ namespace ValleTec.Burning
             try
             {
                 string imagePath = settings.ImagePath;
-                if (m_device.MediaState == MediaReady.Blank)
+                if (m_device.MediaState == MediaReady.Present)
                 {
                     
                     // Only CD and DVD are handled. Any other MediaType writes nothing and raises
@@ -117,16 +117,16 @@ namespace ValleTec.Burning
             string message = "";
             switch (args.Status)
             {
-                case DiscCopyStatus.Data:
+                case DiscCopyStatus.ReadingData:
                     message = Lang.GetText("TEXT_BURNING_STATUS_READINGDATA");
                     break;
-                case DiscCopyStatus.TOCInfo:
+                case DiscCopyStatus.ReadingTOC:
                     message = Lang.GetText("TEXT_BURNING_STATUS_READINGTOC");
                     break;
-                case DiscCopyStatus.WriteData:
+                case DiscCopyStatus.WritingData:
                     message = Lang.GetText("TEXT_BURNING_STATUS_WRITINGDATA");
                     break;
-                case DiscCopyStatus.WriteLeadout:
+                case DiscCopyStatus.WritingLeadOut:
                     message = Lang.GetText("TEXT_BURNING_STATUS_WRITINGLEADOUT");
                     break;
             }

@@ -13,6 +13,12 @@ namespace ValleTec.Burning
         #region MSCyvevioBurner
         public void BurnImage(IsoBurnerSettings settings)
         {
+            // The image targets select no device.
+            if (m_device == null)
+            {
+                throw new BurnerException(NO_DEVICE, NO_DEVICE_TEXT);
+            }
+
             SolteLin.Burner.DataDisc dataDisc = new SolteLin.Burner.DataDisc();
 
             // hook up all the dataDisc events
