@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -175,7 +176,7 @@ namespace SolteLin.Burner
 
                 long sectors;
                 string output;
-                if (RunMkisofs(new List<string>(args) { "-print-size" }, null, out output) != 0 || !long.TryParse(LastLine(output), out sectors))
+                if (RunMkisofs(new List<string> { "-print-size" }.Concat(args).ToList(), null, out output) != 0 || !long.TryParse(LastLine(output), out sectors))
                     return Fail(DataDiscError.InvalidStructure, "Cannot build the file system: " + output);
                 long length = sectors * Device.SectorSize;
 
