@@ -58,8 +58,8 @@ namespace MediaStreamerService
 			switch (encodeFormat.ToLower())
 			{
 				case "mp3":
-                    encodeSettings.OutputFormat = StringEnum.GetStringValue(Formats.MPEG3);
-                    encodeSettings.AudioCodecName = StringEnum.GetStringValue(AudioCodecs.MPEG3);
+                    encodeSettings.OutputFormat = StringEnum.GetStringValue(Formats.MP3AudioOnly);
+                    encodeSettings.AudioCodecName = StringEnum.GetStringValue(AudioCodecs.MP3);
 					// The length is unknown while encoding, so Content-Length is left out and the
 					// stream ends when the socket closes.
 					this.SendHeader(DateTime.Now, this.GetMimeType("mp3"), null, "200 OK");

@@ -1,5 +1,6 @@
 namespace MediaStreamerService
 {
+    using System;
     using System.Collections.Generic;
     using System.IO;
     using Microsoft.Win32;
@@ -56,17 +57,14 @@ namespace MediaStreamerService
         /// <returns>Returns the file-type associated with the provided path of the source file.</returns>
         public virtual string GetMimeType(string ext)
         {
-            // Stays "application/unknown" when the registry has no Content Type entry for the
-            // extension.
+            // Stays "application/unknown" when neither the registry nor the system's MIME table
+            // has a Content Type entry for the extension.
             string mime = "application/unknown";
-            // A "ts" match is overwritten, because the else branch below still runs the registry
-            // lookup.
             if (ext == "ts")
             {
                 mime = "video/MP2T";
             }
-
-            if (ext == "m3u8")
+            else if (ext == "m3u8")
             {
                 mime = "application/x-mpegURL";
             }
@@ -87,6 +85,20 @@ namespace MediaStreamerService
                     if (rkFileType.GetValue("Content Type") != null)
                     {
                         mime = rkFileType.GetValue("Content Type").ToString();
+                    }
+                }
+                else if (File.Exists("/etc/mime.types"))
+                {
+                    // Without a registry (Linux) the system's MIME table holds the same entries:
+                    // a type followed by its extensions.
+                    foreach (string line in File.ReadAllLines("/etc/mime.types"))
+                    {
+                        string[] fields = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                        if (fields.Length > 1 && !fields[0].StartsWith("#") && Array.IndexOf(fields, ext.Substring(1), 1) > 0)
+                        {
+                            mime = fields[0];
+                            break;
+                        }
                     }
                 }
             }

@@ -248,6 +248,7 @@ namespace MediaStreamerService
             // An empty folder means no encode has produced segments yet, so one is started; a
             // folder with files is used as it stands.
             var files = Directory.GetFiles(this.m_OutputFolder);
+            Array.Sort(files, StringComparer.Ordinal);
             if (files.Length == 0)
             {
                 this.m_EncodeIsRunning = true;
@@ -260,15 +261,17 @@ namespace MediaStreamerService
             {
                 Thread.Sleep(TimeSpan.FromMilliseconds(500));
                 files = Directory.GetFiles(this.m_OutputFolder);
+                Array.Sort(files, StringComparer.Ordinal);
             }
 
             StringBuilder playlist = new StringBuilder();
             playlist.AppendLine("#EXTM3U");
             playlist.AppendLine("#EXT-X-TARGETDURATION:10");
 
-            // For example, 95.4 s gives 9 full clips plus a last clip of 5 s at index 9.
-            int lastClipLength = (int)Math.Floor(duration % 10);
-            int lastClipIndex = (int)Math.Floor(duration / 10);
+            // For example, 95.4 s gives 9 full clips plus a last clip of 5 s at index 9; 20 s gives
+            // a last clip of 10 s at index 1.
+            int lastClipIndex = (int)Math.Ceiling(duration / 10) - 1;
+            int lastClipLength = (int)Math.Floor(duration - lastClipIndex * 10);
 
             // Only the files present now are listed; without EXT-X-ENDLIST the player asks for the
             // playlist again and gets the newer segments.

@@ -104,7 +104,7 @@ namespace MediaStreamerService
                 jEncoder.Save(memStream);
             }
             byte[] buffer = memStream.ToArray();
-            SendHeader(DateTime.Now, GetMimeType(), buffer.Length, "200 OK");
+            SendHeader(DateTime.Now, GetMimeType(format == "bmp" || format == "png" ? format : "jpg"), buffer.Length, "200 OK");
             SendToBrowser(buffer);           
         }
     }

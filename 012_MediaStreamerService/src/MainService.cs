@@ -62,7 +62,7 @@ namespace MediaStreamerService
             {
                 int i = s.Read(buffer, 0, buffer.Length);
                 stream.Write(buffer, 0, i);
-            } while (m_KeepRunning && !s.IsMessageComplete);
+            } while (m_KeepRunning && s.ReadMode == PipeTransmissionMode.Message && !s.IsMessageComplete);
             return stream.ToArray();
         }
 
@@ -74,7 +74,8 @@ namespace MediaStreamerService
 
                 try
                 {
-                    serverControllerPipe = new NamedPipeServerStream(@"\\.\pipe\123MediaStreamer", PipeDirection.InOut, 1, PipeTransmissionMode.Message);
+                    //Mono has no message mode pipes: there each read is one message.
+                    serverControllerPipe = new NamedPipeServerStream(@"\\.\pipe\123MediaStreamer", PipeDirection.InOut, 1, Type.GetType("Mono.Runtime") != null ? PipeTransmissionMode.Byte : PipeTransmissionMode.Message);
                     serverControllerPipe.WaitForConnection();
                     string action = System.Text.ASCIIEncoding.UTF8.GetString(ReadMessage(serverControllerPipe));
                     if (action == "getsettings")
@@ -103,7 +104,10 @@ namespace MediaStreamerService
                     }
                 }
                 catch
-                { }
+                {
+                    //Pause before trying again so a pipe that keeps failing doesn't spin.
+                    Thread.Sleep(1000);
+                }
                 if (serverControllerPipe != null)
                     serverControllerPipe.Close();
             }
@@ -161,10 +165,10 @@ namespace MediaStreamerService
             if (m_ResponseList.Count > 0)
                 return;
 
-            double folderSize = FileUtil.GetFolderSize(Properties.Settings.Default.CacheFolder + "CacheData", true);
+            double folderSize = FileUtil.GetFolderSize(FileUtil.FixFolderPath(Properties.Settings.Default.CacheFolder) + "CacheData", true);
             if (folderSize > Properties.Settings.Default.CacheMaxSize)
             {
-                DirectoryInfo currentDirectory = new DirectoryInfo(Properties.Settings.Default.CacheFolder + "CacheData");
+                DirectoryInfo currentDirectory = new DirectoryInfo(FileUtil.FixFolderPath(Properties.Settings.Default.CacheFolder) + "CacheData");
                 DirectoryInfo[] childDirectories = currentDirectory.GetDirectories();
                 FileInfo[] childFiles = currentDirectory.GetFiles();
                 if (childDirectories.Length > 0 || childFiles.Length > 0)
@@ -254,6 +258,7 @@ namespace MediaStreamerService
             try
             {
                 m_KeepRunning = true;
+                TempManager.Init();
                 DataTable hostTable;
                 //If the host id is empty use the default port.
                 if (Properties.Settings.Default.HostID == Guid.Empty)
@@ -299,6 +304,7 @@ namespace MediaStreamerService
                 }
             }
             m_TCPServer.Stop();
+            TempManager.DeInit();
         }
 
         /// <summary>
@@ -379,7 +385,7 @@ namespace MediaStreamerService
                                             oResponse.URL = url;
                                             oResponse.HttpVersion = httpVersion;
                                             oResponse.ConnectedSocket = s;
-                                            m_ResponseList.Add(oResponse);                                            
+                                            lock (m_ResponseList) { m_ResponseList.Add(oResponse); }                                            
                                             oResponse.OnStart();
 
                                         }
@@ -400,7 +406,7 @@ namespace MediaStreamerService
                                                     hResponse.ConnectedSocket = s;
                                                     hResponse.Port = m_Port;
                                                     hResponse.IPAddress = m_RemoteIPAddress;
-                                                    m_ResponseList.Add(hResponse);
+                                                    lock (m_ResponseList) { m_ResponseList.Add(hResponse); }
                                                     hResponse.OnStart();
                                                 }
                                                 else
@@ -412,7 +418,7 @@ namespace MediaStreamerService
                                                     vResponse.URL = url;
                                                     vResponse.HttpVersion = httpVersion;
                                                     vResponse.ConnectedSocket = s;
-                                                    m_ResponseList.Add(vResponse);
+                                                    lock (m_ResponseList) { m_ResponseList.Add(vResponse); }
                                                     vResponse.OnStart();
                                                 }
 
@@ -426,7 +432,7 @@ namespace MediaStreamerService
                                                 aResponse.URL = url;
                                                 aResponse.HttpVersion = httpVersion;
                                                 aResponse.ConnectedSocket = s;
-                                                m_ResponseList.Add(aResponse);
+                                                lock (m_ResponseList) { m_ResponseList.Add(aResponse); }
                                                 aResponse.OnStart();
                                             }
                                             else
@@ -438,7 +444,7 @@ namespace MediaStreamerService
                                                 iResponse.URL = url;
                                                 iResponse.HttpVersion = httpVersion;
                                                 iResponse.ConnectedSocket = s;
-                                                m_ResponseList.Add(iResponse);
+                                                lock (m_ResponseList) { m_ResponseList.Add(iResponse); }
                                                 iResponse.OnStart();
                                             }
 
@@ -494,7 +500,7 @@ namespace MediaStreamerService
             fnfResponse.URL = url;
             fnfResponse.HttpVersion = httpVersion;
             fnfResponse.ConnectedSocket = socket;
-            responseList.Add(fnfResponse);
+            lock (responseList) { responseList.Add(fnfResponse); }
             fnfResponse.OnStart();
         }
 

@@ -76,7 +76,7 @@ namespace MediaStreamerService
                 case "android":
                     outputDevice = OutputDevice.DeserializeFromResource("Android");
                     encSettings.LoadOutputDevice(outputDevice);
-                    encSettings.OutputFormat = ValleTec.Core.StringEnum.GetStringValue(Formats.MPEG2TS);
+                    encSettings.OutputFormat = ValleTec.Core.StringEnum.GetStringValue(Formats.M2TS);
                     SendHeader(DateTime.Now, GetMimeType("ts"), null, "200 OK");
                     break;
             }
