@@ -213,7 +213,7 @@ namespace MediaStreamerService
             // playlist.
             if (this.Parameters.ContainsKey("clipfile"))
             {
-                string clipFolder = string.Format("{0}CacheData\\{1}\\hts\\local\\", FileUtil.FixFolderPath(Settings.Default.CacheFolder), this.FileGuid);
+                string clipFolder = string.Format("{0}CacheData/{1}/hts/local/", FileUtil.FixFolderPath(Settings.Default.CacheFolder), this.FileGuid);
                 string clipFilePath = string.Format("{0}{1}.ts", clipFolder, this.Parameters["clipfile"]);
                 string fullClipFolder = Path.GetFullPath(clipFolder);
                 string fullClipFilePath = Path.GetFullPath(clipFilePath);
@@ -239,7 +239,7 @@ namespace MediaStreamerService
 
             double duration = vidInfo.Duration.TotalSeconds;
 
-            this.m_OutputFolder = FileUtil.FixFolderPath(Settings.Default.CacheFolder) + "CacheData\\" + this.FileGuid + "\\hts\\local\\";
+            this.m_OutputFolder = FileUtil.FixFolderPath(Settings.Default.CacheFolder) + "CacheData/" + this.FileGuid + "/hts/local/";
             if (!Directory.Exists(this.m_OutputFolder))
             {
                 Directory.CreateDirectory(this.m_OutputFolder);
