@@ -43,6 +43,7 @@ namespace ValleTec.Core
             {
                 DateTime start = DateTime.Now;
                 OnStart();
+                OnRunProgressItems();
                 DateTime end = DateTime.Now;
 
                 TimeSpan t = end - start;
@@ -118,6 +119,11 @@ namespace ValleTec.Core
         }
 
         protected virtual void OnStart() { }
+        /// <summary>
+        /// Runs on the worker thread after OnStart returns; ProgressItemJob runs here the steps
+        /// that OnStart (its subclasses') put in ProgressItems.
+        /// </summary>
+        protected virtual void OnRunProgressItems() { }
         protected virtual void OnCompleted() { }
     }
 }

@@ -41,7 +41,7 @@ namespace ValleTec.Core
             // the UI.
             try
             {
-                var text = Application.Current.Resources[id] as string;
+                var text = FindResource(id) as string;
                 // A missing key and a non-string resource both end up here.
                 if (text == null) return "NULL TEXT ENTRY";
                 return text;
@@ -52,6 +52,16 @@ namespace ValleTec.Core
                 Logger.WriteLine(ex);
             }
             return "FAILED TEXT ENTRY";
+        }
+
+        /// <summary>
+        /// Kept apart from GetText so that where WPF is missing (Mono) the failure to load it is
+        /// raised inside GetText's try, which then returns its marker text.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static object FindResource(string id)
+        {
+            return Application.Current.Resources[id];
         }
 
     }
