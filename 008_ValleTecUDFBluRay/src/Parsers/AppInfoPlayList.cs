@@ -96,26 +96,27 @@ namespace ValleTec.UDF.BluRay.Parsers
             UOMaskTable.Write(stream);
 
             // The 8 stored bits are split around the three flags: five high bits before them,
-            // three low bits after, keeping the bit count at 16.
+            // three low bits after, keeping the bit count at 16. Each byte is written from its
+            // lowest bit up, the reverse of the reading order.
             stream.Write(Convert.ToBoolean(skipBits2 & 0x08));
             stream.Write(Convert.ToBoolean(skipBits2 & 0x10));
             stream.Write(Convert.ToBoolean(skipBits2 & 0x20));
             stream.Write(Convert.ToBoolean(skipBits2 & 0x40));
             stream.Write(Convert.ToBoolean(skipBits2 & 0x80));
 
-            stream.Write(Convert.ToBoolean(RandomAccessFlag));
-            stream.Write(Convert.ToBoolean(AudioMixFlag));
             stream.Write(Convert.ToBoolean(LosslessBypassFlag));
+            stream.Write(Convert.ToBoolean(AudioMixFlag));
+            stream.Write(Convert.ToBoolean(RandomAccessFlag));
 
-            stream.Write(Convert.ToBoolean(skipBits2 & 0x04));
-            stream.Write(Convert.ToBoolean(skipBits2 & 0x02));
-            stream.Write(Convert.ToBoolean(skipBits2 & 0x01));
-
-            stream.Write(Convert.ToBoolean(skipBits3 & 0x10));
-            stream.Write(Convert.ToBoolean(skipBits3 & 0x08));
-            stream.Write(Convert.ToBoolean(skipBits3 & 0x04));
-            stream.Write(Convert.ToBoolean(skipBits3 & 0x02));
             stream.Write(Convert.ToBoolean(skipBits3 & 0x01));
+            stream.Write(Convert.ToBoolean(skipBits3 & 0x02));
+            stream.Write(Convert.ToBoolean(skipBits3 & 0x04));
+            stream.Write(Convert.ToBoolean(skipBits3 & 0x08));
+            stream.Write(Convert.ToBoolean(skipBits3 & 0x10));
+
+            stream.Write(Convert.ToBoolean(skipBits2 & 0x01));
+            stream.Write(Convert.ToBoolean(skipBits2 & 0x02));
+            stream.Write(Convert.ToBoolean(skipBits2 & 0x04));
 
             // Pads with zeros up to the end position recorded when reading, so the output matches
             // the input section length.

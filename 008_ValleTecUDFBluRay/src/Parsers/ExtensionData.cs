@@ -46,14 +46,15 @@ namespace ValleTec.UDF.BluRay.Parsers
                         ExtDataLength.Add(input_stream.read_bits_as_uint(32));
                     }
 
-                    // Start addresses are passed to seek as given, so each entry is read from its
-                    // own address in any order.
-                    input_stream.seek(DataBlockStartAddress);
+                    // Start addresses count from the length field at the start of ExtensionData, so
+                    // each entry is read from its own address in any order.
+                    long l_start = EndPosition - 4;
+                    input_stream.seek(l_start + DataBlockStartAddress);
 
                     ExtDataEntry = new List<string>();
                     for (int i = 0; i < lb_number_of_ext_data_entries; i++)
                     {
-                        input_stream.seek(ExtDataStartAddress[i]);
+                        input_stream.seek(l_start + ExtDataStartAddress[i]);
                         ExtDataEntry.Add(input_stream.read_string(ExtDataLength[i]));
                     }
                 }
@@ -90,7 +91,7 @@ namespace ValleTec.UDF.BluRay.Parsers
 
                 for (int i = 0; i < ExtDataEntry.Count; i++)
                 {
-                    stream.Write(ExtDataLength[i]);
+                    stream.Write(ExtDataEntry[i]);
                 }
 
                 // Padding is only added inside the non-zero branch; a zero-length block writes

@@ -77,9 +77,7 @@ namespace ValleTec.UDF.BluRay.Parsers
                 // skip4 for writing back.
                 if (StillMode == 0x1)
                 {
-                    // 16 bits are read through the byte reader, so a still time above 255 does not
-                    // survive reading.
-                    StillTime = input_stream.read_bits_as_byte(16);
+                    StillTime = input_stream.read_bits_as_ushort(16);
                 }
                 else
                 {
@@ -106,9 +104,8 @@ namespace ValleTec.UDF.BluRay.Parsers
 
             stream.Write(skip1);
 
-            // ConnectionCondition is written least significant bit first and before the flag and
-            // reserved bits, which is the reverse of the reading order, so this byte does not come
-            // back as it was read.
+            // The byte is written from its lowest bit up: ConnectionCondition, the flag, then the
+            // reserved bits, the reverse of the reading order.
             stream.Write(Convert.ToBoolean(ConnectionCondition & 0x1));
             stream.Write(Convert.ToBoolean(ConnectionCondition & 0x2));
             stream.Write(Convert.ToBoolean(ConnectionCondition & 0x4));
@@ -116,9 +113,9 @@ namespace ValleTec.UDF.BluRay.Parsers
 
             stream.Write(Convert.ToBoolean(IsMultiAngle));
 
-            stream.Write(Convert.ToBoolean(skip2 & 0x4));
-            stream.Write(Convert.ToBoolean(skip2 & 0x2));
             stream.Write(Convert.ToBoolean(skip2 & 0x1));
+            stream.Write(Convert.ToBoolean(skip2 & 0x2));
+            stream.Write(Convert.ToBoolean(skip2 & 0x4));
 
             stream.Write(RefToSTCID);
             stream.Write(INTime);
@@ -126,16 +123,17 @@ namespace ValleTec.UDF.BluRay.Parsers
 
             UOMaskTable.Write(stream);
 
-            stream.Write(Convert.ToBoolean(PlayItemRandomAccessFlag));
-
-            // The 7 reserved bits are written most significant first, matching the read of skip3.
-            stream.Write(Convert.ToBoolean(skip3 & 0x40));
-            stream.Write(Convert.ToBoolean(skip3 & 0x20));
-            stream.Write(Convert.ToBoolean(skip3 & 0x10));
-            stream.Write(Convert.ToBoolean(skip3 & 0x08));
-            stream.Write(Convert.ToBoolean(skip3 & 0x04));
-            stream.Write(Convert.ToBoolean(skip3 & 0x02));
+            // The 7 reserved bits are written lowest bit first, then the flag into bit 7, where
+            // it was read.
             stream.Write(Convert.ToBoolean(skip3 & 0x01));
+            stream.Write(Convert.ToBoolean(skip3 & 0x02));
+            stream.Write(Convert.ToBoolean(skip3 & 0x04));
+            stream.Write(Convert.ToBoolean(skip3 & 0x08));
+            stream.Write(Convert.ToBoolean(skip3 & 0x10));
+            stream.Write(Convert.ToBoolean(skip3 & 0x20));
+            stream.Write(Convert.ToBoolean(skip3 & 0x40));
+
+            stream.Write(Convert.ToBoolean(PlayItemRandomAccessFlag));
 
             stream.Write(StillMode);
 

@@ -1,7 +1,6 @@
 using System;
 using ValleTec.Core;
 using ValleTec.UDF.DVD;
-using ValleTec.UDF.DVD.Parsers;
 
 namespace ValleTec.UDF.BluRay.Parsers
 {

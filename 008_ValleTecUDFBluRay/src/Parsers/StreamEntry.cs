@@ -1,7 +1,6 @@
 using System;
 using ValleTec.Core;
 using ValleTec.UDF.DVD;
-using ValleTec.UDF.DVD.Parsers;
 
 namespace ValleTec.UDF.BluRay.Parsers
 {
@@ -37,6 +36,7 @@ namespace ValleTec.UDF.BluRay.Parsers
 					RefToSubClipID = input_stream.read_bits_as_byte (8);
 					RefToStreamPID = input_stream.read_bits_as_ushort (16);
 				} else if (StreamType == 3) {
+					RefToSubPathID = input_stream.read_bits_as_byte (8);
 					RefToStreamPID = input_stream.read_bits_as_ushort (16);
 				} else if (StreamType == 4) {
 					RefToSubPathID = input_stream.read_bits_as_byte (8);
@@ -66,6 +66,7 @@ namespace ValleTec.UDF.BluRay.Parsers
 				stream.Write (RefToSubClipID);
 				stream.Write (RefToStreamPID);
 			} else if (StreamType == 3) {
+				stream.Write (RefToSubPathID);
 				stream.Write (RefToStreamPID);
 			} else if (StreamType == 4) {
 				stream.Write (RefToSubPathID);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ValleTec.Core;
 using ValleTec.UDF.DVD;
-using ValleTec.UDF.DVD.Parsers;
 
 namespace ValleTec.UDF.BluRay.Parsers
 {
@@ -71,8 +70,9 @@ namespace ValleTec.UDF.BluRay.Parsers
 
 			stream.Write (skip25);
 			stream.Write (skip2);
-			// The seven reserved bits are written least significant first, one bit at a time. Read
-			// took them as a single 7-bit value.
+			// The flag goes into bit 0, then the seven reserved bits least significant first, one
+			// bit at a time. Read took them as a single 7-bit value.
+			stream.Write (IsRepeatSubPath != 0);
 			stream.Write ((skip3 & 0x01) == 1);
 			stream.Write ((skip3 & 0x02) == 2);
 			stream.Write ((skip3 & 0x04) == 4);
@@ -80,7 +80,6 @@ namespace ValleTec.UDF.BluRay.Parsers
 			stream.Write ((skip3 & 0x10) == 16);
 			stream.Write ((skip3 & 0x20) == 32);
 			stream.Write ((skip3 & 0x40) == 64);
-			stream.Write (IsRepeatSubPath != 0);
 
 			stream.Write ((byte)SubPlayItems.Count);
 

@@ -1,6 +1,5 @@
 using System;
 using ValleTec.Core;
-using ValleTec.UDF.DVD.Parsers;
 
 namespace ValleTec.UDF.BluRay.Parsers
 {
@@ -137,13 +136,13 @@ namespace ValleTec.UDF.BluRay.Parsers
 			stream.Write (Convert.ToBoolean (PGEnableDisable));
 			stream.Write (Convert.ToBoolean (PopupOff));
 			stream.Write (Convert.ToBoolean (PopupOn));
-			// Only the six low bits of skip6 are written, most significant first.
-			stream.Write (Convert.ToBoolean (skip6 & 0x20));
-			stream.Write (Convert.ToBoolean (skip6 & 0x10));
-			stream.Write (Convert.ToBoolean (skip6 & 0x08));
-			stream.Write (Convert.ToBoolean (skip6 & 0x04));
-			stream.Write (Convert.ToBoolean (skip6 & 0x02));
+			// Only the six low bits of skip6 are written, least significant first.
 			stream.Write (Convert.ToBoolean (skip6 & 0x01));
+			stream.Write (Convert.ToBoolean (skip6 & 0x02));
+			stream.Write (Convert.ToBoolean (skip6 & 0x04));
+			stream.Write (Convert.ToBoolean (skip6 & 0x08));
+			stream.Write (Convert.ToBoolean (skip6 & 0x10));
+			stream.Write (Convert.ToBoolean (skip6 & 0x20));
 
 			stream.Write (Convert.ToBoolean (SecondaryPGStreamNumberChange));
 			stream.Write (Convert.ToBoolean (skip4));
