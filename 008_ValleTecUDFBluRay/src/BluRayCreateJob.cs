@@ -89,9 +89,9 @@ namespace ValleTec.UDF.BluRay {
 				// Runs after muxing: writes the fixed menu index files into BDMV only if the muxer
 				// created that folder, then removes the temporary stream.
 				gen.Ending += (sender, args) => {
-					string index = string.Format("{0}BDMV\\index.bdmv", FileUtil.FixFolderPath(muxPath));
-					string moviebd = string.Format("{0}BDMV\\MovieObject.bdmv", FileUtil.FixFolderPath(muxPath));
-					if (Directory.Exists(string.Format("{0}BDMV\\", FileUtil.FixFolderPath(muxPath)))) {
+					string index = string.Format("{0}BDMV{1}index.bdmv", FileUtil.FixFolderPath(muxPath), Path.DirectorySeparatorChar);
+					string moviebd = string.Format("{0}BDMV{1}MovieObject.bdmv", FileUtil.FixFolderPath(muxPath), Path.DirectorySeparatorChar);
+					if (Directory.Exists(string.Format("{0}BDMV{1}", FileUtil.FixFolderPath(muxPath), Path.DirectorySeparatorChar))) {
 						File.WriteAllBytes(index, Properties.BDMVData.index);
 						File.WriteAllBytes(moviebd, Properties.BDMVData.MovieObject);
 					}

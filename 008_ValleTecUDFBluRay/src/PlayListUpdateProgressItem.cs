@@ -23,9 +23,9 @@ namespace ValleTec.UDF.BluRay
 			base.OnStart();
 
 			// Trailing backslashes are trimmed so the joined subfolder paths hold one separator.
-			this.BDMVPath = this.BDMVPath.TrimEnd(new char[]{'\\'});
-			string clipInfoDir = this.BDMVPath + "\\CLIPINF\\";
-			string playListDir = this.BDMVPath + "\\PLAYLIST\\";
+			this.BDMVPath = this.BDMVPath.TrimEnd(new char[]{'\\', Path.DirectorySeparatorChar});
+			string clipInfoDir = this.BDMVPath + Path.DirectorySeparatorChar + "CLIPINF" + Path.DirectorySeparatorChar;
+			string playListDir = this.BDMVPath + Path.DirectorySeparatorChar + "PLAYLIST" + Path.DirectorySeparatorChar;
 			Dictionary<string, HDMV> hdmvDict = new Dictionary<string, HDMV>();
 			Dictionary<string, MPLS> mplsDict = new Dictionary<string, MPLS>();
 

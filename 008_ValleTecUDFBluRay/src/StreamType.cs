@@ -39,7 +39,7 @@ namespace ValleTec.UDF.BluRay
 
         /// <summary>
         /// DD_AC3_PLUS and DTS_HD_SECONDARY carry the secondary audio codes 0xA1 and 0xA2, which
-        /// the muxer codec mapping sends as A_AC3.
+        /// the muxer codec mapping sends as A_AC3 and A_DTS.
         /// </summary>
         public enum CodingType : byte
         {

@@ -15,7 +15,7 @@ namespace ValleTec.UDF.BluRay
 	/// </summary>
 	public class TsMuxeR
 	{
-		public const string ApplicationName = "tsMuxeR.exe";
+		public static readonly string ApplicationName = Environment.OSVersion.Platform == PlatformID.Unix ? "tsMuxeR" : "tsMuxeR.exe";
 		public const string muxMetaFileName = "mux.meta";
 		public const string demuxMetaFileName = "demux.meta";
 
@@ -35,8 +35,8 @@ namespace ValleTec.UDF.BluRay
 		public const string H264OPT = "V_MPEG4/ISO/AVC, \"{0}\", insertSEI, contSPS";
 
         /// <summary>
-        /// Maps a stream coding type to the muxer's codec tag. TRUE_HD and the AC3 Plus and DTS-HD
-        /// secondary codes are all sent as A_AC3, and DTS_HD variants as A_DTS. Any unlisted value
+        /// Maps a stream coding type to the muxer's codec tag. TRUE_HD and the AC3 Plus codes are
+        /// all sent as A_AC3, and the DTS-HD variants, secondary too, as A_DTS. Any unlisted value
         /// yields an empty string, which makes an unusable meta line.
         /// </summary>
         public static string GetCodecName(CodingType streamType)
@@ -56,7 +56,7 @@ namespace ValleTec.UDF.BluRay
 
                 case CodingType.AC3_PLUS: return "A_AC3";
                 case CodingType.DD_AC3_PLUS: return "A_AC3";
-                case CodingType.DTS_HD_SECONDARY: return "A_AC3";
+                case CodingType.DTS_HD_SECONDARY: return "A_DTS";
 
                 case CodingType.DTS_HD: return "A_DTS";
                 case CodingType.DTS_HD_MASTER: return "A_DTS";
