@@ -27,8 +27,8 @@ namespace ValleTec.UDF.BluRay
 		public BluRayVideoDisc Disc { get; set; }
 		public string OutputFolder { get; set; }
 		public OutputDevice Device { get; set; }
-		public VideoQuality WidescreenResolution { get; set; }
-		public VideoQuality FullscreenResolution { get; set; }
+		public Resolution WidescreenResolution { get; set; }
+		public Resolution FullscreenResolution { get; set; }
 		public int VideoBitrate { get; set; }
 		public int AudioBitrate { get; set; }
 
@@ -93,7 +93,7 @@ namespace ValleTec.UDF.BluRay
 				BluRayDecoderSettings decodeSettings = new BluRayDecoderSettings (this.Disc, title, true);
 
 				//build encoder settings
-				VideoQuality quality = WidescreenResolution;
+				Resolution quality = WidescreenResolution;
 				// Fullscreen resolution is never consulted here; every title is sized from
 				// WidescreenResolution.
 				string outputPath = FileUtil.GenerateFilePath (OutputFolder, Filenames [i], this.Device.FileExtension);
