@@ -44,6 +44,7 @@ namespace ValleTec.Tests.BluRay
         /// </summary>
         public static string MakeTransportStream(string folder, string name, double seconds)
         {
+            Directory.CreateDirectory(folder);
             string path = Path.Combine(folder, name);
             Run("ffmpeg", string.Format(System.Globalization.CultureInfo.InvariantCulture,
                 "-v error -y -f lavfi -i testsrc=size=1280x720:rate=24000/1001:duration={0} -f lavfi -i sine=frequency=440:sample_rate=48000:duration={0} " +

@@ -1,6 +1,5 @@
 using System;
 using ValleTec.Core;
-using ValleTec.UDF.DVD;
 
 namespace ValleTec.UDF.BluRay.Parsers
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValleTec.Core;
-using ValleTec.UDF.DVD;
 
 namespace ValleTec.UDF.BluRay.Parsers
 {
