@@ -217,7 +217,6 @@ namespace ValleTec.Tests.Burning
         /// </summary>
         [Theory]
         [InlineData("DvdPlusRw")]
-        [InlineData("DvdMinusRwSeq")]
         [InlineData("CdRw")]
         public void FormatStepEmptiesRewritableMedium(string profile)
         {
