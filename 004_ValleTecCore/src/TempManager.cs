@@ -215,11 +215,11 @@ namespace ValleTec.Core
         }
 
         /// <summary>
-        /// Adds a new folder
+        /// Adds a new file
         /// </summary>
-        public static void AddNewTempFile(String folder)
+        public static void AddNewTempFile(String file)
         {
-            AddTempFolder(folder, true);
+            AddTempFile(file, true);
         }
 
         /// <summary>
@@ -237,10 +237,14 @@ namespace ValleTec.Core
                 newAttr = m_TempList.CreateAttribute("Path");
                 newAttr.Value = file;
                 tempNode.Attributes.Append(newAttr);
-                m_TempList["TempList"]["Files"].AppendChild(tempNode);
+                // Taken so an entry added while a clear runs is not emptied out with the list.
+                lock (m_TempList)
+                {
+                    m_TempList["TempList"]["Files"].AppendChild(tempNode);
 
-                // The list is written to disk after every file that is added.
-                SaveXML();
+                    // The list is written to disk after every file that is added.
+                    SaveXML();
+                }
             }
             catch (Exception e)
             {
@@ -270,13 +274,16 @@ namespace ValleTec.Core
                 newAttr = m_TempList.CreateAttribute("Path");
                 newAttr.Value = folder;
                 tempNode.Attributes.Append(newAttr);
-                m_TempList["TempList"]["Folders"].AppendChild(tempNode);
-
-                // Callers that add many entries at once pass false and skip the write for each
-                // one.
-                if (toSave)
+                lock (m_TempList)
                 {
-                    SaveXML();
+                    m_TempList["TempList"]["Folders"].AppendChild(tempNode);
+
+                    // Callers that add many entries at once pass false and skip the write for each
+                    // one.
+                    if (toSave)
+                    {
+                        SaveXML();
+                    }
                 }
             }
             catch (Exception e)

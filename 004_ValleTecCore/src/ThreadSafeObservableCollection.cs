@@ -17,6 +17,12 @@ namespace ValleTec.Core
         private Dispatcher m_Dispatcher = Dispatcher.CurrentDispatcher;
 
         /// <summary>
+        /// Mono's Dispatcher.Invoke from another thread never returns; there no WPF binding needs
+        /// the owner thread, so changes are made on the calling thread.
+        /// </summary>
+        private static readonly bool g_CanMarshal = Type.GetType("Mono.Runtime") == null;
+
+        /// <summary>
         /// The ClearItems Delegate.
         /// </summary>
         private delegate void ClearItemsDelegate();
@@ -29,7 +35,7 @@ namespace ValleTec.Core
             // The dispatcher is captured when the collection is constructed. The collection must
             // therefore be created on the thread that owns the bound UI, and changes from any
             // other thread are sent to that thread.
-            if (m_Dispatcher.Thread != Thread.CurrentThread)
+            if (g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread)
             {
                 // Invoke is synchronous. The calling thread waits until the change is done, and
                 // CollectionChanged handlers run on the dispatcher thread.
@@ -50,7 +56,7 @@ namespace ValleTec.Core
         /// </summary>
         protected override void InsertItem(Int32 index, T item)
         {
-            if (m_Dispatcher.Thread != Thread.CurrentThread)
+            if (g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread)
             {
                 // Public Add, Insert, Remove and indexer sets all route through these overrides,
                 // so every change is marshalled the same way.
@@ -72,7 +78,7 @@ namespace ValleTec.Core
         /// </summary>
         protected override void MoveItem(Int32 oldIndex, Int32 newIndex)
         {
-            if (m_Dispatcher.Thread != Thread.CurrentThread)
+            if (g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread)
             {
                 this.m_Dispatcher.Invoke(DispatcherPriority.Normal, new MoveItemDelegate(MoveItem), oldIndex, newIndex);
             }
@@ -91,7 +97,7 @@ namespace ValleTec.Core
         /// </summary>
         protected override void RemoveItem(Int32 index)
         {
-            if (m_Dispatcher.Thread != Thread.CurrentThread)
+            if (g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread)
             {
                 this.m_Dispatcher.Invoke(DispatcherPriority.Normal, new RemoveitemDelegate(RemoveItem), index);
             }
@@ -110,7 +116,7 @@ namespace ValleTec.Core
         /// </summary>
         protected override void SetItem(Int32 index, T item)
         {
-            if (m_Dispatcher.Thread != Thread.CurrentThread)
+            if (g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread)
             {
                 this.m_Dispatcher.Invoke(DispatcherPriority.Normal, new SetItemDelegate(SetItem), index, item);
             }
