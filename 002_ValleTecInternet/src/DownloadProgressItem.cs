@@ -18,6 +18,7 @@ namespace ValleTec.Internet
         public string OutputPath { get; set; }
 
         private bool m_IsDownloading;
+        private Exception m_DownloadError;
 
         public DownloadProgressItem()
         {
@@ -133,6 +134,11 @@ namespace ValleTec.Internet
                 Logger.WriteLine(e);
             }
 
+            if (m_DownloadError != null && !m_ShouldCancel)
+            {
+                throw new WebException("Unable to download " + InputURL + ": " + m_DownloadError.Message, m_DownloadError);
+            }
+
             if (!m_ShouldCancel)
             {
                 if (File.Exists(OutputPath))
@@ -146,6 +152,7 @@ namespace ValleTec.Internet
 
         void WebClientEx_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            m_DownloadError = e.Error;
             m_IsDownloading = false;
         }
         void WebClientEx_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
