@@ -510,7 +510,7 @@ namespace ValleTec.Encoding
 			// if the primary video stream has no audio we need to mix in the 
 			// audio if we have it.
 
-			if (mixedEncoder.GetCurrentFrameType() == FrameType.Video)
+			if (mixedEncoder.GetCurrentFrameType() == FrameType.VideoFrame)
 			{
 				if (SecondaryAudioStream.HasItems &&
 					!mixedEncoder.HasAudio(PrimaryVideoStream.CurrentDecoder.GuidID)
@@ -524,7 +524,7 @@ namespace ValleTec.Encoding
 			}
 
 			// now process the transitions (if any)
-			if (mixedEncoder.GetCurrentFrameType() == FrameType.Video)
+			if (mixedEncoder.GetCurrentFrameType() == FrameType.VideoFrame)
 			{
 				bool ok = ProcessTransition(mixedEncoder);
 				if (!ok)
@@ -532,7 +532,7 @@ namespace ValleTec.Encoding
 					throw new Exception(Core.Lang.GetText("TEXT_ENCODING_ERROR_TRANSITION") + mixedEncoder.LastError);
 				}
 			}
-			else if (mixedEncoder.GetCurrentFrameType() == FrameType.Audio)
+			else if (mixedEncoder.GetCurrentFrameType() == FrameType.AudioFrame)
 			{
                 if (PrimaryVideoStream.CurrentDecoder.InTransition && 
                     PrimaryVideoStream.CurrentDecoderIndex+1 <= PrimaryVideoStream.Count &&
@@ -650,11 +650,11 @@ namespace ValleTec.Encoding
 							throw new Exception(Core.Lang.GetText("TEXT_ENCODING_ERROR_FAILEDTOLOADAUDIOINTOFRAME"));
 						}
 					}
-					if (mixedEncoder.GetCurrentFrameType() == FrameType.Audio)
+					if (mixedEncoder.GetCurrentFrameType() == FrameType.AudioFrame)
 					{
 						mixedEncoder.WriteCurrentFrameToFifo(audioFifo);
 					}
-					else if (mixedEncoder.GetCurrentFrameType() == FrameType.Video && !bIgnoreVideo)
+					else if (mixedEncoder.GetCurrentFrameType() == FrameType.VideoFrame && !bIgnoreVideo)
 					{
 						FrameInfo fInfo = mixedEncoder.StoreCurrentFrame(true, true);
 						mixedEncoder.TransitionVideoQueue.Enqueue(fInfo);
@@ -768,7 +768,7 @@ namespace ValleTec.Encoding
 					double note2 = transitionStartSeconds / m_VideoStreamTimeStamps.VideoSecondsIncrement;
 					note2 = Math.Ceiling(note2);
 					double legit = note2 * m_VideoStreamTimeStamps.VideoSecondsIncrement;
-					if (fType == FrameType.Audio)
+					if (fType == FrameType.AudioFrame)
 					{
 						double vidFrameNextSeconds = mixedEncoder.GetCurrentFrameNextSeconds();
 						// if audio line is beyond transition start, enqueue to fifo buffer
@@ -802,7 +802,7 @@ namespace ValleTec.Encoding
 							return true;
 						}
 					}
-					else if (fType == FrameType.Video)
+					else if (fType == FrameType.VideoFrame)
 					{
 						bOk = ProcessBeginTransition(mixedEncoder, currentSeconds, cvs, transitionStartSeconds, legit, t1);
 					}
@@ -890,7 +890,7 @@ namespace ValleTec.Encoding
 		/// <returns></returns>
 		private bool ProcessActiveTransition(MediaEncoder mixedEncoder, FrameType frameType)
 		{
-			if (frameType == FrameType.Video)
+			if (frameType == FrameType.VideoFrame)
 			{
 				// The outgoing clip is always the one before the current index; index 0 never
 				// reaches this since InTransition is only set after an advance.
@@ -1178,7 +1178,7 @@ namespace ValleTec.Encoding
 			long pow;
 			if (GetFrameFromPrimaryVideoQueue(mixedEncoder, PrimaryVideoStream.CurrentDecoder.GuidID) == DecodeReturn.Queue)
 			{
-				if (mixedEncoder.GetCurrentFrameType() == FrameType.Video)
+				if (mixedEncoder.GetCurrentFrameType() == FrameType.VideoFrame)
 				{
 					CurrentVideoStreamItemSeconds = mixedEncoder.GetCurrentFrameTime();
                     m_VideoStreamTimeStamps.VideoLastTimeStamp = mixedEncoder.GetCurrentFramePTS();
@@ -1282,7 +1282,7 @@ namespace ValleTec.Encoding
 
 					if (GetFrameFromPrimaryVideoQueue(mixedEncoder, PrimaryVideoStream.CurrentDecoder.GuidID) == DecodeReturn.Queue)
 					{
-						if (mixedEncoder.GetCurrentFrameType() == FrameType.Video)
+						if (mixedEncoder.GetCurrentFrameType() == FrameType.VideoFrame)
 						{
 							CurrentVideoStreamItemSeconds = mixedEncoder.GetCurrentFrameTime();
 							m_VideoStreamTimeStamps.VideoLastTimeStamp = mixedEncoder.GetCurrentFramePTS();
@@ -1369,7 +1369,7 @@ namespace ValleTec.Encoding
 		/// <param name="mixedEncoder">The mixed encoder.</param>
 		protected void UpdateCurrentFrameTimestamps(MediaEncoder mixedEncoder)
 		{
-			if (mixedEncoder.GetCurrentFrameType() == FrameType.Video)
+			if (mixedEncoder.GetCurrentFrameType() == FrameType.VideoFrame)
 			{
 				CurrentVideoStreamItemSeconds = mixedEncoder.GetCurrentFrameTime();
                 // Clip-local PTS and seconds are shifted by the running offsets so all clips form
@@ -1378,7 +1378,7 @@ namespace ValleTec.Encoding
 				mixedEncoder.SetCurrentFramePTS(m_VideoStreamTimeStamps.VideoLastTimeStamp);
                 mixedEncoder.SetCurrentFrameSeconds(mixedEncoder.GetCurrentFrameTime() + m_VideoStreamTimeStamps.CurrentVideoSecondsOffset);
 			}
-			else if (mixedEncoder.GetCurrentFrameType() == FrameType.Audio)
+			else if (mixedEncoder.GetCurrentFrameType() == FrameType.AudioFrame)
 			{
                 // The audio increment is only updated from positive differences, keeping the last
                 // good value when PTS repeat or go backwards.
@@ -1479,7 +1479,7 @@ namespace ValleTec.Encoding
 									throw new Exception(Core.Lang.GetText("TEXT_ENCODING_ERROR_FAILEDTOREADAUDIOPACKET"));
 								}
 							}
-							while (mixedEncoder.GetCurrentFrameType() != FrameType.Audio);
+							while (mixedEncoder.GetCurrentFrameType() != FrameType.AudioFrame);
 						}
 						// fix PTS
                         m_AudioStreamTimeStamps.AudioStreamLastTimeStamp = mixedEncoder.GetCurrentFramePTS() + m_AudioStreamTimeStamps.AudioStreamTimeStampOffset;

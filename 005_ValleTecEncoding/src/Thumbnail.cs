@@ -138,7 +138,7 @@ namespace ValleTec.Encoding
                             throw new Exception(Lang.GetText("TEXT_ENCODING_ERROR_THUMBNAILEOF"));
 
                     if (mixedEncoder.GetCurrentFrameTime() >= (decodeTime + timePosition.TotalSeconds)
-                        && mixedEncoder.GetCurrentFrameType() == FrameType.Video)
+                        && mixedEncoder.GetCurrentFrameType() == FrameType.VideoFrame)
                         break;
 
                     if (FrameDecoded != null)

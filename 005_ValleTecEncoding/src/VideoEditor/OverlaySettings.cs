@@ -118,7 +118,7 @@ namespace ValleTec.Encoding.VideoEditor
         }
         public static readonly DependencyProperty AnimationInProperty =
             DependencyProperty.Register("AnimationIn", typeof(ManagedOverlayAnimationIn), 
-            typeof(OverlaySettings), new UIPropertyMetadata(ManagedOverlayAnimationIn.None));
+            typeof(OverlaySettings), new UIPropertyMetadata(ManagedOverlayAnimationIn.AnimIn_None));
 
         public ManagedOverlayAnimationOut AnimationOut
         {
@@ -127,7 +127,7 @@ namespace ValleTec.Encoding.VideoEditor
         }
         public static readonly DependencyProperty AnimationOutProperty =
             DependencyProperty.Register("AnimationOut", typeof(ManagedOverlayAnimationOut),
-            typeof(OverlaySettings), new UIPropertyMetadata(ManagedOverlayAnimationOut.None));
+            typeof(OverlaySettings), new UIPropertyMetadata(ManagedOverlayAnimationOut.AnimOut_None));
 
         #endregion
 

@@ -17,13 +17,13 @@ namespace ValleTec.Encoding.VideoEditor
         {
             #region Background Overlay Settings
 
-            this.AnimationIn = ManagedOverlayAnimationIn.None;
+            this.AnimationIn = ManagedOverlayAnimationIn.AnimIn_None;
             // Positions, durations and the out start time begin at -1 rather than 0, so a value of
             // -1 marks them as not yet set.
             this.AnimInStartPosition = new Point(-1, -1);
             this.AnimInDuration = -1;
 
-            this.AnimationOut = ManagedOverlayAnimationOut.None;
+            this.AnimationOut = ManagedOverlayAnimationOut.AnimOut_None;
             this.AnimOutEndPosition = new Point(-1, -1);
             this.AnimOutStartTime = -1;
             this.AnimOutDuration = -1;

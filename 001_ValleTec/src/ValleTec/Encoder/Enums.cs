@@ -1,0 +1,43 @@
+namespace ValleTec.Encoder
+{
+    /// <summary>
+    /// Pixel layout of decoded video frames. NULL leaves the engine's default (planar YUV 4:2:0);
+    /// RGB24 gives packed 24-bit pixels in the B, G, R byte order bitmaps use.
+    /// </summary>
+    public enum MediaPixelFormat
+    {
+        NULL,
+        YUV420P,
+        RGB24
+    }
+
+    /// <summary>
+    /// What the engine's current frame holds.
+    /// </summary>
+    public enum FrameType
+    {
+        None,
+        VideoFrame,
+        AudioFrame,
+        WillBecomeAudio
+    }
+
+    /// <summary>
+    /// How one clip passes into the next.
+    /// </summary>
+    public enum TransitionType
+    {
+        None,
+        Cut
+    }
+
+    public enum ManagedOverlayAnimationIn
+    {
+        AnimIn_None
+    }
+
+    public enum ManagedOverlayAnimationOut
+    {
+        AnimOut_None
+    }
+}
