@@ -1,7 +1,5 @@
 using System;
 using ValleTec.Core;
-using ValleTec.UDF.DVD;
-using ValleTec.UDF.DVD.Parsers;
 
 namespace ValleTec.UDF.BluRay.Parsers
 {
