@@ -26,6 +26,7 @@ namespace ValleTec.UDF.DVD
 		public int AverageCellSize { get; set; }
 		public bool IsNTSC { get; set; }
 		public byte[] SubtitlePalleteData { get; set; }
+		public double? MaxDelay { get; set; }
 		#region IComparable<DVDTitleInfoEx> Members
 
 		public int CompareTo(DVDTitleInfoEx other)

@@ -414,7 +414,7 @@ namespace ValleTec.UDF.DVD
 				
 				if (Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].Channels == 6 &&
 					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].CodingModeExtension == ValleTec.UDF.DVD.IFO.AudioCodeingExtension.Normal &&
-					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].CodingMode == ValleTec.UDF.DVD.IFO.AudioFormat.AC3 &&
+					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].CodingMode == ValleTec.UDF.DVD.IFO.AudioCoding.AC3 &&
 					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].LanguageCode[0] == m_DefaultLanguage[0] &&
 					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].LanguageCode[1] == m_DefaultLanguage[1])			
 				{
@@ -429,7 +429,7 @@ namespace ValleTec.UDF.DVD
 
 				if (
 					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].CodingModeExtension == ValleTec.UDF.DVD.IFO.AudioCodeingExtension.Normal &&
-					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].CodingMode == ValleTec.UDF.DVD.IFO.AudioFormat.AC3 &&
+					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].CodingMode == ValleTec.UDF.DVD.IFO.AudioCoding.AC3 &&
 				    Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].LanguageCode[0] == m_DefaultLanguage[0] &&
 					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].LanguageCode[1] == m_DefaultLanguage[1]
 					)
@@ -443,7 +443,7 @@ namespace ValleTec.UDF.DVD
 				int audioIndex = Disc.Titlesets[titlesetIndex].IFO.VTS_PGCITI.PGCs[pgcIndex].AudioStatus[i].AudioStreamNumber;
 
 				if (
-					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].CodingMode == ValleTec.UDF.DVD.IFO.AudioFormat.AC3 &&
+					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].CodingMode == ValleTec.UDF.DVD.IFO.AudioCoding.AC3 &&
 					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].LanguageCode[0] == m_DefaultLanguage[0] &&
 					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].LanguageCode[1] == m_DefaultLanguage[1]
 					)
@@ -457,7 +457,7 @@ namespace ValleTec.UDF.DVD
 				int audioIndex = Disc.Titlesets[titlesetIndex].IFO.VTS_PGCITI.PGCs[pgcIndex].AudioStatus[i].AudioStreamNumber;
 
 				if (
-					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].CodingMode == ValleTec.UDF.DVD.IFO.AudioFormat.AC3
+					Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].CodingMode == ValleTec.UDF.DVD.IFO.AudioCoding.AC3
 					)
 				{
 					return Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleAudioAttributes[audioIndex].AudioStreamID;

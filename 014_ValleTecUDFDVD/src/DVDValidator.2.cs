@@ -445,7 +445,8 @@ namespace ValleTec.UDF.DVD
             int currectVOBU = 0;
 
             VOBU_ADMAP_DataTable admap = null;
-            if (titleset == 0)
+            // The manager menu is read whatever titleset number the state still holds.
+            if (State.CurrentDomain == DomainType.VMGM_DOMAIN)
             {
                 admap = m_DVDDisc.Menu.IFO.VMGM_VOBU_ADMAP;
             }
@@ -488,7 +489,7 @@ namespace ValleTec.UDF.DVD
 
                 // get current vobu
                 TitlesetReader reader = null;
-                if (titleset == 0)
+                if (State.CurrentDomain == DomainType.VMGM_DOMAIN)
                 {
                     reader = m_DVDDisc.Menu.Open();
                 }
@@ -1555,7 +1556,7 @@ namespace ValleTec.UDF.DVD
                 int commandByteIndex = this.CurrentPGC.CommandTable.PreCommandCount * 8 +
                                         this.CurrentPGC.CommandTable.PostCommandCount * 8;
                 PGCCommand command;
-                if (PGCCommand.EvaluateCommand(bytes, 1, State.CurrentMemory, out command, commandByteIndex, cell.CommandIndex - 1))
+                if (PGCCommand.EvaluateCommand(bytes, cell.CommandIndex, State.CurrentMemory, out command, commandByteIndex, cell.CommandIndex - 1))
                 {
                     return command;
                 }

@@ -185,9 +185,9 @@ namespace ValleTec.UDF.DVD
 					}
 					else if( packet.StreamType == PESStreamType.PrivateStream1) 
 					{
-						// Skips 3 leading bytes and drops the final byte of each private-stream
-						// payload before writing it to the audio file.
-						ac3Stream.Write(payload, 3, payload.Length - 4);
+						// Skips the 4-byte audio substream header (substream id, frame count,
+						// first access unit pointer) before writing to the audio file.
+						ac3Stream.Write(payload, 4, payload.Length - 4);
 					}
 					// Progress counts every payload read, including packets that are skipped, so
 					// it advances toward m_TotalBytes from UpdatePGCReader.

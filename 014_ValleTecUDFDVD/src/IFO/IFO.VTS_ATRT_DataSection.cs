@@ -12,26 +12,26 @@ namespace ValleTec.UDF.DVD.IFO
         public VTS_ATRT_DataSection(BigEndianStream io, int offset)
             : base(io, offset)
         {
-            m_MenuVideoAttributes = new VideoAttributes(io, 0x08);
+            m_MenuVideoAttributes = new VideoAttributes(io, offset + 0x08);
 
             m_MenuAudioAttributes = new AudioAttributes[8];
             for (int i = 0; i < 8; i++)
-                m_MenuAudioAttributes[i] = new AudioAttributes(m_DataStream, 0x0C + i * 8, (byte)i);
+                m_MenuAudioAttributes[i] = new AudioAttributes(m_DataStream, offset + 0x0C + i * 8, (byte)i);
 
-            m_MenuSubtitleAttributes = new SubtitleAttributes(io, 0x5E, 0);
+            m_MenuSubtitleAttributes = new SubtitleAttributes(io, offset + 0x5E, 0);
 
-            m_TitleVideoAttributes = new VideoAttributes(io, 0x00);
+            m_TitleVideoAttributes = new VideoAttributes(io, offset + 0x00);
 
             int maxAudio = 8;
             int maxSubtitle = 8 * 3;
 
             m_TitleAudioAttributes = new AudioAttributes[maxAudio];
             for (int i = 0; i < maxAudio; i++)
-                m_TitleAudioAttributes[i] = new AudioAttributes(io, 0x10C + i * 8, i);
+                m_TitleAudioAttributes[i] = new AudioAttributes(io, offset + 0x10C + i * 8, i);
 
             m_TitleSubtitleAttributes = new SubtitleAttributes[maxSubtitle];
             for (int i = 0; i < 6; i++)
-                m_TitleSubtitleAttributes[i] = new SubtitleAttributes(io, 0x15E + i * 6, i);
+                m_TitleSubtitleAttributes[i] = new SubtitleAttributes(io, offset + 0x15E + i * 6, i);
         }
 
         /// <summary>

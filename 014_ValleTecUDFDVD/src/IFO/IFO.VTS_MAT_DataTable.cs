@@ -235,7 +235,7 @@ namespace ValleTec.UDF.DVD.IFO
             {
                 m_DataStream.Seek(0x21, System.IO.SeekOrigin.Begin);
                 int bits = m_DataStream.ReadBits(4, 4);
-                float version = (float)bits * 0.1f + (float)m_DataStream.ReadBits(0, 4);
+                float version = (float)bits + (float)m_DataStream.ReadBits(0, 4) * 0.1f;
                 return version;
             }
         }

@@ -412,10 +412,11 @@ namespace ValleTec.UDF.DVD.IFO
         {
             get
             {
+                // Standard seeks to the first byte, so it is read before the seek to the
+                // resolution byte.
+                VideoStandard standard = Standard;
                 m_DataStream.Seek(m_Offset + 1, SeekOrigin.Begin);
-                // Reading Standard seeks back to the first byte, and the bits read next come from
-                // that position rather than from the resolution byte.
-                if (Standard == VideoStandard.ntsc)
+                if (standard == VideoStandard.NTSC)
                 {
                     return (VideoResolutions)(m_DataStream.ReadBits(3, 3));
                 }
@@ -426,10 +427,9 @@ namespace ValleTec.UDF.DVD.IFO
             }
             set
             {
+                VideoStandard standard = Standard;
                 m_DataStream.Seek(m_Offset + 1, SeekOrigin.Begin);
-                // Standard is read here after the seek, so the write goes to the first byte of the
-                // record rather than the resolution byte.
-                if (Standard == VideoStandard.ntsc)
+                if (standard == VideoStandard.NTSC)
                 {
                     m_DataStream.WriteBits(3, 3, (byte)value);
                 }

@@ -83,9 +83,7 @@ namespace ValleTec.UDF.DVD.IFO
             get
             {
                 m_DataStream.Seek(m_Offset + 2, SeekOrigin.Begin);
-                // The cast to byte drops the high 8 bits of the 16-bit mask, while the setter
-                // writes all 16, so a value read and then written back can lose bits.
-                return (byte)m_DataStream.ReadInt16();
+                return m_DataStream.ReadInt16();
             }
             set
             {

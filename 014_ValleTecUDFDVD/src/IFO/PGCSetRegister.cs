@@ -174,9 +174,9 @@ namespace ValleTec.UDF.DVD.IFO
                     }
                     break;
                 case CommandSetOperand.Random:
-                    // Random.Next treats max as exclusive, so data 6 gives 1 to 5, and data 0 or 1
-                    // makes max below or equal to min: 0 throws and 1 returns 1.
-                    currentMemory.SetGPRM(reg, (ushort)RandomNumber(1, data));
+                    // Random.Next treats max as exclusive, so data + 1 gives 1 to data; data 0
+                    // gives 1.
+                    currentMemory.SetGPRM(reg, (ushort)RandomNumber(1, data + 1));
                     break;
                 case CommandSetOperand.And:
                     currentMemory.SetGPRM(reg, (ushort)((currentMemory.GetGPRM(reg)) & data));

@@ -53,9 +53,8 @@ namespace ValleTec.UDF.DVD.IFO
             : base(commandBytes, currentMemory)
         {
             this.m_value = GetRegOrData(currentMemory, Direct, 47);
-            // The register number is read from eight bits whose top bit, at offset 23, is also the
-            // mode flag below, so with the flag set the number is 128 or more.
-            this.regNumber = (ushort)CommandBytes.ReadExtraBits(0, 23, 8);
+            // The register number is the low four bits below the mode flag at offset 23.
+            this.regNumber = (ushort)CommandBytes.ReadExtraBits(0, 19, 4);
 
             // The mode flag is written to GPRM_mode at once, before the condition is checked, so
             // it changes even when the value is not set.

@@ -260,9 +260,9 @@ namespace ValleTec.UDF.DVD.IFO
             get
             {
                 m_DataStream.Seek(0x21, SeekOrigin.Begin);
-                // The high nibble is multiplied by 0.1 and added to the low nibble; for example a
-                // byte 0x11 gives 1.1.
-                return (((byte)m_DataStream.ReadBits(4, 4)) * 0.1f) + (byte)m_DataStream.ReadBits(0, 4);
+                // The high nibble is the major number and the low nibble the minor; for example
+                // a byte 0x11 gives 1.1.
+                return ((byte)m_DataStream.ReadBits(4, 4)) + (((byte)m_DataStream.ReadBits(0, 4)) * 0.1f);
             }
         }
 
