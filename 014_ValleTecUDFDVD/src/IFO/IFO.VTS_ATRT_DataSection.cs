@@ -20,7 +20,7 @@ namespace ValleTec.UDF.DVD.IFO
 
             m_MenuSubtitleAttributes = new SubtitleAttributes(io, offset + 0x5E, 0);
 
-            m_TitleVideoAttributes = new VideoAttributes(io, offset + 0x00);
+            m_TitleVideoAttributes = new VideoAttributes(io, offset + 0x108);
 
             int maxAudio = 8;
             int maxSubtitle = 8 * 3;
@@ -171,7 +171,7 @@ namespace ValleTec.UDF.DVD.IFO
         }
 
         /// <summary>
-        /// (0x00)
+        /// (0x108)
         /// </summary>
         public VideoAttributes TitleVideoAttributes
         {
