@@ -53,8 +53,8 @@ namespace ValleTec.Encoding
             else
                 item.VideoGopSize = 12;
 
-            item.VideoFrameRateDenominator = device.FramerateNumerator;
-            item.VideoFrameRateNumerator = device.FramerateDenominator;
+            item.VideoFrameRateNumerator = device.FramerateNumerator;
+            item.VideoFrameRateDenominator = device.FramerateDenominator;
 
             item.AudioSampleRate = device.AudioSamplingRate;
             // Always stereo; the device profile has no channel count here.

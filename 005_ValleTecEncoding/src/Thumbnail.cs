@@ -95,19 +95,22 @@ namespace ValleTec.Encoding
 
                 //set the seek and time positions
                 if (seekPosition > 0)
-                    DecoderSettings.Seek(seekPosition, SeekOrigin.Begin);
+                    DecoderSettings.Seek(seekPosition, ManagedDecoderSettings.FFSEEK_SET);
 
                 // The decoder is placed MaxSeconds before the target so frames can be decoded
                 // forward to it. Example: with MaxSeconds 4, a target of 10 s seeks to 6 s and
                 // decodes until 6 + 4 = 10 s. A target of 3 s instead shrinks MaxSeconds to 3 and
-                // seeks to 3 s. Either change persists for later calls on this instance.
+                // decodes from the start. Either change persists for later calls on this instance.
                 if (timePosition > TimeSpan.Zero)
                 {
                     //set the time position, find a frame within 4 seconds of the requested time
 
                     //if we are going to seek to the timeSeconds - 4 seconds and that time is < 0, tweak the seek
                     if (timePosition.TotalSeconds - MaxSeconds < 0)
+                    {
                         MaxSeconds -= Math.Abs(timePosition.TotalSeconds - MaxSeconds);//make the max seconds the seek position at this point
+                        timePosition = TimeSpan.Zero;//and decode it from the start
+                    }
                     else
                         timePosition -= TimeSpan.FromSeconds(MaxSeconds);//otherwise just seek MaxSeconds away
 

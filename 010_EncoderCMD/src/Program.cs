@@ -15,6 +15,13 @@ namespace EncoderCMD {
 				return;
 			}
 
+			// A failure before the encode starts (unreadable settings, a missing input file) is
+			// reported the same way as one during it.
+			AppDomain.CurrentDomain.UnhandledException += (sender, e) => {
+				Console.Error.WriteLine("[ERROR]:" + ((Exception)e.ExceptionObject).Message);
+				Environment.Exit(1);
+			};
+
 			var xmlString = @args[0]; //this getting the current xml - settings
 
 			var settings = EncoderCMDSettings.DeserializeFromXML(xmlString);

@@ -416,7 +416,7 @@ namespace ValleTec.Encoder
 
             // A process that failed before it opened the audio pipe would leave the audio reader
             // waiting on it for ever.
-            process.Process.WaitForExit();
+            process.WaitForExit();
             ReleaseFifo(generation, fifo);
         }
 

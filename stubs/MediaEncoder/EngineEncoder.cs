@@ -116,6 +116,8 @@ namespace ValleTec.Encoder
             {
                 if (video)
                     m_Fifo = FFmpegProcess.MakeFifo();
+                if (Settings.AudioSync != 0)
+                    args.Append(" -itsoffset ").Append(FFmpegProcess.Num(Settings.AudioSync));
                 args.Append(" -probesize 32 -analyzeduration 0 -thread_queue_size 64 -f s16le -ar ").Append(audioSource.SampleRate).Append(" -ac ").Append(audioSource.Channels);
                 args.Append(" -i ").Append(video ? FFmpegProcess.Quote(m_Fifo) : "pipe:0");
             }
@@ -271,7 +273,7 @@ namespace ValleTec.Encoder
         /// </summary>
         public bool EncodeFrame(MediaFrame frame)
         {
-            if (m_Failed || (m_Process != null && m_Process.Process.HasExited))
+            if (m_Failed || (m_Process != null && m_Process.HasExited))
             {
                 LastError = "The encoder stopped: " + m_Process.Errors;
                 return false;

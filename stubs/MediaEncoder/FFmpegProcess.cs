@@ -16,6 +16,8 @@ namespace ValleTec.Encoder
     {
         private Process m_Process;
         private readonly StringBuilder m_Errors = new StringBuilder();
+        private readonly System.Threading.ManualResetEvent m_Exited = new System.Threading.ManualResetEvent(false);
+        private int m_ExitCode;
 
         public static string FFmpegPath = "ffmpeg";
         public static string FFprobePath = "ffprobe";
@@ -60,6 +62,29 @@ namespace ValleTec.Encoder
             };
             m_Process.Start();
             m_Process.BeginErrorReadLine();
+
+            // One thread waits for the exit; everyone else waits on its event (Mono's Process
+            // does not take two waiters at once).
+            var waiter = new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    m_Process.WaitForExit();
+                    m_ExitCode = m_Process.ExitCode;
+                }
+                catch (Exception)
+                {
+                    m_ExitCode = -1;
+                }
+                m_Exited.Set();
+            });
+            waiter.IsBackground = true;
+            waiter.Start();
+        }
+
+        public bool HasExited
+        {
+            get { return m_Exited.WaitOne(0); }
         }
 
         public string Errors
@@ -73,28 +98,23 @@ namespace ValleTec.Encoder
 
         public int WaitForExit()
         {
-            m_Process.WaitForExit();
-            return m_Process.ExitCode;
+            m_Exited.WaitOne();
+            return m_ExitCode;
         }
 
         public void Kill()
         {
+            if (m_Process == null || HasExited)
+                return;
             try
             {
-                if (m_Process != null && !m_Process.HasExited)
-                    m_Process.Kill();
+                m_Process.Kill();
             }
-            catch (InvalidOperationException)
+            catch (Exception)
             {
+                // It ended on its own meanwhile.
             }
-            try
-            {
-                if (m_Process != null)
-                    m_Process.WaitForExit(5000);
-            }
-            catch (InvalidOperationException)
-            {
-            }
+            m_Exited.WaitOne(5000);
         }
 
         /// <summary>

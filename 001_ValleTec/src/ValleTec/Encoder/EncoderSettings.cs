@@ -66,6 +66,11 @@ namespace ValleTec.Encoder
         public Dictionary<string, string> AudioParamaters { get; set; }
         public Dictionary<string, string> MetaData { get; set; }
 
+        /// <summary>
+        /// Seconds the audio is moved against the video in the output.
+        /// </summary>
+        public double AudioSync { get; set; }
+
         public int EncoderThreads { get; set; }
         public double? MaxDelay { get; set; }
 
