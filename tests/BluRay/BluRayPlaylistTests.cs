@@ -39,7 +39,7 @@ namespace ValleTec.Tests.BluRay
             int playList = (int)BE(mpls, 8), itemStart = playList + 10;
             int itemLength = (mpls[itemStart] << 8 | mpls[itemStart + 1]) + 2;
             byte[] item = mpls.Skip(itemStart).Take(itemLength).ToArray();
-            Encoding.ASCII.GetBytes("00001").CopyTo(item, 2);
+            System.Text.Encoding.ASCII.GetBytes("00001").CopyTo(item, 2);
             byte[] twoItems = mpls.Take(itemStart + itemLength).Concat(item).Concat(mpls.Skip(itemStart + itemLength)).ToArray();
             PutBE(twoItems, 12, BE(mpls, 12) + (uint)itemLength, 4);
             PutBE(twoItems, playList, BE(mpls, playList) + (uint)itemLength, 4);
