@@ -73,6 +73,9 @@ namespace ValleTec.UDF.DVD
             }
 
             Arguments = string.Format("-x \"{0}\"", XMLPath);
+            // Where no dvdauthor.exe ships beside the program (Linux), the system's dvdauthor runs.
+            if (!File.Exists(ExeName))
+                ExeName = "dvdauthor";
             base.OnStart();
         }
         #endregion // OnStart

@@ -95,14 +95,15 @@ namespace ValleTec.UDF.DVD
 
 			// Add chapters every 5 minutes if they are not specified
 			int chapterCount, i, j;
-			// Without given chapters, one is placed at each whole 5-minute mark from 0. For 23
-			// minutes, 1380 / 300 = 4 chapters at 0, 300, 600 and 900 seconds.
+			// Without given chapters, one is placed at each whole 5-minute mark after 0 (the
+			// authoring step always starts one at 0). For 23 minutes, 1380 / 300 = 4 chapters at
+			// 300, 600, 900 and 1200 seconds.
 			if (Chapters.Count == 0)
 			{
 				chapterCount = (int)(Duration.TotalSeconds / (5 * 60)); // auto-generate them
 				for (i = 0; i < chapterCount; i++)
 				{
-					Chapters.Add(i * (5 * 60)); // one chapter for each 5 minute point
+					Chapters.Add((i + 1) * (5 * 60)); // one chapter for each 5 minute point
 				}
 			}
 			else
@@ -114,14 +115,19 @@ namespace ValleTec.UDF.DVD
 				for (i = 0; i < Chapters.Count; i++)
 				{
 					int gap = Chapters[i] - currentChapter;
-					chapterCount = gap / (int)chapterLimit; // how many chapters
+					// Only limit points before the given chapter are added, so a gap of exactly
+					// 600 s adds one at 300 and then the chapter itself.
+					chapterCount = (gap - 1) / (int)chapterLimit; // how many chapters
 
 					for (j = 0; j < chapterCount; j++)
 					{
 						newChapters.Add((int)(currentChapter + (chapterLimit * (j + 1)))); // one chapter for each limit point
 					}
 
-					newChapters.Add(Chapters[i]);
+					// A chapter at the previous one (or at 0, where authoring puts one) is not
+					// added again.
+					if (gap > 0)
+						newChapters.Add(Chapters[i]);
 					currentChapter = Chapters[i];
 				}
 

@@ -2,7 +2,6 @@ using System;
 using ValleTec.Core;
 using ValleTec.Encoder;
 using ValleTec.Encoding;
-using ValleTec.Trasncoder;
 
 namespace ValleTec.UDF.DVD
 {

@@ -53,6 +53,9 @@ namespace ValleTec.UDF.DVD
             File.WriteAllText(XMLFile, xml);
 
             string app = FileUtil.FixFolderPath(AppDomain.CurrentDomain.BaseDirectory) + "spumux.exe";
+            // Where no spumux.exe ships beside the program (Linux), the system's spumux runs.
+            if (!File.Exists(app))
+                app = "spumux";
 
             // Create batch file.
 
@@ -63,6 +66,12 @@ namespace ValleTec.UDF.DVD
             File.WriteAllText(BatchFile, batch);
 
             ExeName = BatchFile;
+            // The batch line is also a shell command line; outside Windows the shell runs it.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                ExeName = "/bin/sh";
+                Arguments = "\"" + BatchFile + "\"";
+            }
             
             // The exit code is checked only after base.OnStart returns.
             base.OnStart();
