@@ -73,9 +73,13 @@ namespace ValleTec.UDF.DVD
             }
 
             Arguments = string.Format("-x \"{0}\"", XMLPath);
-            // Where no dvdauthor.exe ships beside the program (Linux), the system's dvdauthor runs.
+            // Where no dvdauthor.exe ships beside the program (Linux), the system's dvdauthor runs;
+            // it takes the menu video format, which the XML leaves out, from VIDEO_FORMAT.
             if (!File.Exists(ExeName))
+            {
                 ExeName = "dvdauthor";
+                Environment.SetEnvironmentVariable("VIDEO_FORMAT", IsNTSC ? "NTSC" : "PAL");
+            }
             base.OnStart();
         }
         #endregion // OnStart
