@@ -68,16 +68,16 @@ namespace InternetVideoDownloader
         public DownloaderDetails()
         {
             m_ParserThread.ProgressItemSuccess += ParserThread_ProgressItemSuccess;
-            m_ParserThread.ProgressItemError += ProgressItemThread_ProgressItemCanceled;
-            m_ParserThread.ProgressItemCanceled += ProgressItemThread_ProgressItemError;
+            m_ParserThread.ProgressItemError += ProgressItemThread_ProgressItemError;
+            m_ParserThread.ProgressItemCanceled += ProgressItemThread_ProgressItemCanceled;
             m_DownloadThread.ProgressItemSuccess += DownloadThread_ProgressItemSuccess;
             m_DownloadThread.ProgressItemUpdated += ProgressItemThread_ProgressItemUpdated;
-            m_DownloadThread.ProgressItemError += ProgressItemThread_ProgressItemCanceled;
-            m_DownloadThread.ProgressItemCanceled += ProgressItemThread_ProgressItemError;
+            m_DownloadThread.ProgressItemError += ProgressItemThread_ProgressItemError;
+            m_DownloadThread.ProgressItemCanceled += ProgressItemThread_ProgressItemCanceled;
             m_EncodeThread.ProgressItemSuccess += EncodeThread_ProgressItemSuccess;
             m_EncodeThread.ProgressItemUpdated += ProgressItemThread_ProgressItemUpdated;
-            m_EncodeThread.ProgressItemError += ProgressItemThread_ProgressItemCanceled;
-            m_EncodeThread.ProgressItemCanceled += ProgressItemThread_ProgressItemError;
+            m_EncodeThread.ProgressItemError += ProgressItemThread_ProgressItemError;
+            m_EncodeThread.ProgressItemCanceled += ProgressItemThread_ProgressItemCanceled;
             DownloadThreadCount = 1;
         }
 
@@ -208,13 +208,13 @@ namespace InternetVideoDownloader
                 {
                     // When encoding is set, the download goes to a temp file with the source
                     // extension. The encode step then reads it from InputPath and writes the final
-                    // file in the video folder.
+                    // file in the download folder.
                     ProgressItem.OutputPath = TempManager.GetTempFile(ParsePage.Download.Extension);
                     m_EncodeSettings.InputPath = ProgressItem.OutputPath;
                     var Extension = EncoderCMDSettings.GetOutputDevice(m_EncodeSettings.OutputType).FileExtension;
                     // Backslashes are removed from the page title so it cannot add folders to the
                     // generated path.
-                    m_EncodeSettings.OutputPath = FileUtil.GenerateFilePath(FileUtil.DefaultVideoPath, ParsePage.Download.Title.Replace(@"\", ""), Extension);
+                    m_EncodeSettings.OutputPath = FileUtil.GenerateFilePath(DownloadPath, ParsePage.Download.Title.Replace(@"\", ""), Extension);
 
                     // Creates an empty file at the output path right away. The shell icon below is
                     // taken from this existing file, and the path is then held before encoding
@@ -224,22 +224,22 @@ namespace InternetVideoDownloader
                     FileIcon = Util.LoadBitmap(Icon.ExtractAssociatedIcon(m_EncodeSettings.OutputPath).ToBitmap());
                     // Audio outputs show only the format and the source download size. Video
                     // outputs also show the frame size through LoadQualityInfo.
-                    if (m_EncodeSettings.OutputType == EncoderCMDOutput.MP3)
+                    if (m_EncodeSettings.OutputType == EncoderCMDOutput.mp3)
                     {
                         QualityInfo = string.Format("Quality: MP3, {0}",
                             FileUtil.UpConvertBytes(ParsePage.DownloadSize, true));
                     }
-                    else if (m_EncodeSettings.OutputType == EncoderCMDOutput.WAV)
+                    else if (m_EncodeSettings.OutputType == EncoderCMDOutput.wav)
                     {
                         QualityInfo = string.Format("Quality: WAV, {0}",
                             FileUtil.UpConvertBytes(ParsePage.DownloadSize, true));
                     }
-                    else if (m_EncodeSettings.OutputType == EncoderCMDOutput.M4A)
+                    else if (m_EncodeSettings.OutputType == EncoderCMDOutput.m4a)
                     {
                         QualityInfo = string.Format("Quality: M4A, {0}",
                             FileUtil.UpConvertBytes(ParsePage.DownloadSize, true));
                     }
-                    else if (m_EncodeSettings.OutputType == EncoderCMDOutput.FLAC)
+                    else if (m_EncodeSettings.OutputType == EncoderCMDOutput.flac)
                     {
                         QualityInfo = string.Format("Quality: FLAC, {0}",
                             FileUtil.UpConvertBytes(ParsePage.DownloadSize, true));
@@ -251,7 +251,7 @@ namespace InternetVideoDownloader
                 }
                 else
                 {
-                    OutputPath = FileUtil.GenerateFilePath(FileUtil.DefaultVideoPath, ParsePage.Download.Title.Replace(@"\", ""), ParsePage.Download.Extension);
+                    OutputPath = FileUtil.GenerateFilePath(DownloadPath, ParsePage.Download.Title.Replace(@"\", ""), ParsePage.Download.Extension);
                     ProgressItem.OutputPath = OutputPath;
                 }
                 Filename = Path.GetFileName(OutputPath);

@@ -264,19 +264,19 @@ namespace InternetVideoDownloader
             OutputPath = encodeSettings.OutputPath;
             FileIcon = Util.LoadBitmap(System.Drawing.Icon.ExtractAssociatedIcon(encodeSettings.OutputPath).ToBitmap());
 
-            if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.MP3)
+            if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.mp3)
             {
                 QualityInfo = string.Format("Quality: MP3, {0}", FileUtil.UpConvertBytes(info.FileSize, true));
             }
-            else if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.WAV)
+            else if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.wav)
             {
                 QualityInfo = string.Format("Quality: WAV, {0}", FileUtil.UpConvertBytes(info.FileSize, true));
             }
-            else if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.M4A)
+            else if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.m4a)
             {
                 QualityInfo = string.Format("Quality: M4A, {0}", FileUtil.UpConvertBytes(info.FileSize, true));
             }
-            else if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.FLAC)
+            else if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.flac)
             {
                 QualityInfo = string.Format("Quality: FLAC, {0}", FileUtil.UpConvertBytes(info.FileSize, true));
             }

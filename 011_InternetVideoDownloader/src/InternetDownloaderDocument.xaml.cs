@@ -407,6 +407,12 @@ namespace InternetVideoDownloader
                     // match an EncoderCMDOutput member name exactly, or Enum.Parse throws.
                     m_UIDispatcher.BeginInvoke(new Action(() => Download(url, (EncoderCMDOutput)Enum.Parse(typeof(EncoderCMDOutput), ToolbarVideoFormat), ToolbarVideoFormatFriendlyName, ToolbarQuality)));
                 }
+                else if (lines[i].StartsWith("download|"))
+                {
+                    // "download|" is 9 characters long. These use the Download tab's choices.
+                    string url = lines[i].Substring(9);
+                    m_UIDispatcher.BeginInvoke(new Action(() => Download(url, (EncoderCMDOutput)Enum.Parse(typeof(EncoderCMDOutput), DownloadFormat), DownloadFormatFriendlyName, DownloadQuality)));
+                }
                 else if (lines[i].StartsWith("audio|"))
                 {
                     string url = lines[i].Substring(6);
@@ -608,8 +614,11 @@ namespace InternetVideoDownloader
                     m_LoadInfoThread.Run();
             }
 
-            // Addresses passed on the command line use the toolbar format and quality settings,
-            // not the Download tab choices.
+            // /download addresses use the Download tab choices; /video and /audio addresses use
+            // the toolbar format and quality settings.
+            for (int i = 0; i < CommandLineParser.DownloadUrls.Count; i++)
+                Download(CommandLineParser.DownloadUrls[i], (EncoderCMDOutput)Enum.Parse(typeof(EncoderCMDOutput), DownloadFormat), DownloadFormatFriendlyName, DownloadQuality);
+
             for (int i = 0; i < CommandLineParser.ConvertUrls.Count; i++)
                 Download(CommandLineParser.ConvertUrls[i], (EncoderCMDOutput)Enum.Parse(typeof(EncoderCMDOutput), ToolbarVideoFormat), ToolbarVideoFormatFriendlyName, ToolbarQuality);
 
@@ -798,6 +807,7 @@ namespace InternetVideoDownloader
             EncoderCMDSettings settings = null;
 
             details.DownloadThreadCount = DownloadThreadCount;
+            details.DownloadPath = DownloadFolder;
             settings = new EncoderCMDSettings();
             settings.OutputType = format;
             // The friendly format name is written to the file's comment tag.
@@ -860,7 +870,7 @@ namespace InternetVideoDownloader
                 CheckTaggedMenuItem(parent, DownloadQuality);
                 if (MessageBox.Show("Buy Me", "Internet Video Downloader", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetQualityLicenseName(DownloadQuality)));
+                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetQualityLicenseName(quality)));
                     m_TabSections.SelectedIndex = 3;
                 }
             }
@@ -889,7 +899,7 @@ namespace InternetVideoDownloader
                 CheckTaggedMenuItem(parent, DownloadFormat);
                 if (MessageBox.Show("Buy Me", "Internet Video Downloader", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetFormatLicenseName(DownloadFormat)));
+                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetFormatLicenseName(format)));
                     m_TabSections.SelectedIndex = 3;
                 }
             }
@@ -929,7 +939,7 @@ namespace InternetVideoDownloader
         private void DownloadFolderButton_FolderSelected(object sender, EventArgs e)
         {
             BrowseFolderButton folderButton = sender as BrowseFolderButton;
-            if (sender == null)
+            if (folderButton == null)
                 return;
 
             string path = folderButton.TextDisplay;
@@ -1190,7 +1200,7 @@ namespace InternetVideoDownloader
                 CheckTaggedMenuItem(parent, ConvertFormat);
                 if (MessageBox.Show("Buy Me", "Internet Video Downloader", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetFormatLicenseName(ConvertFormat)));
+                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetFormatLicenseName(format)));
                     m_TabSections.SelectedIndex = 3;
                 }
             }
@@ -1217,7 +1227,7 @@ namespace InternetVideoDownloader
                 CheckTaggedMenuItem(parent, ConvertQuality);
                 if (MessageBox.Show("Buy Me", "Internet Video Downloader", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetQualityLicenseName(ConvertQuality)));
+                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetQualityLicenseName(quality)));
                     m_TabSections.SelectedIndex = 3;
                 }
             }
@@ -1308,7 +1318,7 @@ namespace InternetVideoDownloader
         private void TempFolderButton_FolderSelected(object sender, EventArgs e)
         {
             BrowseFolderButton folderButton = sender as BrowseFolderButton;
-            if (sender == null)
+            if (folderButton == null)
                 return;
 
             string path = folderButton.TextDisplay;
@@ -1342,7 +1352,7 @@ namespace InternetVideoDownloader
                 CheckTaggedMenuItem(parent, ToolbarQuality);
                 if (MessageBox.Show("Buy Me", "Internet Video Downloader", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetQualityLicenseName(ToolbarQuality)));
+                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetQualityLicenseName(quality)));
                     m_TabSections.SelectedIndex = 3;
                 }
             }
@@ -1370,7 +1380,7 @@ namespace InternetVideoDownloader
                 CheckTaggedMenuItem(parent, ToolbarVideoFormat);
                 if (MessageBox.Show("Buy Me", "Internet Video Downloader", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetFormatLicenseName(ToolbarVideoFormat)));
+                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetFormatLicenseName(format)));
                     m_TabSections.SelectedIndex = 3;
                 }
             }
@@ -1398,7 +1408,7 @@ namespace InternetVideoDownloader
                 CheckTaggedMenuItem(parent, ToolbarAudioFormat);
                 if (MessageBox.Show("Buy Me", "Internet Video Downloader", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetFormatLicenseName(ToolbarAudioFormat)));
+                    m_ShopBrowser.Navigate(string.Format("http://www.videoshop.example/shop/?mid={0}&pid=100&feature={1}", MachineID.CurrentMachineID, GetFormatLicenseName(format)));
                     m_TabSections.SelectedIndex = 3;
                 }
             }
