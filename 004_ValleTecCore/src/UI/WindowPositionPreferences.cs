@@ -3,15 +3,14 @@ using System.Windows;
 namespace ValleTec.Core.UI
 {
     /// <summary>
-    /// The size, place and state of the main window, kept in the settings between runs. Each
-    /// property reads and writes its setting directly.
+    /// The size, place and state of the main window, kept in the settings between runs.
     /// </summary>
     public class WindowPositionPreferences
     {
-        public static readonly SettingProperty WindowHeightProperty = SettingProperty.Register("WindowHeight", typeof(double), 600.0);
-        public static readonly SettingProperty WindowWidthProperty = SettingProperty.Register("WindowWidth", typeof(double), 800.0);
-        public static readonly SettingProperty WindowTopProperty = SettingProperty.Register("WindowTop", typeof(double), 100.0);
-        public static readonly SettingProperty WindowLeftProperty = SettingProperty.Register("WindowLeft", typeof(double), 100.0);
+        public static readonly SettingProperty WindowHeightProperty = SettingProperty.Register("WindowHeight", typeof(double), 720.0);
+        public static readonly SettingProperty WindowWidthProperty = SettingProperty.Register("WindowWidth", typeof(double), 1024.0);
+        public static readonly SettingProperty WindowTopProperty = SettingProperty.Register("WindowTop", typeof(double), double.NaN);
+        public static readonly SettingProperty WindowLeftProperty = SettingProperty.Register("WindowLeft", typeof(double), double.NaN);
         public static readonly SettingProperty WindowStateProperty = SettingProperty.Register("WindowState", typeof(WindowState), WindowState.Normal);
 
         public double WindowHeight
@@ -26,6 +25,9 @@ namespace ValleTec.Core.UI
             set { SettingManager.SetSettingValue(WindowWidthProperty, value); }
         }
 
+        /// <summary>
+        /// NaN lets the system place the window.
+        /// </summary>
         public double WindowTop
         {
             get { return (double)SettingManager.GetSettingValue(WindowTopProperty); }
