@@ -89,7 +89,7 @@ namespace ValleTec.Internet
         {
             if (g_Manager == null)
             {
-                Assembly downloader = Assembly.LoadFrom(folder + "ValleTec.Downloaders.dll");
+                Assembly downloader = Assembly.LoadFrom(FileUtil.FixFolderPath(folder) + "ValleTec.Downloaders.dll");
 
                 g_Manager = (DownloaderManager)Activator.CreateInstance(downloader.GetType("ValleTec.Downloaders.Manager"));
             }

@@ -40,10 +40,17 @@ namespace ValleTec.Internet
             get;
             set;
         }
-        public abstract ImageSource Icon
+        /// <summary>
+        /// The site's icon, which the searcher sets; null for one that has none. It is held as an
+        /// object behind a non-virtual property, so that searchers also load where WPF is missing
+        /// (Mono), whose type loader resolves the types of every virtual member and field.
+        /// </summary>
+        public ImageSource Icon
         {
-            get;
+            get { return (ImageSource)m_Icon; }
+            protected set { m_Icon = value; }
         }
+        private object m_Icon;
 
         public void Search(string text)
         {

@@ -1,36 +1,23 @@
 // Stand-in for the site plug-in ValleTec.Downloaders.dll: the searcher of the local test site.
 using System;
 using System.Text.RegularExpressions;
-using System.Windows.Media;
 using ValleTec.Core;
 using ValleTec.Internet;
 
 namespace ValleTec.Downloaders
 {
     /// <summary>
-    /// Searches the test site: /search?q=..&amp;page=.. lists one "result" block per video.
+    /// Searches the test site: /search?q=..&amp;page=.. lists one "result" block per video. The
+    /// caller sets Results (on its UI thread) before searching.
     /// </summary>
     public class TestSiteSearcher : VideoSearcher
     {
         private static readonly Regex RESULT_REGEX = new Regex("<div class=\"result\"><a href=\"(?<url>[^\"]+)\">(?<name>[^<]*)</a><p>(?<desc>[^<]*)</p></div>");
         private static readonly Regex TOTAL_REGEX = new Regex("<span class=\"total\">(?<total>\\d+)</span>");
 
-        public TestSiteSearcher()
-        {
-            Results = new ThreadSafeObservableCollection<VideoSearcherItem>();
-        }
-
         public override string Name
         {
             get { return "Local Test Site"; }
-        }
-
-        /// <summary>
-        /// The test site has no icon.
-        /// </summary>
-        public override ImageSource Icon
-        {
-            get { return null; }
         }
 
         public override string GetURL(string searchphrase, int page)

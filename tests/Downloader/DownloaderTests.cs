@@ -1,0 +1,116 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using ValleTec.Core;
+using ValleTec.Internet;
+using Xunit;
+
+namespace ValleTec.Tests.Downloader
+{
+    /// <summary>
+    /// The jobs of the downloader below its window, run against the local test site that the
+    /// site plug-in stand-in reads (stubs/TestVideoSite/site.py).
+    /// </summary>
+    public class DownloaderTests : IDisposable
+    {
+        private readonly string m_Folder;
+        private readonly LocalServer m_Site;
+
+        public DownloaderTests()
+        {
+            m_Folder = Path.Combine(Path.GetTempPath(), "vt_downloader_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_Folder);
+            m_Site = new LocalServer("stubs/TestVideoSite/site.py", "--root \"" + m_Folder + "\"");
+            ValleTec.Downloaders.Manager.TestSiteURL = m_Site.URL;
+        }
+
+        public void Dispose()
+        {
+            m_Site.Dispose();
+            Directory.Delete(m_Folder, true);
+        }
+
+        private static void Ffmpeg(string arguments)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("ffmpeg", "-loglevel error -y " + arguments);
+            info.UseShellExecute = false;
+            using (Process p = Process.Start(info))
+            {
+                p.WaitForExit();
+                Assert.Equal(0, p.ExitCode);
+            }
+        }
+
+        /// <summary>
+        /// Runs one step on a ProgressItemBackgroundThread, as DownloaderDetails does, and returns
+        /// the event it ended with.
+        /// </summary>
+        private static string RunStep(ProgressItem item)
+        {
+            string result = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+            ProgressItemBackgroundThread thread = new ProgressItemBackgroundThread("TestStep");
+            thread.ProgressItemSuccess += (s, e) => { result = "success"; done.Set(); };
+            thread.ProgressItemError += (s, e) => { result = "error: " + e.ProgressItem.ErrorMessage; done.Set(); };
+            thread.ProgressItemCanceled += (s, e) => { result = "canceled"; done.Set(); };
+            thread.ProgressItem = item;
+            thread.Run();
+            Assert.True(done.WaitOne(TimeSpan.FromMinutes(2)), "the step did not end");
+            return result;
+        }
+
+        [Fact]
+        public void PluginSearcherFindsTheTestSiteVideos()
+        {
+            File.WriteAllBytes(Path.Combine(m_Folder, "Red_Fox_Running.mp4"), new byte[16]);
+            File.WriteAllBytes(Path.Combine(m_Folder, "Blue_Sky.mp4"), new byte[16]);
+            File.WriteAllBytes(Path.Combine(m_Folder, "Fox_Den.mp4"), new byte[16]);
+
+            VideoSearcher searcher = Assert.Single(DownloaderInfo.LoadSearchers(AppDomain.CurrentDomain.BaseDirectory));
+
+            // Search runs this on a thread of its own, whose results the collection hands to the
+            // thread that made it; Mono's Dispatcher cannot do that hand-over, so it runs here.
+            searcher.Results = new ThreadSafeObservableCollection<VideoSearcherItem>();
+            searcher.ThreadedParsePageWrapper(new VideoSearcherQuery("fox"));
+
+            Assert.Equal(new[] { "Fox Den", "Red Fox Running" }, searcher.Results.Select(r => r.VideoName).OrderBy(n => n).ToArray());
+            Assert.Equal(2, searcher.TotalAvailableVideos);
+            Assert.StartsWith(m_Site.URL + "watch/", searcher.Results[0].PreviewURL);
+        }
+
+        [Fact]
+        public void PageIsParsedAndDownloadedOverSeveralConnections()
+        {
+            string source = Path.Combine(m_Folder, "Test_Clip.mp4");
+            Ffmpeg("-f lavfi -i testsrc=size=160x120:rate=25:duration=2 -c:v mpeg4 \"" + source + "\"");
+
+            ParsePageProgressItem parse = new ParsePageProgressItem { PageURL = m_Site.URL + "watch/Test_Clip" };
+            Assert.Equal("success", RunStep(parse));
+            Assert.Equal("Test Clip", parse.Download.Title);
+            Assert.Equal(".mp4", parse.Download.Extension);
+            Assert.Equal(new FileInfo(source).Length, parse.DownloadSize);
+
+            string output = Path.Combine(m_Folder, "downloaded.mp4");
+            DownloadProgressItemEx download = new DownloadProgressItemEx();
+            download.TotalBytes = parse.DownloadSize;
+            download.InputURL = parse.Download.URL;
+            download.UserAgent = parse.Download.UserAgent;
+            download.Referer = parse.Download.Referer;
+            download.Cookies = parse.Download.Cookies;
+            download.Connections = 3;
+            download.OutputPath = output;
+            Assert.Equal("success", RunStep(download));
+            Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(output));
+        }
+
+        [Fact]
+        public void PageNoDownloaderHandlesFailsTheParse()
+        {
+            ParsePageProgressItem parse = new ParsePageProgressItem { PageURL = "http://127.0.0.1:1/elsewhere" };
+            Assert.StartsWith("error: No downloader can handle", RunStep(parse));
+        }
+    }
+}
