@@ -157,7 +157,7 @@ namespace ValleTec.UDF.Reader
             
             drive.Read(sector,
                     count,
-                    (UInt32)data.Length - (UInt32 )offset,
+                    (UInt32)readReturnBytes,
                     data,
                     offset, 
                     timeout);
@@ -476,6 +476,7 @@ namespace ValleTec.UDF.Reader
                     data,
                     (offset + index * maxTransferLength),
                     this.defaultTimeout);
+                lba += sectors;
             }
 
         }
@@ -640,10 +641,5 @@ namespace ValleTec.UDF.Reader
 
             return vat;
         }
-    }
-
-    public enum UDFFormat
-    {
-        Unknown, v2_0, v2_5
     }
 }

@@ -6,7 +6,7 @@ namespace ZENNEDEX.NativeIO
   /// </summary>
   public enum eScsiStatus : byte
   {
-    OK = 0,
+    Good = 0,
     CheckCondition = 2,
     ConditionMet = 4,
     Busy = 8,
