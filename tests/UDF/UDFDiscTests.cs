@@ -74,5 +74,79 @@ namespace ValleTec.Tests.UDF
                 Assert.Equal(new[] { ".." }, Names(disc.RootDirectory));
             }
         }
+
+        [Fact]
+        public void MissingPath_IsNotFound()
+        {
+            UDFImages.Assign('M', images.Plain);
+            using (UDFDisc disc = new UDFDisc('M'))
+            {
+                Assert.True(disc.FileOrFolderExists(@"M:\SUB\data.bin"));
+                Assert.False(disc.FileOrFolderExists("Sub/none.bin"));
+                Assert.Throws<FileNotFoundException>(() => disc.OpenFile("Sub/none.bin"));
+                Assert.Throws<FileNotFoundException>(() => disc.OpenFile("top.txt/data.bin"));
+            }
+        }
+
+        [Fact]
+        public void AnchorWithBadTagChecksum_IsSkipped()
+        {
+            string image = images.Copy(images.Plain, "anchors.iso");
+            List<long> anchors = DiscEditor.FindTags(image, 2);
+            UDFImages.Assign('A', image);
+
+            DiscEditor.FlipByte(image, anchors[0] * 2048 + 4);
+            using (UDFDisc disc = new UDFDisc('A'))
+                Assert.Equal(images.Data, ReadAll(disc, disc.OpenFile("Sub/data.bin")));
+
+            foreach (long sector in anchors.Skip(1))
+                DiscEditor.FlipByte(image, sector * 2048 + 4);
+            InvalidDataException error = Assert.Throws<InvalidDataException>(() => new UDFDisc('A'));
+            Assert.Contains("Anchor", error.Message);
+        }
+
+        [Fact]
+        public void FileEntryWithBadCrc_IsRefused()
+        {
+            string image = images.Copy(images.Plain, "crc.iso");
+            long entry = DiscEditor.FindTags(image, 261).First(sector => DiscEditor.ReadUInt32(image, sector * 2048 + 56) == images.Top.Length);
+            DiscEditor.FlipByte(image, entry * 2048 + 56);
+
+            UDFImages.Assign('C', image);
+            using (UDFDisc disc = new UDFDisc('C'))
+                Assert.Throws<InvalidDataException>(() => disc.OpenFile("top.txt"));
+        }
+
+        [Fact]
+        public void SparedPacket_IsReadFromItsMappedLocation()
+        {
+            string image = images.Copy(images.Sparable, "spared.img");
+            DiscEditor.SpareFirstPacketOf(image, images.Data);
+
+            UDFImages.Assign('R', image);
+            using (UDFDisc disc = new UDFDisc('R'))
+                Assert.Equal(images.Data, ReadAll(disc, disc.OpenFile("Sub/data.bin")));
+        }
+
+        [Fact]
+        public void Read_Over64MiB_ContinuesAtTheNextSectors()
+        {
+            string image = images.Copy(images.Plain, "large.iso");
+            const long marked = 32768 + 16;
+            using (FileStream stream = new FileStream(image, FileMode.Open, FileAccess.ReadWrite))
+            {
+                stream.SetLength((marked + 16) * 2048);
+                stream.Position = marked * 2048;
+                stream.Write(new byte[] { 0x4D, 0x41, 0x52, 0x4B }, 0, 4);
+            }
+
+            UDFImages.Assign('L', image);
+            using (UDFDisc disc = new UDFDisc('L'))
+            {
+                byte[] data = new byte[(marked + 1) * 2048];
+                disc.Read(0, (ushort)(marked + 1), data, 0);
+                Assert.Equal("MARK", System.Text.Encoding.ASCII.GetString(data, (int)(marked * 2048), 4));
+            }
+        }
     }
 }
