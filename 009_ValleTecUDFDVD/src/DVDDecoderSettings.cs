@@ -79,7 +79,7 @@ namespace ValleTec.UDF.DVD
 			IgnoreVideo = false;
 			IgnoreAudio = false;
 
-			MediaSeekUnit = SeekUnit.Bytes;
+			MediaSeekUnit = SeekUnit.Byte;
 			PGC pgc = disc.Titlesets[titleInfo.Titleset].IFO.VTS_PGCITI.PGCs[titleInfo.PGCIndex];
 			// Any cell lasting between 1.5 and 10 seconds sets the discontinuity threshold to 3;
 			// the first match stops the scan.

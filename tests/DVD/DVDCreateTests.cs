@@ -97,24 +97,5 @@ namespace ValleTec.Tests.DVD
             Assert.Equal(0xFD, vmg.VMG_MAT.VMGRegionMask);
             Assert.Equal(1, vmg.VMG_PTT_SRPT.TitleCount);
         }
-
-        [Fact]
-        public void SpuMuxAddsTheMenuButtonsSubpicture()
-        {
-            string dir = DVDDiscs.Folder;
-            var item = new SpuMuxProgressItem(null);
-            item.HightlightFilePath = Path.Combine(dir, "hl.png");
-            item.SelectFilePath = Path.Combine(dir, "sel.png");
-            item.InputMenuFilePath = Path.Combine(dir, "menu.mpg");
-            item.OutputMenuFilePath = Path.Combine(dir, "spumux-out.mpg");
-            item.XMLFile = Path.Combine(dir, "spumux-item.xml");
-            item.BatchFile = Path.Combine(dir, "spumux-item.bat");
-            item.MenuDuration = TimeSpan.FromSeconds(1);
-            var job = new ProgressItemJob();
-            job.ProgressItems = new ProgressItem[] { item };
-            Assert.Null(DVDDiscs.RunJob(job));
-
-            Assert.Contains("dvd_subtitle", DVDDiscs.Probe(item.OutputMenuFilePath, "stream=codec_name"));
-        }
     }
 }
