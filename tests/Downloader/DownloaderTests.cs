@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using ValleTec.Core;
+using ValleTec.Encoding;
 using ValleTec.Internet;
 using Xunit;
 
@@ -81,29 +82,75 @@ namespace ValleTec.Tests.Downloader
             Assert.StartsWith(m_Site.URL + "watch/", searcher.Results[0].PreviewURL);
         }
 
+        private static string Ffprobe(string path)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("ffprobe", "-v error -show_entries stream=codec_name,width,height -of csv=p=0 \"" + path + "\"");
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            using (Process p = Process.Start(info))
+            {
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return output.Trim().Replace("\r", "");
+            }
+        }
+
+        /// <summary>
+        /// A page address through the steps DownloaderDetails chains: ParsePageProgressItem,
+        /// DownloadProgressItemEx (over several connections, to a temp file) and
+        /// EncoderCMDProgressItem to the format and quality chosen ("h264", "240p").
+        /// </summary>
         [Fact]
-        public void PageIsParsedAndDownloadedOverSeveralConnections()
+        public void PageIsParsedDownloadedAndConvertedToTheChosenFormat()
         {
             string source = Path.Combine(m_Folder, "Test_Clip.mp4");
-            Ffmpeg("-f lavfi -i testsrc=size=160x120:rate=25:duration=2 -c:v mpeg4 \"" + source + "\"");
+            Ffmpeg("-f lavfi -i testsrc=size=320x240:rate=25:duration=2 -f lavfi -i sine=duration=2 -c:v mpeg4 -c:a aac -shortest \"" + source + "\"");
 
-            ParsePageProgressItem parse = new ParsePageProgressItem { PageURL = m_Site.URL + "watch/Test_Clip" };
+            ParsePageProgressItem parse = new ParsePageProgressItem { Title = "Parsing", PageURL = m_Site.URL + "watch/Test_Clip" };
             Assert.Equal("success", RunStep(parse));
             Assert.Equal("Test Clip", parse.Download.Title);
-            Assert.Equal(".mp4", parse.Download.Extension);
             Assert.Equal(new FileInfo(source).Length, parse.DownloadSize);
 
-            string output = Path.Combine(m_Folder, "downloaded.mp4");
+            // InternetDownloaderDocument.Download: the settings of the chosen format and quality.
+            EncoderCMDSettings settings = new EncoderCMDSettings();
+            settings.OutputType = (EncoderCMDOutput)Enum.Parse(typeof(EncoderCMDOutput), "h264");
+            settings.MetaData.Add("comment", "Computer");
+            settings.ThreadCount = 1;
+            settings.VideoSize = new System.Windows.Size(426, 240);
+
+            // DownloaderDetails.Download: to a temp file with the source's extension.
             DownloadProgressItemEx download = new DownloadProgressItemEx();
+            download.Title = "Downloading";
             download.TotalBytes = parse.DownloadSize;
             download.InputURL = parse.Download.URL;
             download.UserAgent = parse.Download.UserAgent;
             download.Referer = parse.Download.Referer;
             download.Cookies = parse.Download.Cookies;
             download.Connections = 3;
-            download.OutputPath = output;
+            download.OutputPath = TempManager.GetTempFile(parse.Download.Extension);
+            settings.InputPath = download.OutputPath;
+            settings.OutputPath = FileUtil.GenerateFilePath(m_Folder, parse.Download.Title, EncoderCMDSettings.GetOutputDevice(settings.OutputType).FileExtension);
+            File.Create(settings.OutputPath).Close();
             Assert.Equal("success", RunStep(download));
-            Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(output));
+            Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(download.OutputPath));
+
+            // DownloaderDetails.DownloadThread_ProgressItemSuccess: never above the source's size.
+            VideoInfo info = VideoInfo.GetFromPath(settings.InputPath);
+            settings.VideoFrameRateDenominator = info.FramerateDenominator;
+            settings.VideoFrameRateNumerator = info.FramerateNumerator;
+            if (settings.VideoSize.Height > info.CompleteResolution.Height)
+                settings.VideoSize = info.CompleteResolution;
+            if (!info.IsWidescreen)
+                settings.VideoSize = new System.Windows.Size((settings.VideoSize.Height / 3) * 4, settings.VideoSize.Height);
+            EncoderCMDProgressItem encode = new EncoderCMDProgressItem(System.Windows.Threading.Dispatcher.CurrentDispatcher);
+            encode.Title = "Encoding";
+            encode.Settings = settings;
+            Assert.Equal("success", RunStep(encode));
+
+            Assert.Equal(Path.Combine(m_Folder, "Test Clip" + Path.GetExtension(settings.OutputPath)), settings.OutputPath);
+            string[] streams = Ffprobe(settings.OutputPath).Split('\n');
+            Assert.Contains("h264,320,240", streams);
+            Assert.Contains("aac", streams);
         }
 
         [Fact]
