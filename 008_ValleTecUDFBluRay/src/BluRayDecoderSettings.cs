@@ -56,14 +56,14 @@ namespace ValleTec.UDF.BluRay
 				FrameRateDenominator = 1001;
 			}
 
-			MediaSeekUnit = SeekUnit.ByteSize;
+			MediaSeekUnit = SeekUnit.TSUnit;
 			PlayListInfo selectedPlaylist = m_Disc.Playlists [info.PlaylistIndex];
 
 			long totalBytes = 0;
 			//if there are short playlist item in the playlists, we don't have the close frame, so need set the DiscontinuousThreshold
 			for (int i = 0; i < selectedPlaylist.PlayList.PlayList.Length; i++) {
 				if (selectedPlaylist.PlayList.PlayList [i].Duration.TotalSeconds < 10.0) {
-					DiscontinuousThreshold = 3.0f;
+					DiscontinuousThreshold = 3;
 				}
 				totalBytes += selectedPlaylist.PlayList.PlayList [i].ClipFileSize;
 			}

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 
 namespace ValleTec.UDF.BluRay
 {
@@ -28,7 +27,7 @@ namespace ValleTec.UDF.BluRay
 			byte[] bytes = new byte[length];
 			for (int i = 0; i < length; i++)
 				bytes[i] = ReadByte(stream);
-			return Encoding.ASCII.GetString(bytes);
+			return System.Text.Encoding.ASCII.GetString(bytes);
 		}
 	}
 }
