@@ -65,14 +65,15 @@ namespace ValleTec.Core
         }
 
         /// <summary>
-        /// The user's video folder, or the documents folder where the system has none.
+        /// The user's video folder, or the documents folder where the system has none (or it does
+        /// not exist).
         /// </summary>
         public static string DefaultVideoPath
         {
             get
             {
                 string path = Environment.GetFolderPath(Environment.SpecialFolder.MyVideos);
-                if (string.IsNullOrEmpty(path))
+                if (string.IsNullOrEmpty(path) || !Directory.Exists(path))
                     path = DefaultDocumentPath;
                 return FixFolderPath(path);
             }
