@@ -120,8 +120,6 @@ namespace ValleTec.Core
         /// </summary>
         public virtual void OnStart()
         {
-            m_CurrentBytes = 0;
-            m_Percent = 0;
         }
 
         /// <summary>
@@ -162,6 +160,8 @@ namespace ValleTec.Core
         internal bool Run(Action tick)
         {
             ErrorMessage = null;
+            m_CurrentBytes = 0;
+            m_Percent = 0;
             object tickLock = new object();
             bool running = true;
             using (Timer timer = new Timer(state =>
