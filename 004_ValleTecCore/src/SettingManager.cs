@@ -82,6 +82,7 @@ namespace ValleTec.Core
         private static readonly object m_Lock = new object();
         private static Dictionary<string, string> m_StoredValues;
         private static Dictionary<string, object> m_Values = new Dictionary<string, object>();
+        private static HashSet<string> m_ChangedNames = new HashSet<string>();
 
         /// <summary>
         /// The folder of this program's settings and reports: ValleTec\&lt;program&gt; in the
@@ -142,6 +143,7 @@ namespace ValleTec.Core
                 LoadSettings();
                 m_Values[property.Name] = value;
                 m_StoredValues[property.Name] = ToText(value);
+                m_ChangedNames.Add(property.Name);
                 SaveSettings();
             }
 
@@ -176,11 +178,16 @@ namespace ValleTec.Core
         {
             if (m_StoredValues != null)
                 return;
-            m_StoredValues = new Dictionary<string, string>();
+            m_StoredValues = ReadSettingsFile();
+        }
+
+        private static Dictionary<string, string> ReadSettingsFile()
+        {
+            Dictionary<string, string> values = new Dictionary<string, string>();
             try
             {
                 if (!File.Exists(SettingsPath))
-                    return;
+                    return values;
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.Load(SettingsPath);
@@ -190,7 +197,7 @@ namespace ValleTec.Core
                     if (name == null)
                         continue;
                     XmlAttribute isNull = node.Attributes["Null"];
-                    m_StoredValues[name.Value] = isNull != null ? null : node.InnerText;
+                    values[name.Value] = isNull != null ? null : node.InnerText;
                 }
             }
             catch (Exception ex)
@@ -198,17 +205,26 @@ namespace ValleTec.Core
                 Logger.WriteLine("Unable to load the settings, using the defaults");
                 Logger.WriteLine(ex);
             }
+            return values;
         }
 
+        /// <summary>
+        /// Writes the file as it is now with the settings changed in this run put over it, so
+        /// settings another running program changed meanwhile are kept.
+        /// </summary>
         private static void SaveSettings()
         {
             try
             {
+                Dictionary<string, string> current = ReadSettingsFile();
+                foreach (string name in m_ChangedNames)
+                    current[name] = m_StoredValues[name];
+
                 XmlDocument doc = new XmlDocument();
                 doc.AppendChild(doc.CreateXmlDeclaration("1.0", "utf-8", null));
                 XmlElement root = doc.CreateElement("Settings");
                 doc.AppendChild(root);
-                foreach (KeyValuePair<string, string> pair in m_StoredValues)
+                foreach (KeyValuePair<string, string> pair in current)
                 {
                     XmlElement node = doc.CreateElement("Setting");
                     node.SetAttribute("Name", pair.Key);
