@@ -8,6 +8,16 @@ using Xunit;
 
 namespace ValleTec.Tests.DVD
 {
+    /// <summary>
+    /// The authoring steps write their files through TempManager, which other tests clear: these
+    /// run alone.
+    /// </summary>
+    [CollectionDefinition("DVD authoring", DisableParallelization = true)]
+    public class DVDAuthoringCollection
+    {
+    }
+
+    [Collection("DVD authoring")]
     public class DVDAuthoringTests
     {
         [Fact]
