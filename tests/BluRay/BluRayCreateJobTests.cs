@@ -1,21 +1,23 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
-using ValleTec.Core;
-using ValleTec.Encoder;
-using ValleTec.Encoding;
+using ValleTec.Burning;
+using ValleTec.Tests.Burning;
 using ValleTec.UDF.BluRay;
-using ValleTec.UDF.BluRay.Parsers;
 using Xunit;
-using CodingType = ValleTec.UDF.BluRay.CodingType;
-using VideoFormat = ValleTec.UDF.BluRay.VideoFormat;
 
 namespace ValleTec.Tests.BluRay
 {
-    public class BluRayCreateJobTests
+    [Collection("Burning")]
+    public class BluRayCreateJobTests : IDisposable
     {
+        readonly BurnDrives m_Drives = new BurnDrives();
+
+        public void Dispose()
+        {
+            m_Drives.Dispose();
+        }
+
         [Fact]
         public void CreateJob_MakesABlurayFolderWithTheMenuFilesAndAnImage()
         {
@@ -31,7 +33,17 @@ namespace ValleTec.Tests.BluRay
             job.VolumeName = "VTBLURAY";
             job.BurnToIso = true;
             job.ISOPath = iso;
-            job.RunAndWait();
+            m_Drives.SetDrives(BurnDrives.Drive("BdRSrm", new byte[0]));
+            BluRayVideoBurner burner = BurnDrives.Open<BluRayVideoBurner>(1024);
+            try
+            {
+                job.CyvevioBurner = burner;
+                job.RunAndWait();
+            }
+            finally
+            {
+                burner.Close();
+            }
 
             Assert.Null(job.ErrorMessage);
             string mux = job.ProgressItems.OfType<GenerateBluRayVideoProgressItem>().Single().OutputFolder;
@@ -46,8 +58,10 @@ namespace ValleTec.Tests.BluRay
             disc.Open(mux);
             Assert.InRange(disc.Playlists[0].Duration.TotalSeconds, 1.7, 2.3);
 
-            Assert.True(File.Exists(iso));
-            Assert.Contains("VTBLURAY", BluRayMedia.Run("isoinfo", "-d -i \"" + iso + "\""));
+            Assert.Contains("label=VTBLURAY", BluRayMedia.Run("udfinfo", "\"" + iso + "\""));
+            string files = BluRayMedia.Run("isoinfo", "-f -i \"" + iso + "\"");
+            Assert.Contains("/BDMV/STREAM/00000.M2T;1", files);
+            Assert.Contains("/BDMV/PLAYLIST/00000.MPL;1", files);
         }
     }
 }
