@@ -26,7 +26,16 @@ namespace ValleTec.Encoding
 
         #region Properties
         public ManagedDecoderSettings DecoderSettings { get; set; }
-        public WriteableBitmap ThumbBitmap { get; set; }
+        /// <summary>
+        /// Held as an object so that the class also loads where WPF is missing (Mono), whose type
+        /// loader resolves the type of every field; GenerateThumbnail does not use it.
+        /// </summary>
+        public WriteableBitmap ThumbBitmap
+        {
+            get { return (WriteableBitmap)m_ThumbBitmap; }
+            set { m_ThumbBitmap = value; }
+        }
+        private object m_ThumbBitmap;
         public double MaxSeconds { get; set; }
         public bool ShouldCancel { get; set; }
 
@@ -45,7 +54,7 @@ namespace ValleTec.Encoding
 
             DecoderSettings = settings;
             MaxSeconds = 4;
-            ThumbBitmap = null;
+            m_ThumbBitmap = null;
         }
 
         #endregion

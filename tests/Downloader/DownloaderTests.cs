@@ -151,6 +151,18 @@ namespace ValleTec.Tests.Downloader
             string[] streams = Ffprobe(settings.OutputPath).Split('\n');
             Assert.Contains("h264,320,240", streams);
             Assert.Contains("aac", streams);
+
+            // FileCompleted queues the file for InternetDownloaderDocument.LoadInfoThread_DoWork:
+            // its info and a thumbnail of the list's size (BGR, 3 bytes a pixel).
+            Assert.True(VideoInfo.IsValidVideoPath(settings.OutputPath));
+            VideoInfo outputInfo = VideoInfo.GetFromPath(settings.OutputPath);
+            FileDecoderSettings fileSettings = new FileDecoderSettings(outputInfo);
+            fileSettings.OutputVideoSize = new ValleTec.Encoder.Resolution(52, 30);
+            Thumbnail thumbnail = new Thumbnail(fileSettings);
+            thumbnail.MaxSeconds = 10;
+            byte[] thumbnailData = thumbnail.GenerateThumbnail();
+            Assert.Equal(52 * 30 * 3, thumbnailData.Length);
+            Assert.True(thumbnailData.Distinct().Count() > 16, "the thumbnail is blank");
         }
 
         [Fact]
