@@ -6,6 +6,16 @@ using Xunit;
 
 namespace ValleTec.Tests.Core
 {
+    /// <summary>
+    /// A clear deletes every temp file the process registered, also those of steps that other
+    /// tests are running, so these tests run on their own.
+    /// </summary>
+    [CollectionDefinition("TempManager", DisableParallelization = true)]
+    public class TempManagerCollection
+    {
+    }
+
+    [Collection("TempManager")]
     public class TempManagerTests
     {
         static void WaitUntilGone(string path)
