@@ -1,7 +1,5 @@
 using System;
 using ValleTec.Core;
-using ValleTec.UDF.DVD;
-using ValleTec.UDF.DVD.Parsers;
 
 namespace ValleTec.UDF.BluRay.Parsers
 {
@@ -37,6 +35,7 @@ namespace ValleTec.UDF.BluRay.Parsers
 					RefToSubClipID = input_stream.read_bits_as_byte (8);
 					RefToStreamPID = input_stream.read_bits_as_ushort (16);
 				} else if (StreamType == 3) {
+					RefToSubPathID = input_stream.read_bits_as_byte (8);
 					RefToStreamPID = input_stream.read_bits_as_ushort (16);
 				} else if (StreamType == 4) {
 					RefToSubPathID = input_stream.read_bits_as_byte (8);
@@ -66,6 +65,7 @@ namespace ValleTec.UDF.BluRay.Parsers
 				stream.Write (RefToSubClipID);
 				stream.Write (RefToStreamPID);
 			} else if (StreamType == 3) {
+				stream.Write (RefToSubPathID);
 				stream.Write (RefToStreamPID);
 			} else if (StreamType == 4) {
 				stream.Write (RefToSubPathID);
