@@ -67,7 +67,10 @@ namespace ValleTec.Encoding
         FLACAudioOnly,
 
         [StringValue("h264")]
-        H264
+        H264,
+
+        [StringValue("mpegts")]
+        HTTPLiveStreaming
     }
 
     /// <summary>
