@@ -49,9 +49,24 @@ namespace MediaStreamerService
 		{
 			// The order matters: Close names the finished file with the current index, and only
 			// then is the index moved on.
-			this.Close();
-			this.m_CurrentFileIndex++;
-			this.Open();
+			lock (this)
+			{
+				this.Close();
+				this.m_CurrentFileIndex++;
+				this.Open();
+			}
+		}
+
+		/// <summary>
+		/// Writes encoded data to the current file; the engine may call this from its own thread,
+		/// so never while OpenNextFile changes the file.
+		/// </summary>
+		public override int Write(byte[] buf, int size)
+		{
+			lock (this)
+			{
+				return base.Write(buf, size);
+			}
 		}
 
 		/// <summary>

@@ -43,9 +43,9 @@ namespace MediaStreamerService
         /// <returns>Returns the file-type associated with the provided path of the source file.</returns>
         public string GetMimeType()
         {
-            // The extension keeps its leading dot, for example ".mp4", so the dot-free "ts" and
-            // "m3u8" checks below never match on this path.
-            string ext = Path.GetExtension(this.FilePath).ToLower();
+            // The extension is passed without its leading dot, as the "ts" and "m3u8" checks below
+            // take it.
+            string ext = Path.GetExtension(this.FilePath).ToLower().TrimStart('.');
 
             return this.GetMimeType(ext);
         }
