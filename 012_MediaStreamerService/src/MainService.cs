@@ -367,10 +367,10 @@ namespace MediaStreamerService
                             else
                             {
                                 string paramString = url.Substring(index).Trim(new char[] { ' ', '/', '?', '=' });
-                                Dictionary<string, string> paramDictionary = BuildParameterDictionary(paramString);
 
                                 try
                                 {
+                                    Dictionary<string, string> paramDictionary = BuildParameterDictionary(paramString);
                                     DataTable mediaFileTable = m_DBClient.GetMediaFile(fileGuid, 0);
                                     if (mediaFileTable.Rows.Count == 0 || !File.Exists((string)mediaFileTable.Rows[0]["Path"]))
                                         BuildFileNotFoundResponse(url, httpVersion, s, m_ResponseList);
