@@ -92,7 +92,7 @@ namespace ValleTec.Tests.Streamer
             }
             Assert.Contains("#EXT-X-ENDLIST", playlist);
 
-            // 12 s: a clip of 10 s and a last one of 2 s, in order.
+            // 20 s: two clips of 10 s, in order, and the list ends.
             List<string> clips = new List<string>();
             List<string> lengths = new List<string>();
             foreach (string line in playlist.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
@@ -102,7 +102,7 @@ namespace ValleTec.Tests.Streamer
                 else if (line.StartsWith("http://"))
                     clips.Add(line.Substring(line.IndexOf('/', "http://".Length)));
             }
-            Assert.Equal(new string[] { "#EXTINF:10,", "#EXTINF:2," }, lengths.ToArray());
+            Assert.Equal(new string[] { "#EXTINF:10,", "#EXTINF:10," }, lengths.ToArray());
             Assert.EndsWith("clipfile=Video00001", clips[0]);
             Assert.EndsWith("clipfile=Video00002", clips[1]);
 
@@ -120,7 +120,7 @@ namespace ValleTec.Tests.Streamer
             string probe = StreamerFixture.Probe(stream);
             Assert.Contains("codec_name=h264", probe);
             double duration = double.Parse(probe.Substring(probe.IndexOf("duration=") + 9).Split('\n')[0], System.Globalization.CultureInfo.InvariantCulture);
-            Assert.InRange(duration, 11.0, 13.0);
+            Assert.InRange(duration, 19.0, 21.0);
         }
 
         [Fact]

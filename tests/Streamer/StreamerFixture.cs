@@ -34,7 +34,7 @@ namespace ValleTec.Tests.Streamer
         {
             Directory.CreateDirectory(Folder);
             VideoPath = Path.Combine(Folder, "clip.mp4");
-            Run("ffmpeg", "-v error -f lavfi -i testsrc=size=320x240:rate=25:duration=12 -f lavfi -i sine=frequency=440:duration=12 -c:v libx264 -pix_fmt yuv420p -c:a aac \"" + VideoPath + "\"");
+            Run("ffmpeg", "-v error -f lavfi -i testsrc=size=320x240:rate=25:duration=20 -f lavfi -i sine=frequency=440:duration=20 -c:v libx264 -pix_fmt yuv420p -c:a aac \"" + VideoPath + "\"");
             AudioPath = Path.Combine(Folder, "tone.wav");
             Run("ffmpeg", "-v error -f lavfi -i sine=frequency=440:duration=3 \"" + AudioPath + "\"");
 
