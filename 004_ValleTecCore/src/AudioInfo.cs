@@ -10,6 +10,14 @@ namespace ValleTec.Core
     public class AudioInfo
     {
         public string Path { get; set; }
+
+        /// <summary>
+        /// The file's name without its folder.
+        /// </summary>
+        public string Filename
+        {
+            get { return System.IO.Path.GetFileName(Path); }
+        }
         public TimeSpan Duration { get; set; }
         public long FileSize { get; set; }
 

@@ -18,7 +18,9 @@ namespace ValleTec.Encoding
             base.OnStart();
 
             FileEncoderSettings settings = new FileEncoderSettings();
-            // Widescreen is taken from the chain as a whole to choose the output resolution.
+            // Widescreen is taken from the chain as a whole to choose the output resolution, so the
+            // chain settles its output size first.
+            Chain.ValidateSettings();
             LoadEncoderSettings(settings, Chain.IsWidescreen);
 
             settings.OutputPath = OutputPath;

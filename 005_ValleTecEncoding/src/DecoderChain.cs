@@ -408,6 +408,7 @@ namespace ValleTec.Encoding
 			}
 
 			MediaSeekUnit = MediaPlayer.SeekUnit.Time;
+			TotalSeekUnits = 0.0;
 			for (int i = 0; i < PrimaryVideoStream.Count; i++)
 			{
 				// the first is always what we want
@@ -1072,7 +1073,10 @@ namespace ValleTec.Encoding
 				}
 				if (srindex < SecondaryAudioStream.Count - 1)
 				{
-					SecondaryAudioStream.CloseDecoderRange(mixedEncoder, srindex + this.MaxDecoders, SecondaryAudioStream.Count - 1);
+					if (srindex + this.MaxDecoders < SecondaryAudioStream.Count - 1)
+					{
+						SecondaryAudioStream.CloseDecoderRange(mixedEncoder, srindex + this.MaxDecoders, SecondaryAudioStream.Count - 1);
+					}
 				}
 
 				// okay, go to where we need to in the file

@@ -235,12 +235,11 @@ namespace ValleTec.Encoding
 
                 if (times > 600)
                     {
-                    // This trim check reads the item at CurrentDecoderIndex, not the one at index.
-                    // If that item has a positive trim start time or trim start byte, waiting goes
+                    // If the item has a positive trim start time or trim start byte, waiting goes
                     // on with no limit.
-                    if (this[CurrentDecoderIndex].TrimStartTime != null)
+                    if (this[index].TrimStartTime != null)
                         {
-                        if ((this[CurrentDecoderIndex].TrimStartTime).TotalSeconds > 0 || this[CurrentDecoderIndex].TrimStartByte > 0)
+                        if ((this[index].TrimStartTime).Value.TotalSeconds > 0 || this[index].TrimStartByte > 0)
                             {
                             continue;
                             }

@@ -1,6 +1,8 @@
 // Stand-in for the native media engine of ValleTec.Encoder.MediaEncoder: one decoder. An ffmpeg
 // process decodes the input and writes raw video (stdout) and raw audio (a named pipe, or stdout
 // when there is no video); reader threads turn the bytes into in-memory frames with their times.
+// A still picture is repeated for the settings' Duration; CreateBlankAudio gives an input without
+// audio a silent track of its length.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,6 +38,11 @@ namespace ValleTec.Encoder
         private string m_VideoMap = "0:v:0";
         private string m_AudioMap = "0:a:0";
         private double m_BaseSeconds;
+        private bool m_Still;
+        private bool m_BlankAudio;
+        private int m_AudioPadBytes;
+        private int m_AudioSkipBytes;
+        private double m_AudioShiftSeconds;
 
         public EngineDecoder(DecoderSettings settings)
         {
@@ -66,6 +73,20 @@ namespace ValleTec.Encoder
         public long VideoNextPTSOffset;
         public long AudioNextPTSOffset;
         public long SubtitleNextPTSOffset;
+
+        /// <summary>
+        /// Seconds taken off the times of the frames handed out (the start cap: the point the
+        /// decoder started at becomes time zero) and added to positions set on it.
+        /// </summary>
+        public double CapSeconds;
+
+        /// <summary>
+        /// The time in the input that decoding last started at.
+        /// </summary>
+        public double StartSeconds
+        {
+            get { return m_BaseSeconds; }
+        }
 
         /// <summary>
         /// Microseconds from one video frame to the next.
@@ -137,16 +158,21 @@ namespace ValleTec.Encoder
                     audioIndex = i;
             }
             HasVideo = !Settings.IgnoreVideo && videoIndex >= 0;
-            HasAudio = !Settings.IgnoreAudio && audioIndex >= 0;
+            HasAudio = !Settings.IgnoreAudio && (audioIndex >= 0 || Settings.CreateBlankAudio);
+            m_BlankAudio = HasAudio && audioIndex < 0;
             if (!HasVideo && !HasAudio)
             {
                 LastError = "The input has no stream to decode.";
                 return false;
             }
             m_VideoMap = "0:" + videoIndex;
-            m_AudioMap = "0:" + audioIndex;
+            m_AudioMap = m_BlankAudio ? "1:a" : "0:" + audioIndex;
 
             DurationSeconds = ProbeDouble(probe, "format.duration");
+            string formatName;
+            m_Still = HasVideo && probe.TryGetValue("format.format_name", out formatName) && (formatName == "image2" || formatName.EndsWith("_pipe"));
+            if (m_Still)
+                DurationSeconds = Settings.Duration.TotalSeconds;
             InputSize = (long)ProbeDouble(probe, "format.size");
 
             if (HasVideo)
@@ -256,6 +282,9 @@ namespace ValleTec.Encoder
                 m_AudioEnded = !HasAudio;
                 m_AudioOpened = false;
                 m_FramesOut = 0;
+                m_AudioPadBytes = 0;
+                m_AudioSkipBytes = 0;
+                m_AudioShiftSeconds = 0;
                 IsEOF = false;
             }
             m_BaseSeconds = Math.Max(0, startSeconds);
@@ -273,11 +302,24 @@ namespace ValleTec.Encoder
                 args.Append(" -analyzeduration ").Append(Settings.MaxAnalyze);
             if (startByte > 0)
                 args.Append(" -skip_initial_bytes ").Append(startByte);
-            if (startSeconds > 0)
+            if (startSeconds > 0 && !m_Still)
                 args.Append(" -ss ").Append(FFmpegProcess.Num(startSeconds));
-            if (Settings.TrimStopTime.HasValue && Settings.TrimStopTime.Value.TotalSeconds > 0)
-                args.Append(" -t ").Append(FFmpegProcess.Num(Math.Max(0, Settings.TrimStopTime.Value.TotalSeconds - m_BaseSeconds)));
+            double stopSeconds = Settings.TrimStopTime.HasValue && Settings.TrimStopTime.Value.TotalSeconds > 0 ? Settings.TrimStopTime.Value.TotalSeconds : 0;
+            if (m_Still)
+            {
+                // A picture is one frame: it is repeated up to its duration, from the start.
+                stopSeconds = stopSeconds > 0 ? Math.Min(stopSeconds, DurationSeconds) : DurationSeconds;
+                args.Append(" -loop 1 -framerate ").Append(RateNumerator).Append('/').Append(RateDenominator);
+            }
+            if (stopSeconds > 0)
+                args.Append(" -t ").Append(FFmpegProcess.Num(Math.Max(0, stopSeconds - m_BaseSeconds)));
             args.Append(" -i ").Append(FFmpegProcess.Quote(m_Url));
+            if (m_BlankAudio)
+            {
+                double end = stopSeconds > 0 ? stopSeconds : DurationSeconds;
+                args.Append(" -f lavfi -t ").Append(FFmpegProcess.Num(Math.Max(0, end - m_BaseSeconds)));
+                args.Append(" -i anullsrc=r=").Append(SampleRate).Append(":cl=mono");
+            }
             args.Append(" -sn -dn");
 
             if (HasVideo)
@@ -297,7 +339,10 @@ namespace ValleTec.Encoder
                     m_Fifo = FFmpegProcess.MakeFifo();
                 args.Append(" -map ").Append(m_AudioMap);
                 args.Append(" -ac ").Append(Channels).Append(" -ar ").Append(SampleRate);
-                args.Append(" -af aresample=async=1 -f s16le ");
+                args.Append(" -af ");
+                if (Settings.AudioVolume != 1.0f)
+                    args.Append("volume=").Append(FFmpegProcess.Num(Settings.AudioVolume)).Append(',');
+                args.Append("aresample=async=1 -f s16le ");
                 args.Append(HasVideo ? FFmpegProcess.Quote(m_Fifo) : "pipe:1");
             }
 
@@ -397,8 +442,6 @@ namespace ValleTec.Encoder
                     frame.PixelFormat = PixelFormat;
                     frame.Seconds = m_BaseSeconds + index * step;
                     frame.NextSeconds = m_BaseSeconds + (index + 1) * step;
-                    frame.PTS = (ulong)Math.Max(0, (long)(frame.Seconds * 1000000.0) + VideoPTSOffset);
-                    frame.NextPTS = (ulong)Math.Max(0, (long)(frame.NextSeconds * 1000000.0) + VideoPTSOffset);
                     frame.DecoderGuid = Settings.GuidID;
                     frame.NewStream = index == 0;
                     index++;
@@ -447,8 +490,6 @@ namespace ValleTec.Encoder
                     frame.Seconds = m_BaseSeconds + (double)samples / SampleRate;
                     samples += read / bytesPerSample;
                     frame.NextSeconds = m_BaseSeconds + (double)samples / SampleRate;
-                    frame.PTS = (ulong)Math.Max(0, (long)(frame.Seconds * 1000000.0) + AudioPTSOffset);
-                    frame.NextPTS = (ulong)Math.Max(0, (long)(frame.NextSeconds * 1000000.0) + AudioPTSOffset);
                     frame.DecoderGuid = Settings.GuidID;
                     if (!Enqueue(frame, false, generation))
                         return;
@@ -555,6 +596,14 @@ namespace ValleTec.Encoder
 
             if (frame != null)
             {
+                if (frame.Type == FrameType.AudioFrame && !AdjustAudio(frame))
+                    return Next(out frame);
+                // Times are set on the way out, so cap and PTS offsets set meanwhile apply.
+                long offset = frame.Type == FrameType.AudioFrame ? AudioPTSOffset : VideoPTSOffset;
+                frame.Seconds -= CapSeconds;
+                frame.NextSeconds -= CapSeconds;
+                frame.PTS = (ulong)Math.Max(0, (long)(frame.Seconds * 1000000.0) + offset);
+                frame.NextPTS = (ulong)Math.Max(0, (long)(frame.NextSeconds * 1000000.0) + offset);
                 m_FramesOut++;
                 LastFrame = frame;
                 return true;
@@ -570,6 +619,53 @@ namespace ValleTec.Encoder
             }
             IsEOF = true;
             return false;
+        }
+
+        /// <summary>
+        /// Adds silence before the next audio (positive microseconds) or drops audio from its
+        /// front (negative); the later audio moves by as much.
+        /// </summary>
+        public void ShiftAudio(long microseconds)
+        {
+            int bytes = (int)(Math.Abs(microseconds) * SampleRate / 1000000) * 2 * Channels;
+            if (microseconds > 0)
+                m_AudioPadBytes += bytes;
+            else
+                m_AudioSkipBytes += bytes;
+        }
+
+        /// <summary>
+        /// Applies the pending padding and dropping to an audio frame leaving the decoder; false
+        /// when all of it was dropped.
+        /// </summary>
+        private bool AdjustAudio(MediaFrame frame)
+        {
+            int bytesPerSecond = SampleRate * 2 * Channels;
+            if (m_AudioSkipBytes > 0)
+            {
+                int skip = Math.Min(m_AudioSkipBytes, frame.Data.Length);
+                m_AudioSkipBytes -= skip;
+                m_AudioShiftSeconds -= (double)skip / bytesPerSecond;
+                if (skip == frame.Data.Length)
+                    return false;
+                byte[] rest = new byte[frame.Data.Length - skip];
+                Buffer.BlockCopy(frame.Data, skip, rest, 0, rest.Length);
+                frame.Data = rest;
+                frame.Seconds += (double)skip / bytesPerSecond;
+            }
+            frame.Seconds += m_AudioShiftSeconds;
+            frame.NextSeconds += m_AudioShiftSeconds;
+            if (m_AudioPadBytes > 0)
+            {
+                byte[] padded = new byte[m_AudioPadBytes + frame.Data.Length];
+                Buffer.BlockCopy(frame.Data, 0, padded, m_AudioPadBytes, frame.Data.Length);
+                frame.Data = padded;
+                double seconds = (double)m_AudioPadBytes / bytesPerSecond;
+                frame.NextSeconds += seconds;
+                m_AudioShiftSeconds += seconds;
+                m_AudioPadBytes = 0;
+            }
+            return true;
         }
 
         private void StopProcess()

@@ -58,8 +58,14 @@ namespace ValleTec.Encoder
 
         private EngineDecoder GetDecoder(string guid)
         {
-            EngineDecoder decoder;
-            if (guid == null || !m_Decoders.TryGetValue(guid, out decoder))
+            EngineDecoder decoder = null;
+            // The decoder chain opens and closes decoders on threads of its own.
+            lock (m_Decoders)
+            {
+                if (guid != null)
+                    m_Decoders.TryGetValue(guid, out decoder);
+            }
+            if (decoder == null)
             {
                 LastError = "No decoder " + guid;
                 return null;
@@ -83,10 +89,13 @@ namespace ValleTec.Encoder
         /// </summary>
         public bool AddDecoder(DecoderSettings settings)
         {
-            if (m_Decoders.ContainsKey(settings.GuidID))
+            lock (m_Decoders)
             {
-                LastError = "The decoder was already added.";
-                return false;
+                if (m_Decoders.ContainsKey(settings.GuidID))
+                {
+                    LastError = "The decoder was already added.";
+                    return false;
+                }
             }
             Register(settings);
             var decoder = new EngineDecoder(settings);
@@ -97,7 +106,8 @@ namespace ValleTec.Encoder
                 Unregister(settings);
                 return false;
             }
-            m_Decoders[settings.GuidID] = decoder;
+            lock (m_Decoders)
+                m_Decoders[settings.GuidID] = decoder;
             return true;
         }
 
@@ -106,8 +116,9 @@ namespace ValleTec.Encoder
             EngineDecoder decoder = GetDecoder(guid);
             if (decoder == null)
                 return false;
+            lock (m_Decoders)
+                m_Decoders.Remove(guid);
             decoder.Dispose();
-            m_Decoders.Remove(guid);
             Unregister(decoder.Settings);
             return true;
         }
@@ -199,12 +210,15 @@ namespace ValleTec.Encoder
         private bool StartEncoder(EngineEncoder encoder)
         {
             EngineDecoder video = null, audio = null;
-            foreach (EngineDecoder decoder in m_Decoders.Values)
+            lock (m_Decoders)
             {
-                if (video == null && decoder.HasVideo)
-                    video = decoder;
-                if (audio == null && decoder.HasAudio)
-                    audio = decoder;
+                foreach (EngineDecoder decoder in m_Decoders.Values)
+                {
+                    if (video == null && decoder.HasVideo)
+                        video = decoder;
+                    if (audio == null && decoder.HasAudio)
+                        audio = decoder;
+                }
             }
             if (!encoder.Start(video, audio))
             {
@@ -228,14 +242,15 @@ namespace ValleTec.Encoder
         }
 
         /// <summary>
-        /// Restarts the decoder at a time in seconds; frames then carry times from there.
+        /// Restarts the decoder at a time in seconds (after its start cap, when it has one);
+        /// frames then carry times from there.
         /// </summary>
         public bool DecoderSetPosition(string guid, double seconds)
         {
             EngineDecoder decoder = GetDecoder(guid);
             if (decoder == null)
                 return false;
-            if (!decoder.Start(seconds, 0))
+            if (!decoder.Start(seconds + decoder.CapSeconds, 0))
             {
                 LastError = decoder.LastError;
                 return false;

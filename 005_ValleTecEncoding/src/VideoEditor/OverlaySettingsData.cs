@@ -59,9 +59,9 @@ namespace ValleTec.Encoding.VideoEditor
         /// Copies only position, animations and ProcessBeforeEffects; the animation positions,
         /// durations, start time, alpha and background-alpha flag are not carried over.
         /// </summary>
-        public OverlaySettings GetDecoderOverlaySettings()
+        public Encoder.OverlaySettings GetDecoderOverlaySettings()
         {
-            OverlaySettings settings = new OverlaySettings();
+            Encoder.OverlaySettings settings = new Encoder.OverlaySettings();
             settings.OverlayPosition = this.OverlayPosition;
 
             // Reads the image at OverlayFilePath each call, so the file must exist when this runs;

@@ -38,6 +38,7 @@ namespace ValleTec.Encoder
             OutputVideoSize = new Resolution(0, 0);
             VideoPixelFormat = MediaPixelFormat.NULL;
             Duration = TimeSpan.Zero;
+            AudioVolume = 1.0f;
         }
 
         public string GuidID { get; set; }
@@ -108,6 +109,18 @@ namespace ValleTec.Encoder
         /// Decoded audio format; 0 keeps the source's rate or channel count.
         /// </summary>
         public int OutputAudioSampleRate { get; set; }
+
+        /// <summary>
+        /// Gain of the decoded audio (1 keeps it); an input without audio gives silence of its
+        /// length when CreateBlankAudio is set.
+        /// </summary>
+        public float AudioVolume { get; set; }
+        public bool CreateBlankAudio { get; set; }
+
+        /// <summary>
+        /// Whether an overlay picture is converted to the video's YUV layout before blending.
+        /// </summary>
+        public bool PreConvertToYUV { get; set; }
         public int OutputAudioChannels { get; set; }
 
         public virtual bool Open()

@@ -31,6 +31,26 @@ namespace ValleTec.Encoder
         Cut
     }
 
+    /// <summary>
+    /// What ApplyTransition did with the current frame: failed, blended it, or blended the last
+    /// frame of the transition.
+    /// </summary>
+    public enum TransitionReturn
+    {
+        Fail,
+        OK,
+        OKTransitionDone
+    }
+
+    /// <summary>
+    /// Whether MixAudio mixed the audio FIFO into the current audio frame.
+    /// </summary>
+    public enum MixAudioReturn
+    {
+        Fail,
+        OK
+    }
+
     public enum ManagedOverlayAnimationIn
     {
         AnimIn_None
