@@ -73,31 +73,40 @@ namespace ValleTec.Encoding
             // as a temp BMP, and used as the input instead. Returns whether this happened.
             if (imageSize.Width > 5100 || imageSize.Height > 5100)
             {
-                Size newSize = Util.ScaleSize(imageSize, new Size(2000, 1100));
-                FileStream fileStream = File.OpenRead(imagePath);
-                BitmapImage sourceBitmap = new BitmapImage();
-                sourceBitmap.BeginInit();
-                sourceBitmap.StreamSource = fileStream;
-                sourceBitmap.DecodePixelWidth = (int)newSize.Width;
-                sourceBitmap.DecodePixelHeight = (int)newSize.Height;
-                sourceBitmap.EndInit();
-
-                // We cannot use PNGBitmapEncoder due to transparent pixels inside the image, always
-                // convert to a uncompressed, no alpha BMP so FFmpeg can try to decode it.
-                string smallImage = TempManager.GetTempFile("bmp");
-                FileStream outImage = File.OpenWrite(smallImage);
-                BmpBitmapEncoder encoder = new BmpBitmapEncoder();
-                encoder.Frames.Add(BitmapFrame.Create(sourceBitmap));
-                encoder.Save(outImage);
-                // The source stream is closed only after Save, because the bitmap may read from it
-                // lazily until then.
-                fileStream.Close();
-                outImage.Close();
-                m_inputFile = smallImage;
-                DisplayVideoSize = new Resolution((int)newSize.Width, (int)newSize.Height);
+                ShrinkImage(imagePath, imageSize);
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Kept apart from CheckForLargeImage so that a picture of usual size is taken without
+        /// loading WPF imaging (Mono has none).
+        /// </summary>
+        private void ShrinkImage(string imagePath, Size imageSize)
+        {
+            Size newSize = Util.ScaleSize(imageSize, new Size(2000, 1100));
+            FileStream fileStream = File.OpenRead(imagePath);
+            BitmapImage sourceBitmap = new BitmapImage();
+            sourceBitmap.BeginInit();
+            sourceBitmap.StreamSource = fileStream;
+            sourceBitmap.DecodePixelWidth = (int)newSize.Width;
+            sourceBitmap.DecodePixelHeight = (int)newSize.Height;
+            sourceBitmap.EndInit();
+
+            // We cannot use PNGBitmapEncoder due to transparent pixels inside the image, always
+            // convert to a uncompressed, no alpha BMP so FFmpeg can try to decode it.
+            string smallImage = TempManager.GetTempFile("bmp");
+            FileStream outImage = File.OpenWrite(smallImage);
+            BmpBitmapEncoder encoder = new BmpBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(sourceBitmap));
+            encoder.Save(outImage);
+            // The source stream is closed only after Save, because the bitmap may read from it
+            // lazily until then.
+            fileStream.Close();
+            outImage.Close();
+            m_inputFile = smallImage;
+            DisplayVideoSize = new Resolution((int)newSize.Width, (int)newSize.Height);
         }
     }
 }

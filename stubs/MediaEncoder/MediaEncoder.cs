@@ -342,6 +342,12 @@ namespace ValleTec.Encoder
             if (m_Disposed)
                 return;
             m_Disposed = true;
+            var decoders = new List<EngineDecoder>();
+            lock (m_Decoders)
+            {
+                decoders.AddRange(m_Decoders.Values);
+                m_Decoders.Clear();
+            }
             if (!SkipCleanup)
             {
                 foreach (EngineEncoder encoder in m_Encoders.Values)
@@ -349,14 +355,13 @@ namespace ValleTec.Encoder
                     encoder.Dispose();
                     Unregister(encoder.Settings);
                 }
-                foreach (EngineDecoder decoder in m_Decoders.Values)
+                foreach (EngineDecoder decoder in decoders)
                 {
                     decoder.Dispose();
                     Unregister(decoder.Settings);
                 }
             }
             m_Encoders.Clear();
-            m_Decoders.Clear();
             FreeFrameBuffer();
         }
     }
