@@ -56,25 +56,7 @@ namespace ValleTec.Core
         /// </summary>
         public static bool IsValidAudioPath(string path)
         {
-            if (string.IsNullOrEmpty(path) || !File.Exists(path))
-                return false;
-            try
-            {
-                using (MediaInfo mi = new MediaInfo())
-                {
-                    if (mi.Open(path) == 0)
-                        return false;
-                    bool valid = mi.Count_Get(StreamKind.Audio) > 0 && mi.Count_Get(StreamKind.Video) == 0;
-                    mi.Close();
-                    return valid;
-                }
-            }
-            catch (Exception ex)
-            {
-                Logger.WriteLine("Unable to read the media info of {0}", path);
-                Logger.WriteLine(ex);
-                return false;
-            }
+            return VideoInfo.HasStreams(path, mi => mi.Count_Get(StreamKind.Audio) > 0 && mi.Count_Get(StreamKind.Video) == 0);
         }
 
         /// <summary>

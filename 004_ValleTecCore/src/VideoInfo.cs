@@ -170,25 +170,7 @@ namespace ValleTec.Core
         /// </summary>
         public static bool IsValidVideoPath(string path)
         {
-            if (string.IsNullOrEmpty(path) || !File.Exists(path))
-                return false;
-            try
-            {
-                using (MediaInfo mi = new MediaInfo())
-                {
-                    if (mi.Open(path) == 0)
-                        return false;
-                    bool valid = mi.Count_Get(StreamKind.Video) > 0;
-                    mi.Close();
-                    return valid;
-                }
-            }
-            catch (Exception ex)
-            {
-                Logger.WriteLine("Unable to read the media info of {0}", path);
-                Logger.WriteLine(ex);
-                return false;
-            }
+            return HasStreams(path, mi => mi.Count_Get(StreamKind.Video) > 0);
         }
 
         /// <summary>
@@ -296,6 +278,33 @@ namespace ValleTec.Core
             if (string.IsNullOrWhiteSpace(comment))
                 comment = mi.Get(StreamKind.General, 0, "Format");
             return comment ?? "";
+        }
+
+        /// <summary>
+        /// Whether the file exists and MediaInfo reads it with streams that pass the check; a file
+        /// MediaInfo fails on is logged and does not pass.
+        /// </summary>
+        internal static bool HasStreams(string path, Func<MediaInfo, bool> check)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+                return false;
+            try
+            {
+                using (MediaInfo mi = new MediaInfo())
+                {
+                    if (mi.Open(path) == 0)
+                        return false;
+                    bool valid = check(mi);
+                    mi.Close();
+                    return valid;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.WriteLine("Unable to read the media info of {0}", path);
+                Logger.WriteLine(ex);
+                return false;
+            }
         }
 
         /// <summary>
