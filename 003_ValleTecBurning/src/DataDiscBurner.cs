@@ -1,6 +1,5 @@
 using System;
 using SolteLin.Burner;
-using ValleTec.Core;
 
 namespace ValleTec.Burning
 {
@@ -149,40 +148,7 @@ namespace ValleTec.Burning
 
         private void DataDisc_OnStatus(object sender, DataDiscStatusEventArgs args)
         {
-            string status = "";
-
-            switch (args.Status)
-            {
-                case DataDiscStatus.BuildingFileSystem:
-                    status = Lang.GetText("TEXT_BURNING_STATUS_BUILDINGFILESYSTEM");
-                    break;
-                case DataDiscStatus.WritingFileSystem:
-                    status = Lang.GetText("TEXT_BURNING_STATUS_WRITINGFILESYSTEM");
-                    break;
-                case DataDiscStatus.WritingImage:
-                    status = Lang.GetText("TEXT_BURNING_STATUS_WRITINGIMAGE");
-                    break;
-                case DataDiscStatus.CachingSmallFiles:
-                    status = Lang.GetText("TEXT_BURNING_STATUS_CACHINGSMALLFILES");
-                    break;
-                case DataDiscStatus.CachingNetworkFiles:
-                    status = Lang.GetText("TEXT_BURNING_STATUS_CACHINGNETWORKFILES");
-                    break;
-                case DataDiscStatus.CachingCDROMFiles:
-                    status = Lang.GetText("TEXT_BURNING_STATUS_CACHINGCDROMFILES");
-                    break;
-                case DataDiscStatus.Initializing:
-                    status = Lang.GetText("TEXT_BURNING_STATUS_INITIALIZINGANDLEADIN");
-                    break;
-                case DataDiscStatus.Writing:
-                    status = Lang.GetText("TEXT_BURNING_STATUS_WRITING");
-                    break;
-                case DataDiscStatus.WritingLeadOut:
-                    status = Lang.GetText("TEXT_BURNING_STATUS_WRITINGLEADOUTFLUSHINGCACHE");
-                    break;
-            }
-
-            OnStatus(status);
+            OnStatus(IsoBurner.GetStatusText(args.Status));
         }
 
         #endregion

@@ -102,9 +102,17 @@ namespace ValleTec.Burning
         /// <param name="args"></param>
         private void DataCD_OnStatus(object Sender, DataDiscStatusEventArgs args)
         {
+            OnStatus(GetStatusText(args.Status));
+        }
+
+        /// <summary>
+        /// The text shown for a data disc's status (also used by DataDiscBurner).
+        /// </summary>
+        internal static string GetStatusText(DataDiscStatus discStatus)
+        {
             string status = "";
 
-            switch (args.Status)
+            switch (discStatus)
             {
                 case DataDiscStatus.BuildingFileSystem:
                     status = Lang.GetText("TEXT_BURNING_STATUS_BUILDINGFILESYSTEM");
@@ -135,7 +143,7 @@ namespace ValleTec.Burning
                     break;
             }
 
-            OnStatus(status);
+            return status;
         }
         #endregion
     }
