@@ -38,6 +38,29 @@ namespace MediaStreamerService
         }
 
         /// <summary>
+        /// Without a registry (Linux) the system's MIME table holds the same entries: a type
+        /// followed by its extensions. Read once; an extension listed twice keeps its first type.
+        /// </summary>
+        private static readonly Lazy<Dictionary<string, string>> g_MimeTypes = new Lazy<Dictionary<string, string>>(() =>
+        {
+            Dictionary<string, string> types = new Dictionary<string, string>();
+            if (!File.Exists("/etc/mime.types"))
+                return types;
+            foreach (string line in File.ReadAllLines("/etc/mime.types"))
+            {
+                string[] fields = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (fields.Length < 2 || fields[0].StartsWith("#"))
+                    continue;
+                for (int i = 1; i < fields.Length; i++)
+                {
+                    if (!types.ContainsKey(fields[i]))
+                        types[fields[i]] = fields[0];
+                }
+            }
+            return types;
+        });
+
+        /// <summary>
         /// Gets the file-type of the source.
         /// </summary>
         /// <returns>Returns the file-type associated with the provided path of the source file.</returns>
@@ -87,19 +110,9 @@ namespace MediaStreamerService
                         mime = rkFileType.GetValue("Content Type").ToString();
                     }
                 }
-                else if (File.Exists("/etc/mime.types"))
+                else if (g_MimeTypes.Value.ContainsKey(ext.Substring(1)))
                 {
-                    // Without a registry (Linux) the system's MIME table holds the same entries:
-                    // a type followed by its extensions.
-                    foreach (string line in File.ReadAllLines("/etc/mime.types"))
-                    {
-                        string[] fields = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                        if (fields.Length > 1 && !fields[0].StartsWith("#") && Array.IndexOf(fields, ext.Substring(1), 1) > 0)
-                        {
-                            mime = fields[0];
-                            break;
-                        }
-                    }
+                    mime = g_MimeTypes.Value[ext.Substring(1)];
                 }
             }
 

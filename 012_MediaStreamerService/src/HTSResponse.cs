@@ -248,7 +248,6 @@ namespace MediaStreamerService
             // An empty folder means no encode has produced segments yet, so one is started; a
             // folder with files is used as it stands.
             var files = Directory.GetFiles(this.m_OutputFolder);
-            Array.Sort(files, StringComparer.Ordinal);
             if (files.Length == 0)
             {
                 this.m_EncodeIsRunning = true;
@@ -261,8 +260,8 @@ namespace MediaStreamerService
             {
                 Thread.Sleep(TimeSpan.FromMilliseconds(500));
                 files = Directory.GetFiles(this.m_OutputFolder);
-                Array.Sort(files, StringComparer.Ordinal);
             }
+            Array.Sort(files, StringComparer.Ordinal);
 
             StringBuilder playlist = new StringBuilder();
             playlist.AppendLine("#EXTM3U");

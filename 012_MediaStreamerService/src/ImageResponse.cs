@@ -98,13 +98,14 @@ namespace MediaStreamerService
             else
             {
                 //Jpg
+                format = "jpg";
                 JpegBitmapEncoder jEncoder = new JpegBitmapEncoder();
                 jEncoder.Frames.Add(BitmapFrame.Create(image));
                 jEncoder.QualityLevel = 65;
                 jEncoder.Save(memStream);
             }
             byte[] buffer = memStream.ToArray();
-            SendHeader(DateTime.Now, GetMimeType(format == "bmp" || format == "png" ? format : "jpg"), buffer.Length, "200 OK");
+            SendHeader(DateTime.Now, GetMimeType(format), buffer.Length, "200 OK");
             SendToBrowser(buffer);           
         }
     }
