@@ -14,7 +14,7 @@ namespace ValleTec.Core
     /// </summary>
     public class Job
     {
-        private bool m_ShouldCancel;
+        protected volatile bool m_ShouldCancel;
         public event EventHandler JobCanceled;
         public event EventHandler JobCompleted;
         public event EventHandler JobErroredOut;

@@ -9,7 +9,6 @@ namespace ValleTec.Core
     /// </summary>
     public class ProgressItemJob : Job
     {
-        private volatile bool m_ShouldCancel;
         private int m_CurrentIndex = -1;
         private double m_CompletedBytes;
 
@@ -87,7 +86,6 @@ namespace ValleTec.Core
         protected override void OnStart()
         {
             base.OnStart();
-            m_ShouldCancel = false;
             m_CurrentIndex = -1;
             m_CompletedBytes = 0;
         }
@@ -130,7 +128,6 @@ namespace ValleTec.Core
         public override void Cancel()
         {
             base.Cancel();
-            m_ShouldCancel = true;
             ProgressItem current = CurrentProgressItem;
             if (current != null)
                 current.OnCancel();

@@ -178,19 +178,19 @@ namespace ValleTec.Core
         {
             if (m_StoredValues != null)
                 return;
-            m_StoredValues = ReadSettingsFile();
+            m_StoredValues = ReadSettingsFile(SettingsPath);
         }
 
-        private static Dictionary<string, string> ReadSettingsFile()
+        private static Dictionary<string, string> ReadSettingsFile(string path)
         {
             Dictionary<string, string> values = new Dictionary<string, string>();
             try
             {
-                if (!File.Exists(SettingsPath))
+                if (!File.Exists(path))
                     return values;
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.Load(SettingsPath);
+                doc.Load(path);
                 foreach (XmlNode node in doc.DocumentElement.ChildNodes)
                 {
                     XmlAttribute name = node.Attributes != null ? node.Attributes["Name"] : null;
@@ -216,7 +216,8 @@ namespace ValleTec.Core
         {
             try
             {
-                Dictionary<string, string> current = ReadSettingsFile();
+                string path = SettingsPath;
+                Dictionary<string, string> current = ReadSettingsFile(path);
                 foreach (string name in m_ChangedNames)
                     current[name] = m_StoredValues[name];
 
@@ -234,7 +235,7 @@ namespace ValleTec.Core
                         node.InnerText = pair.Value;
                     root.AppendChild(node);
                 }
-                doc.Save(SettingsPath);
+                doc.Save(path);
             }
             catch (Exception ex)
             {

@@ -23,6 +23,14 @@ namespace ValleTec.Core
         private static readonly bool g_CanMarshal = Type.GetType("Mono.Runtime") == null;
 
         /// <summary>
+        /// Whether a change must be sent to the dispatcher's thread.
+        /// </summary>
+        private bool MustMarshal
+        {
+            get { return g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread; }
+        }
+
+        /// <summary>
         /// The ClearItems Delegate.
         /// </summary>
         private delegate void ClearItemsDelegate();
@@ -35,7 +43,7 @@ namespace ValleTec.Core
             // The dispatcher is captured when the collection is constructed. The collection must
             // therefore be created on the thread that owns the bound UI, and changes from any
             // other thread are sent to that thread.
-            if (g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread)
+            if (MustMarshal)
             {
                 // Invoke is synchronous. The calling thread waits until the change is done, and
                 // CollectionChanged handlers run on the dispatcher thread.
@@ -56,7 +64,7 @@ namespace ValleTec.Core
         /// </summary>
         protected override void InsertItem(Int32 index, T item)
         {
-            if (g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread)
+            if (MustMarshal)
             {
                 // Public Add, Insert, Remove and indexer sets all route through these overrides,
                 // so every change is marshalled the same way.
@@ -78,7 +86,7 @@ namespace ValleTec.Core
         /// </summary>
         protected override void MoveItem(Int32 oldIndex, Int32 newIndex)
         {
-            if (g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread)
+            if (MustMarshal)
             {
                 this.m_Dispatcher.Invoke(DispatcherPriority.Normal, new MoveItemDelegate(MoveItem), oldIndex, newIndex);
             }
@@ -97,7 +105,7 @@ namespace ValleTec.Core
         /// </summary>
         protected override void RemoveItem(Int32 index)
         {
-            if (g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread)
+            if (MustMarshal)
             {
                 this.m_Dispatcher.Invoke(DispatcherPriority.Normal, new RemoveitemDelegate(RemoveItem), index);
             }
@@ -116,7 +124,7 @@ namespace ValleTec.Core
         /// </summary>
         protected override void SetItem(Int32 index, T item)
         {
-            if (g_CanMarshal && m_Dispatcher.Thread != Thread.CurrentThread)
+            if (MustMarshal)
             {
                 this.m_Dispatcher.Invoke(DispatcherPriority.Normal, new SetItemDelegate(SetItem), index, item);
             }
