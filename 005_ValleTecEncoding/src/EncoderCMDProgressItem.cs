@@ -28,7 +28,6 @@ namespace ValleTec.Encoding
         public override void OnStart()
         {
             m_Error = null;
-            m_From = Settings.InputPath;
             m_To = Settings.OutputPath;
             Arguments = QuoteArgument(EncoderCMDSettings.SerializeToXML(Settings));
             base.OnStart();

@@ -75,26 +75,8 @@ namespace ValleTec.Encoding
         /// </summary>
         public void CalculateBitrateFromSize(double targetSize, double totalSeconds, int maxAudioBitrate = 512 * 1000, int maxVideoBitrate = 20*1024*1024)
         {
-            this.AudioBitRate = (int)(targetSize * 0.05 / totalSeconds * 8);
-
-            if (this.AudioBitRate > maxAudioBitrate)
-                this.AudioBitRate = maxAudioBitrate;
-
-
-            // This uses the capped audio rate, so a lower audio cap leaves more room for video.
-            var size = targetSize - (totalSeconds * this.AudioBitRate / 8);
-
-            var videoBitrate = (size*0.9) / totalSeconds * 8;
-
-            // The cap is compared while the value is still a double, so the int cast only sees
-            // values at or below the cap.
-            if (videoBitrate > maxVideoBitrate)
-                this.VideoBitRate = maxVideoBitrate;
-
-            else
-        
-                this.VideoBitRate = (int)videoBitrate;
-
+            // No lower limit on the audio rate.
+            CalculateBitrateFromSize(targetSize, totalSeconds, maxAudioBitrate, maxVideoBitrate, int.MinValue);
         }
 
         /// <summary>

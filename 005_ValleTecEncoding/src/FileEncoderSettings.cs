@@ -11,14 +11,6 @@ namespace ValleTec.Encoding
     {
         protected Stream m_OutputStream;
 
-        public FileEncoderSettings()
-        {
-            ProtocolName = "stream";
-            CanRead = false;
-            CanSeek = true;
-            CanWrite = true;
-        }
-
         public string OutputPath { get; set; }
 
         public override bool Open()

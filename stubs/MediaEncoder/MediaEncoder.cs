@@ -14,12 +14,6 @@ namespace ValleTec.Encoder
     /// </summary>
     public partial class MediaEncoder : IDisposable
     {
-        /// <summary>
-        /// Every settings object the engines use, by GuidID: the stream protocol finds its
-        /// callbacks here.
-        /// </summary>
-        public static Dictionary<string, ISettings> SettingsDictionary = new Dictionary<string, ISettings>();
-
         private readonly Dictionary<string, EngineDecoder> m_Decoders = new Dictionary<string, EngineDecoder>();
         private readonly Dictionary<string, EngineEncoder> m_Encoders = new Dictionary<string, EngineEncoder>();
         private MediaFrame m_CurrentFrame;
@@ -40,21 +34,9 @@ namespace ValleTec.Encoder
         public bool MediaStreamer { get; set; }
 
         /// <summary>
-        /// When set, Dispose leaves processes and settings alone (the caller is about to exit).
+        /// When set, Dispose leaves the processes alone (the caller is about to exit).
         /// </summary>
         public bool SkipCleanup { get; set; }
-
-        private static void Register(ISettings settings)
-        {
-            lock (SettingsDictionary)
-                SettingsDictionary[settings.GuidID] = settings;
-        }
-
-        private static void Unregister(ISettings settings)
-        {
-            lock (SettingsDictionary)
-                SettingsDictionary.Remove(settings.GuidID);
-        }
 
         private EngineDecoder GetDecoder(string guid)
         {
@@ -97,13 +79,11 @@ namespace ValleTec.Encoder
                     return false;
                 }
             }
-            Register(settings);
             var decoder = new EngineDecoder(settings);
             if (!decoder.Open())
             {
                 LastError = decoder.LastError;
                 decoder.Dispose();
-                Unregister(settings);
                 return false;
             }
             lock (m_Decoders)
@@ -119,7 +99,6 @@ namespace ValleTec.Encoder
             lock (m_Decoders)
                 m_Decoders.Remove(guid);
             decoder.Dispose();
-            Unregister(decoder.Settings);
             return true;
         }
 
@@ -130,7 +109,6 @@ namespace ValleTec.Encoder
                 LastError = "The encoder was already added.";
                 return false;
             }
-            Register(settings);
             m_Encoders[settings.GuidID] = new EngineEncoder(settings);
             return true;
         }
@@ -351,15 +329,9 @@ namespace ValleTec.Encoder
             if (!SkipCleanup)
             {
                 foreach (EngineEncoder encoder in m_Encoders.Values)
-                {
                     encoder.Dispose();
-                    Unregister(encoder.Settings);
-                }
                 foreach (EngineDecoder decoder in decoders)
-                {
                     decoder.Dispose();
-                    Unregister(decoder.Settings);
-                }
             }
             m_Encoders.Clear();
             FreeFrameBuffer();

@@ -43,7 +43,6 @@ namespace ValleTec.Encoder
 
         public string GuidID { get; set; }
         public string ProtocolName { get; set; }
-        public byte[] MarshalDataBuffer { get; set; }
 
         /// <summary>
         /// The file path the engine decodes for the "file" protocol.

@@ -33,7 +33,6 @@ namespace ValleTec.Encoder
 
         public string GuidID { get; set; }
         public string ProtocolName { get; set; }
-        public byte[] MarshalDataBuffer { get; set; }
 
         public bool CanRead { get; set; }
         public bool CanSeek { get; set; }

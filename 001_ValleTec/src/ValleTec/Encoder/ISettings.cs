@@ -2,18 +2,13 @@ namespace ValleTec.Encoder
 {
     /// <summary>
     /// A decoder or encoder source the engine reads from or writes to. When ProtocolName names a
-    /// stream protocol the engine calls Open, Read/Write/Seek and Close on it; GuidID keys it in
-    /// MediaEncoder.SettingsDictionary.
+    /// stream protocol the engine calls Open, Read/Write/Seek and Close on it; GuidID names it to
+    /// the engine.
     /// </summary>
     public interface ISettings
     {
         string GuidID { get; set; }
         string ProtocolName { get; set; }
-
-        /// <summary>
-        /// The buffer the engine stages stream bytes in; it only grows.
-        /// </summary>
-        byte[] MarshalDataBuffer { get; set; }
 
         bool Open();
         bool Close();
