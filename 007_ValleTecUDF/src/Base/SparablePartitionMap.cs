@@ -32,7 +32,7 @@ namespace ValleTec.UDF.Base
 				}
 			}
 
-			return Partition.PartitionStartingLocation + sector;
+			return base.TranslateAddress(lba);
 		}
 
 		internal UInt16 PacketLength

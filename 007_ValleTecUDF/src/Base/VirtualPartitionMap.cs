@@ -17,7 +17,7 @@ namespace ValleTec.UDF.Base
 
 		internal override uint TranslateAddress(uint lba)
 		{
-			return Partition.PartitionStartingLocation + VAT.Entries[lba] * LogicalVolume.SectorInBlock;
+			return base.TranslateAddress(VAT.Entries[lba]);
 		}
 
 		internal Vat VAT

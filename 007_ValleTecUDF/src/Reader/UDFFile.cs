@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using ValleTec.UDF.Base;
 
 namespace ValleTec.UDF.Reader
@@ -20,13 +19,11 @@ namespace ValleTec.UDF.Reader
         private LogicalVolumeDescriptor volume;
         private GenericPartitionMap partitionMap;
         private FileEntry fileEntry;
-        private FileIdentifierDescriptor fileIdentifier;
         private List<FileIdentifierDescriptor> items;
 
         internal UDFFile(UDFDisc disc, LogicalVolumeDescriptor volume, lb_addr icb, FileIdentifierDescriptor fileIdentifier)
             : this(disc, volume, volume.PartitionMaps[icb.PartitionReferenceNumber], disc.ReadFileEntry(icb, volume))
         {
-            this.fileIdentifier = fileIdentifier;
         }
 
         internal UDFFile(UDFDisc disc, LogicalVolumeDescriptor volume, GenericPartitionMap partitionMap, FileEntry fileEntry)
