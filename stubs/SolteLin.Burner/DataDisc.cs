@@ -201,7 +201,7 @@ namespace SolteLin.Burner
                     else
                     {
                         using (var file = new FileStream(imagePath, FileMode.Create, FileAccess.Write))
-                            interrupted = !Copy(stdout, file, length);
+                            interrupted = !Device.Copy(stdout, file, length, RaiseProgress, Continue);
                     }
                 }, out output);
                 if (interrupted)
@@ -320,22 +320,6 @@ namespace SolteLin.Burner
             if (m_StageFolder == null) return;
             try { Directory.Delete(m_StageFolder, true); } catch (IOException) { }
             m_StageFolder = null;
-        }
-
-        private bool Copy(Stream source, Stream target, long length)
-        {
-            byte[] buffer = new byte[1 << 20];
-            long position = 0;
-            int read;
-            RaiseProgress(0, length);
-            while ((read = source.Read(buffer, 0, buffer.Length)) > 0)
-            {
-                if (!Continue()) return false;
-                target.Write(buffer, 0, read);
-                position += read;
-                RaiseProgress(position, length);
-            }
-            return true;
         }
 
         private int RunMkisofs(List<string> args, Action<Stream> readOutput, out string errors)

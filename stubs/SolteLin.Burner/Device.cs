@@ -434,6 +434,26 @@ namespace SolteLin.Burner
         }
 
         /// <summary>
+        /// Copies source to its end into target in 1 MiB blocks, reporting (position, length) and
+        /// stopping when shouldContinue says so. Returns false when interrupted.
+        /// </summary>
+        internal static bool Copy(Stream source, Stream target, long length, Action<long, long> progress, Func<bool> shouldContinue)
+        {
+            byte[] buffer = new byte[1 << 20];
+            long position = 0;
+            int read;
+            progress(0, length);
+            while ((read = source.Read(buffer, 0, buffer.Length)) > 0)
+            {
+                if (!shouldContinue()) return false;
+                target.Write(buffer, 0, read);
+                position += read;
+                progress(position, length);
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Writes length bytes from source to the medium from sector 0 (or, appending, after the
         /// written part), reporting (position, all) and stopping when shouldContinue says so.
         /// Returns false when interrupted.

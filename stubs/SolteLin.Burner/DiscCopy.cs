@@ -60,7 +60,7 @@ namespace SolteLin.Burner
             bool done;
             using (var source = new FileStream(device.BackingFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             using (var target = new FileStream(imagePath, FileMode.Create, FileAccess.Write))
-                done = Copy(source, target, source.Length);
+                done = Device.Copy(source, target, source.Length, RaiseProgress, Continue);
             if (!done)
             {
                 File.Delete(imagePath);
@@ -114,22 +114,6 @@ namespace SolteLin.Burner
         }
 
         #endregion
-
-        private bool Copy(Stream source, Stream target, long length)
-        {
-            byte[] buffer = new byte[512 * Device.SectorSize];
-            long position = 0;
-            int read;
-            RaiseProgress(0, length);
-            while ((read = source.Read(buffer, 0, buffer.Length)) > 0)
-            {
-                if (!Continue()) return false;
-                target.Write(buffer, 0, read);
-                position += read;
-                RaiseProgress(position, length);
-            }
-            return true;
-        }
 
         private void RaiseStatus(DiscCopyStatus status)
         {
