@@ -50,10 +50,7 @@ namespace ValleTec.UDF.BluRay
 			{
 			}
 
-			long size = 0;
-			foreach (string file in Directory.GetFiles(bdmv, "*", SearchOption.AllDirectories))
-				size += new FileInfo(file).Length;
-			SizeInBytes = size;
+			SizeInBytes = ValleTec.Core.FileUtil.GetFolderSize(bdmv, true);
 
 			string[] files = Directory.GetFiles(Path.Combine(bdmv, "PLAYLIST"), "*.mpls");
 			Array.Sort(files, StringComparer.OrdinalIgnoreCase);

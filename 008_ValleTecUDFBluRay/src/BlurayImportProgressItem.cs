@@ -10,8 +10,6 @@ namespace ValleTec.UDF.BluRay
 	/// </summary>
 	public class BlurayImportProgressItem : ProgressItem
 	{
-		Dispatcher m_Dispatcher;
-
 		public BluRayVideoDisc Disc { get; set; }
 		public string OutputPath { get; set; }
 
@@ -20,7 +18,6 @@ namespace ValleTec.UDF.BluRay
 		/// </summary>
 		public BlurayImportProgressItem(Dispatcher dispatcher)
 		{
-			m_Dispatcher = dispatcher;
 		}
 
 		public override void OnStart()

@@ -58,10 +58,7 @@ namespace ValleTec.UDF.DVD
 				Titlesets[i] = new DVDTitleset(this, i, ifoPath == null ? null : new VTSIfo(ifoPath));
 			}
 
-			long size = 0;
-			foreach (string file in Directory.GetFiles(folder))
-				size += new FileInfo(file).Length;
-			SizeInBytes = size;
+			SizeInBytes = ValleTec.Core.FileUtil.GetFolderSize(folder, false);
 			DiscID = ComputeDiscID(folder);
 		}
 
