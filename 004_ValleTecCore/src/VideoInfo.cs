@@ -174,8 +174,9 @@ namespace ValleTec.Core
         }
 
         /// <summary>
-        /// Reads the facts of a video file. Throws FileNotFoundException for a missing file and
-        /// InvalidDataException for a file MediaInfo cannot read or that has no video.
+        /// Reads the facts of a media file; a file without video (e.g. an mp3) gives its general facts
+        /// and audio streams with the video fields left at 0. Throws FileNotFoundException for a
+        /// missing file and InvalidDataException for a file MediaInfo cannot read.
         /// </summary>
         public static VideoInfo GetFromPath(string path)
         {
@@ -190,9 +191,6 @@ namespace ValleTec.Core
                     throw new InvalidDataException("Unable to read the media file " + path);
                 try
                 {
-                    if (mi.Count_Get(StreamKind.Video) == 0)
-                        throw new InvalidDataException("The file has no video: " + path);
-
                     info.FileSize = ReadLong(mi, StreamKind.General, 0, "FileSize", new FileInfo(path).Length);
                     info.Duration = ReadDuration(mi, StreamKind.Video, 0);
                     if (info.Duration == TimeSpan.Zero)

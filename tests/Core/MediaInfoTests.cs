@@ -103,14 +103,18 @@ namespace ValleTec.Tests.Core
         }
 
         [Fact]
-        public void GetFromPathRejectsMissingAndNonMediaFiles()
+        public void GetFromPathRejectsMissingFilesAndReadsOnesWithoutVideo()
         {
             string text = Path.Combine(m_Clips.Folder, "notes.txt");
             File.WriteAllText(text, "not a video");
             Assert.False(VideoInfo.IsValidVideoPath(text));
             Assert.False(VideoInfo.IsValidVideoPath(Path.Combine(m_Clips.Folder, "missing.mp4")));
             Assert.Throws<FileNotFoundException>(() => VideoInfo.GetFromPath(Path.Combine(m_Clips.Folder, "missing.mp4")));
-            Assert.Throws<InvalidDataException>(() => VideoInfo.GetFromPath(m_Clips.Audio));
+            VideoInfo audio = VideoInfo.GetFromPath(m_Clips.Audio);
+            Assert.Equal(0, audio.CompleteResolution.Height);
+            Assert.Equal(0, audio.FramerateNumerator);
+            Assert.InRange(audio.Duration.TotalSeconds, 2.9, 3.2);
+            Assert.Equal(22050, audio.SelectedAudioStream.SampleRate);
         }
 
         [Fact]

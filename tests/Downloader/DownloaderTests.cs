@@ -165,6 +165,35 @@ namespace ValleTec.Tests.Downloader
             Assert.True(thumbnailData.Distinct().Count() > 16, "the thumbnail is blank");
         }
 
+        /// <summary>
+        /// ConverterDetails.Convert on an audio file (Convert / Rip Audio of an mp3 download): its
+        /// VideoInfo has no video, and EncoderCMDProgressItem converts it to wav all the same.
+        /// </summary>
+        [Fact]
+        public void AudioFileIsConvertedToWav()
+        {
+            EncoderCMDSettings settings = new EncoderCMDSettings();
+            settings.OutputType = EncoderCMDOutput.wav;
+            settings.VideoSize = new System.Windows.Size(640, 360);
+            settings.InputPath = Path.Combine(m_Folder, "Song.mp3");
+            settings.OutputPath = Path.Combine(m_Folder, "Song.wav");
+            Ffmpeg("-f lavfi -i sine=duration=3 -c:a libmp3lame \"" + settings.InputPath + "\"");
+
+            VideoInfo info = VideoInfo.GetFromPath(settings.InputPath);
+            settings.VideoFrameRateDenominator = info.FramerateDenominator;
+            settings.VideoFrameRateNumerator = info.FramerateNumerator;
+            if (settings.VideoSize.Height > info.CompleteResolution.Height)
+                settings.VideoSize = info.CompleteResolution;
+            if (!info.IsWidescreen)
+                settings.VideoSize = new System.Windows.Size(settings.VideoSize.Height / 3 * 4, settings.VideoSize.Height);
+            EncoderCMDProgressItem encode = new EncoderCMDProgressItem(System.Windows.Threading.Dispatcher.CurrentDispatcher);
+            encode.Settings = settings;
+            Assert.Equal("success", RunStep(encode));
+
+            Assert.Equal("pcm_s16le", Ffprobe(settings.OutputPath));
+            Assert.InRange(VideoInfo.GetFromPath(settings.OutputPath).Duration.TotalSeconds, 2.9, 3.1);
+        }
+
         [Fact]
         public void PageNoDownloaderHandlesFailsTheParse()
         {
