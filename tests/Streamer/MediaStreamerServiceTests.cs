@@ -162,19 +162,49 @@ namespace ValleTec.Tests.Streamer
             Assert.InRange((service.TotalProcessorTime - before).TotalSeconds, 0, 1);
         }
 
-        [Fact]
-        public void PipeGetSettingsAnswersTheSettings()
+        /// <summary>
+        /// Sends a command (and its payload, once the command has been read) over the control pipe
+        /// and reads the answer until the service closes the pipe.
+        /// </summary>
+        private string Pipe(string command, string payload)
         {
             // Under Mono the pipe is a socket named after the pipe in the service's folder.
             using (NamedPipeClientStream pipe = new NamedPipeClientStream(F.Folder + "/" + @"\\.\pipe\123MediaStreamer"))
             {
                 pipe.Connect(10000);
-                byte[] command = System.Text.Encoding.UTF8.GetBytes("getsettings");
-                pipe.Write(command, 0, command.Length);
-                string settings = new StreamReader(pipe, System.Text.Encoding.UTF8).ReadToEnd();
-                Assert.Contains("<CacheFolder>" + F.Folder + "</CacheFolder>", settings);
-                Assert.Contains("<CacheSize>1500</CacheSize>", settings);
+                byte[] data = System.Text.Encoding.UTF8.GetBytes(command);
+                pipe.Write(data, 0, data.Length);
+                if (payload != null)
+                {
+                    Thread.Sleep(500);
+                    data = System.Text.Encoding.UTF8.GetBytes(payload);
+                    pipe.Write(data, 0, data.Length);
+                }
+                return new StreamReader(pipe, System.Text.Encoding.UTF8).ReadToEnd();
             }
+        }
+
+        [Fact]
+        public void PipeGetSettingsAnswersTheSettings()
+        {
+            string settings = Pipe("getsettings", null);
+            Assert.Contains("<CacheFolder>" + F.Folder + "</CacheFolder>", settings);
+            Assert.Contains("<CacheSize>1500</CacheSize>", settings);
+        }
+
+        /// <summary>
+        /// setsettings saves the settings: after a restart the service runs with them, and with the
+        /// port GetHost gives for its saved HostID.
+        /// </summary>
+        [Fact]
+        public void PipeSetSettingsAreKeptAfterARestart()
+        {
+            Pipe("setsettings", "MusicInternalBitrate=96000");
+            F.Stop();
+            F.Start();
+            string settings = Pipe("getsettings", null);
+            Assert.Contains("<MusicInternalBitrate>96000</MusicInternalBitrate>", settings);
+            Assert.Contains("<CacheSize>1500</CacheSize>", settings);
         }
     }
 }

@@ -27,7 +27,8 @@ namespace ValleTec.Tests.Streamer
         public readonly string AudioPath;
         public readonly string HostsPath;
         public readonly int Port;
-        public readonly int ServiceProcessID;
+        public int ServiceProcessID;
+        private readonly string m_Program;
         private MediaStreamerDBServer m_DB;
 
         public StreamerFixture()
@@ -65,14 +66,28 @@ namespace ValleTec.Tests.Streamer
             config.Load(configPath);
             config.SelectSingleNode("//client/endpoint/@address").Value = string.Format("http://127.0.0.1:{0}/MediaStreamerDB.asmx", dbPort);
             config.Save(configPath);
-            // Mono reads user settings only from the user.config that Settings.Save writes: under
-            // mono-service it sits in "<program>_Url_<SHA-1 of the program's file URL>" beside it.
+            // The user.config that Settings.Save writes, in the shape Mono writes it (the sections
+            // are declared by the program's config): under mono-service it sits in
+            // "<program>_Url_<SHA-1 of the program's file URL>" beside the program.
             string exe = Path.Combine(program, "MediaStreamerService.exe");
             string hash = BitConverter.ToString(SHA1.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(new Uri(exe).AbsoluteUri))).Replace("-", "").ToLowerInvariant();
             Directory.CreateDirectory(exe + "_Url_" + hash);
             File.WriteAllText(Path.Combine(exe + "_Url_" + hash, "user.config"), string.Format(USERCONFIG, HostID, Folder));
+            m_Program = program;
+            Start();
 
-            ProcessStartInfo start = new ProcessStartInfo("mono-service", string.Format("-d:{0} -l:{0}/service.lock {1}/MediaStreamerService.exe", Folder, program));
+            // The first cache clean-up runs as the service starts; let it end before any request
+            // adds to the cache.
+            for (int i = 0; i < 100 && Directory.Exists(Path.Combine(Folder, "CacheData", "old")); i++)
+                Thread.Sleep(100);
+        }
+
+        /// <summary>
+        /// Starts the service under mono-service and waits until it listens on its port.
+        /// </summary>
+        public void Start()
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono-service", string.Format("-d:{0} -l:{0}/service.lock {1}/MediaStreamerService.exe", Folder, m_Program));
             start.UseShellExecute = false;
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (Process launcher = Process.Start(start))
@@ -85,14 +100,12 @@ namespace ValleTec.Tests.Streamer
                 Dispose();
                 throw new Exception("The service did not start listening on port " + Port);
             }
-
-            // The first cache clean-up runs as the service starts; let it end before any request
-            // adds to the cache.
-            for (int i = 0; i < 100 && Directory.Exists(Path.Combine(Folder, "CacheData", "old")); i++)
-                Thread.Sleep(100);
         }
 
-        public void Dispose()
+        /// <summary>
+        /// Stops the service (a kill, as its users stop it) and removes the lock file it leaves.
+        /// </summary>
+        public void Stop()
         {
             try
             {
@@ -104,17 +117,18 @@ namespace ValleTec.Tests.Streamer
             catch (ArgumentException)
             {
             }
+            File.Delete(Path.Combine(Folder, "service.lock"));
+        }
+
+        public void Dispose()
+        {
+            Stop();
             m_DB.Stop();
             try { Directory.Delete(Folder, true); } catch { }
         }
 
         private const string USERCONFIG = @"<?xml version=""1.0"" encoding=""utf-8""?>
 <configuration>
-  <configSections>
-    <sectionGroup name=""userSettings"" type=""System.Configuration.UserSettingsGroup, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089"">
-      <section name=""MediaStreamerService.Properties.Settings"" type=""System.Configuration.ClientSettingsSection, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089"" requirePermission=""false"" />
-    </sectionGroup>
-  </configSections>
   <userSettings>
     <MediaStreamerService.Properties.Settings>
       <setting name=""HostID"" serializeAs=""String""><value>{0}</value></setting>
