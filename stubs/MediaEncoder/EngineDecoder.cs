@@ -148,14 +148,21 @@ namespace ValleTec.Encoder
                 return false;
             }
 
+            // A stream chosen by its container ID (ffprobe's id) wins over one chosen by index.
             int videoIndex = -1, audioIndex = -1;
+            bool audioByID = false;
             for (int i = 0; probe.ContainsKey("streams.stream." + i + ".codec_type"); i++)
             {
                 string type = probe["streams.stream." + i + ".codec_type"];
+                string id;
+                probe.TryGetValue("streams.stream." + i + ".id", out id);
                 if (type == "video" && videoIndex < 0)
                     videoIndex = i;
-                if (type == "audio" && (audioIndex < 0 || i == Settings.AudioStreamIndex))
+                if (type == "audio" && !audioByID && (audioIndex < 0 || i == Settings.AudioStreamIndex || IsStreamID(id, Settings.AudioStreamID)))
+                {
                     audioIndex = i;
+                    audioByID = IsStreamID(id, Settings.AudioStreamID);
+                }
             }
             HasVideo = !Settings.IgnoreVideo && videoIndex >= 0;
             HasAudio = !Settings.IgnoreAudio && (audioIndex >= 0 || Settings.CreateBlankAudio);
@@ -233,6 +240,15 @@ namespace ValleTec.Encoder
             if (probe.TryGetValue(key, out s) && double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
                 return d;
             return 0;
+        }
+
+        /// <summary>
+        /// Whether ffprobe's id of a stream ("0x81"; "N/A" where the container has none) is the
+        /// container ID the settings chose (-1: none chosen).
+        /// </summary>
+        private static bool IsStreamID(string probed, int id)
+        {
+            return id >= 0 && probed != null && probed.StartsWith("0x") && Convert.ToInt32(probed, 16) == id;
         }
 
         /// <summary>

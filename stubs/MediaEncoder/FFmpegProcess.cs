@@ -125,7 +125,7 @@ namespace ValleTec.Encoder
         {
             var result = new Dictionary<string, string>();
             var probe = new FFmpegProcess();
-            probe.Start(FFprobePath, "-v error -show_entries stream=index,codec_type,width,height,r_frame_rate,sample_rate,channels:format=duration,size,format_name -of flat " + Quote(url), false);
+            probe.Start(FFprobePath, "-v error -show_entries stream=index,id,codec_type,width,height,r_frame_rate,sample_rate,channels:format=duration,size,format_name -of flat " + Quote(url), false);
             string line;
             while ((line = probe.Process.StandardOutput.ReadLine()) != null)
             {
