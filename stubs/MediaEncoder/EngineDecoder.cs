@@ -37,6 +37,7 @@ namespace ValleTec.Encoder
         private string m_Fifo;
         private string m_VideoMap = "0:v:0";
         private string m_AudioMap = "0:a:0";
+        private string m_SubtitleMap;
         private double m_BaseSeconds;
         private bool m_Still;
         private bool m_BlankAudio;
@@ -149,8 +150,8 @@ namespace ValleTec.Encoder
             }
 
             // A stream chosen by its container ID (ffprobe's id) wins over one chosen by index.
-            int videoIndex = -1, audioIndex = -1;
-            bool audioByID = false;
+            int videoIndex = -1, audioIndex = -1, subtitleIndex = -1;
+            bool audioByID = false, subtitleByID = false;
             for (int i = 0; probe.ContainsKey("streams.stream." + i + ".codec_type"); i++)
             {
                 string type = probe["streams.stream." + i + ".codec_type"];
@@ -163,6 +164,11 @@ namespace ValleTec.Encoder
                     audioIndex = i;
                     audioByID = IsStreamID(id, Settings.AudioStreamID);
                 }
+                if (type == "subtitle" && !subtitleByID && (i == Settings.SubtitleStreamIndex || IsStreamID(id, Settings.SubtitleStreamID)))
+                {
+                    subtitleIndex = i;
+                    subtitleByID = IsStreamID(id, Settings.SubtitleStreamID);
+                }
             }
             HasVideo = !Settings.IgnoreVideo && videoIndex >= 0;
             HasAudio = !Settings.IgnoreAudio && (audioIndex >= 0 || Settings.CreateBlankAudio);
@@ -174,6 +180,7 @@ namespace ValleTec.Encoder
             }
             m_VideoMap = "0:" + videoIndex;
             m_AudioMap = m_BlankAudio ? "1:a" : "0:" + audioIndex;
+            m_SubtitleMap = Settings.BakeSubtitle && subtitleIndex >= 0 ? "0:" + subtitleIndex : null;
 
             DurationSeconds = ProbeDouble(probe, "format.duration");
             string formatName;
@@ -343,8 +350,11 @@ namespace ValleTec.Encoder
                 string filter = "scale=" + Width + ":" + Height;
                 if (Settings.DeInterlace)
                     filter = "yadif," + filter;
-                args.Append(" -map ").Append(m_VideoMap);
-                args.Append(" -vf ").Append(filter);
+                // A baked subtitle is drawn onto the picture before it is deinterlaced and scaled.
+                if (m_SubtitleMap != null)
+                    filter = "[" + m_SubtitleMap + "]overlay," + filter;
+                args.Append(" -filter_complex ").Append(FFmpegProcess.Quote("[" + m_VideoMap + "]" + filter + "[v]"));
+                args.Append(" -map [v]");
                 args.Append(" -pix_fmt ").Append(MediaFrame.PixelFormatName(PixelFormat));
                 args.Append(" -vsync cfr -r ").Append(RateNumerator).Append('/').Append(RateDenominator);
                 args.Append(" -f rawvideo pipe:1");
