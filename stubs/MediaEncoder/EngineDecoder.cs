@@ -323,6 +323,10 @@ namespace ValleTec.Encoder
                 args.Append(" -threads ").Append(Settings.ThreadCount);
             if (Settings.MaxAnalyze > 0)
                 args.Append(" -analyzeduration ").Append(Settings.MaxAnalyze);
+            // Time stamps that jump by more than the threshold (seconds), as where clips join,
+            // are made to run on.
+            if (Settings.DiscontinuousThreshold > 0)
+                args.Append(" -dts_delta_threshold ").Append(Settings.DiscontinuousThreshold);
             if (startByte > 0)
                 args.Append(" -skip_initial_bytes ").Append(startByte);
             if (startSeconds > 0 && !m_Still)
