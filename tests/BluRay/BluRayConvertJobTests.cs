@@ -16,13 +16,11 @@ namespace ValleTec.Tests.BluRay
 {
     public class BluRayConvertJobTests
     {
-        [Fact]
-        public void ConvertJob_ConvertsATitleToAFileOfItsDuration()
+        /// <summary>
+        /// BluRayConvertJob (ImportMode) of playlist 0 to an mpeg4 file; the file's duration.
+        /// </summary>
+        static double ConvertFirstTitle(string folder, BluRayVideoDisc disc)
         {
-            string folder = BluRayMedia.NewFolder();
-            string source = BluRayMedia.MakeDisc(folder, 2);
-            var disc = new BluRayVideoDisc();
-            disc.Open(source);
             PlayListInfo playlist = disc.Playlists[0];
             var title = new BlurayTitleInfo();
             title.Name = "Title 1";
@@ -50,9 +48,31 @@ namespace ValleTec.Tests.BluRay
             job.RunAndWait();
 
             Assert.Null(job.ErrorMessage);
-            string file = Directory.GetFiles(output).Single();
-            Assert.InRange(BluRayMedia.Duration(file), playlist.Duration.TotalSeconds - 0.3, playlist.Duration.TotalSeconds + 0.3);
+            return BluRayMedia.Duration(Directory.GetFiles(output).Single());
+        }
+
+        [Fact]
+        public void ConvertJob_ConvertsATitleToAFileOfItsDuration()
+        {
+            string folder = BluRayMedia.NewFolder();
+            string source = BluRayMedia.MakeDisc(folder, 2);
+            var disc = new BluRayVideoDisc();
+            disc.Open(source);
+            double seconds = disc.Playlists[0].Duration.TotalSeconds;
+            Assert.InRange(ConvertFirstTitle(folder, disc), seconds - 0.3, seconds + 0.3);
             Assert.Equal(source, disc.DiscPath);
+        }
+
+        [Fact]
+        public void ConvertJob_JoinedClipsLastAsLongAsThePlaylist()
+        {
+            // 3 s, then 2 s whose time stamps start anew (BluRayDecoderSettings sets a
+            // DiscontinuousThreshold): no repeated frames or silence at the join
+            string folder = BluRayMedia.NewFolder();
+            var disc = new BluRayVideoDisc();
+            disc.Open(BluRayMedia.MakeJoinedDisc(folder, 3, 2));
+            Assert.Equal(5, disc.Playlists[0].Duration.TotalSeconds, 1);
+            Assert.InRange(ConvertFirstTitle(folder, disc), 4.9, 5.1);
         }
     }
 }

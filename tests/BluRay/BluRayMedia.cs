@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Windows.Threading;
 using ValleTec.UDF.BluRay;
 
@@ -68,6 +69,50 @@ namespace ValleTec.Tests.BluRay
             gen.OnStart();
             if (gen.ExitCode != 0)
                 throw new Exception("tsMuxeR failed with " + gen.ExitCode);
+            return disc;
+        }
+
+        static uint BE(byte[] b, int at)
+        {
+            return (uint)(b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]);
+        }
+
+        static void PutBE(byte[] b, int at, uint value, int bytes)
+        {
+            for (int i = 0; i < bytes; i++)
+                b[at + i] = (byte)(value >> (8 * (bytes - 1 - i)));
+        }
+
+        /// <summary>
+        /// The first play item of a playlist, with its length field.
+        /// </summary>
+        static byte[] PlayItem(byte[] mpls)
+        {
+            int start = (int)BE(mpls, 8) + 10;
+            return mpls.Skip(start).Take((mpls[start] << 8 | mpls[start + 1]) + 2).ToArray();
+        }
+
+        /// <summary>
+        /// A BDMV folder whose playlist 00000 plays a clip of the first length, then clip 00001 of
+        /// the second (the play item of a second disc); each clip's time stamps start anew.
+        /// </summary>
+        public static string MakeJoinedDisc(string folder, double first, double second)
+        {
+            string disc = MakeDisc(folder, first);
+            string other = MakeDisc(Path.Combine(folder, "second"), second);
+            foreach (string file in new[] { "STREAM/00000.m2ts", "CLIPINF/00000.clpi" })
+                File.Copy(Path.Combine(other, "BDMV", file), Path.Combine(disc, "BDMV", file.Replace("00000", "00001")));
+
+            string mplsPath = Path.Combine(disc, "BDMV", "PLAYLIST", "00000.mpls");
+            byte[] mpls = File.ReadAllBytes(mplsPath);
+            byte[] item = PlayItem(File.ReadAllBytes(Path.Combine(other, "BDMV", "PLAYLIST", "00000.mpls")));
+            System.Text.Encoding.ASCII.GetBytes("00001").CopyTo(item, 2);
+            int playList = (int)BE(mpls, 8), itemEnd = playList + 10 + PlayItem(mpls).Length;
+            byte[] twoItems = mpls.Take(itemEnd).Concat(item).Concat(mpls.Skip(itemEnd)).ToArray();
+            PutBE(twoItems, 12, BE(mpls, 12) + (uint)item.Length, 4);
+            PutBE(twoItems, playList, BE(mpls, playList) + (uint)item.Length, 4);
+            PutBE(twoItems, playList + 6, 2, 2);
+            File.WriteAllBytes(mplsPath, twoItems);
             return disc;
         }
 

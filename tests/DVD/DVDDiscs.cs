@@ -14,6 +14,8 @@ namespace ValleTec.Tests.DVD
     /// both titles call the menu when they end.
     /// CellsDisc: no menu; title 1 has two cells, the first with the command g3=1, the second with
     /// a jump to title 2.
+    /// TracksDisc: no menu; title 1 (3 s) has the audio tracks 0x80 (fr, silent) and 0x81 (en, 880 Hz)
+    /// and the en subtitle 0x20 (white boxes as hl.png) from 0.5 s to 2.5 s.
     /// </summary>
     static class DVDDiscs
     {
@@ -22,6 +24,7 @@ namespace ValleTec.Tests.DVD
         public static string Folder { get { return s_Folder.Value; } }
         public static string MenuDisc { get { return Path.Combine(Folder, "menudisc"); } }
         public static string CellsDisc { get { return Path.Combine(Folder, "cellsdisc"); } }
+        public static string TracksDisc { get { return Path.Combine(Folder, "tracksdisc"); } }
         public static string LongClip { get { return Path.Combine(Folder, "long.mpg"); } }
 
         public static void Run(string exe, string args, string workDir)
@@ -80,6 +83,16 @@ namespace ValleTec.Tests.DVD
                 "<pgc><vob file=\"short.mpg\"/><post>exit;</post></pgc>" +
                 "</titles></titleset></dvdauthor>");
             Run("dvdauthor", "-x cells.xml", dir);
+
+            Run("ffmpeg", "-v error -y -f lavfi -i testsrc=size=720x480:rate=30000/1001 -f lavfi -i anullsrc=r=48000 -f lavfi -i sine=frequency=880:sample_rate=48000 " +
+                "-map 0:v -map 1:a -map 2:a -t 3 -target ntsc-dvd -aspect 16:9 -b:v 1500k -ac 2 tracks.mpg", dir);
+            ButtonImage(dir, "sub.png", "white");
+            File.WriteAllText(Path.Combine(dir, "sub.xml"), "<subpictures><stream><spu start=\"00:00:00.50\" end=\"00:00:02.50\" image=\"sub.png\"/></stream></subpictures>");
+            Run("sh", "-c \"spumux -s 0 sub.xml < tracks.mpg > tracks_spu.mpg\"", dir);
+            File.WriteAllText(Path.Combine(dir, "tracks.xml"),
+                "<dvdauthor dest=\"tracksdisc\"><vmgm/><titleset><titles><audio lang=\"fr\"/><audio lang=\"en\"/><subpicture lang=\"en\"/>" +
+                "<pgc><vob file=\"tracks_spu.mpg\"/></pgc></titles></titleset></dvdauthor>");
+            Run("dvdauthor", "-x tracks.xml", dir);
             return dir;
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using ValleTec.Core;
+using ValleTec.Encoding;
 using ValleTec.UDF.DVD;
 using ValleTec.UDF.DVD.IFO;
 using Xunit;
@@ -90,6 +91,50 @@ namespace ValleTec.Tests.DVD
             byte[] ac3 = File.ReadAllBytes(item.AudioPath);
             Assert.Equal(0x0B, ac3[0]);
             Assert.Equal(0x77, ac3[1]);
+        }
+
+        /// <summary>
+        /// Title 1 of TracksDisc (single audio mode picks the en track 0x81) decoded through
+        /// DVDDecoderSettings to an h264 MP4, returned as the raw bytes ffmpeg makes of it with the
+        /// given output options.
+        /// </summary>
+        static byte[] DecodeTracksTitle(bool bake, string output)
+        {
+            var info = new DVDTitleInfoJob();
+            info.InputPath = DVDDiscs.TracksDisc;
+            info.Disc = new DVDVideoDisc();
+            info.IsSingleAudioMode = true;
+            Assert.Null(DVDDiscs.RunJob(info));
+            var encode = new FileEncoderSettings();
+            encode.LoadOutputDevice(OutputDevice.DeserializeFromResource("h264"));
+            encode.OutputPath = Path.Combine(DVDDiscs.Folder, "tracks-" + bake + ".mp4");
+            var convert = new SimpleConvertProgressItem();
+            convert.DecodeSettings = new DVDDecoderSettings(info.Disc, (DVDTitleInfoEx)info.Titles[0], bake);
+            convert.EncodeSettings = encode;
+            var job = new ProgressItemJob();
+            job.ProgressItems = new ProgressItem[] { convert };
+            Assert.Null(DVDDiscs.RunJob(job));
+            DVDDiscs.Run("ffmpeg", "-v error -y -i \"" + encode.OutputPath + "\" " + output + " \"" + encode.OutputPath + ".raw\"", DVDDiscs.Folder);
+            return File.ReadAllBytes(encode.OutputPath + ".raw");
+        }
+
+        [Fact]
+        public void DecoderSettingsDecodeTheChosenAudioTrack()
+        {
+            byte[] pcm = DecodeTracksTitle(false, "-vn -ac 1 -f s16le");
+            long sum = 0;
+            for (int i = 0; i + 1 < pcm.Length; i += 2)
+                sum += Math.Abs((short)(pcm[i] | pcm[i + 1] << 8));
+            // 0x81 is the 880 Hz tone (an eighth of full scale); 0x80 is silent
+            Assert.InRange(sum / (pcm.Length / 2), 1000, 32768);
+        }
+
+        [Fact]
+        public void DecoderSettingsBakeTheChosenSubtitleIntoThePicture()
+        {
+            // at 1.5 s, inside the subtitle's upper white box (testsrc alone is about 125 there)
+            byte[] luma = DecodeTracksTitle(true, "-ss 1.5 -frames:v 1 -vf scale=720:480,crop=180:40:110:110,format=gray -f rawvideo");
+            Assert.InRange(luma.Average(b => b), 200, 255);
         }
     }
 }
