@@ -37,6 +37,7 @@ namespace ValleTec.Encoder
         private string m_Fifo;
         private string m_VideoMap = "0:v:0";
         private string m_AudioMap = "0:a:0";
+        private string m_SubtitleMap;
         private double m_BaseSeconds;
         private bool m_Still;
         private bool m_BlankAudio;
@@ -148,14 +149,26 @@ namespace ValleTec.Encoder
                 return false;
             }
 
-            int videoIndex = -1, audioIndex = -1;
+            // A stream chosen by its container ID (ffprobe's id) wins over one chosen by index.
+            int videoIndex = -1, audioIndex = -1, subtitleIndex = -1;
+            bool audioByID = false, subtitleByID = false;
             for (int i = 0; probe.ContainsKey("streams.stream." + i + ".codec_type"); i++)
             {
                 string type = probe["streams.stream." + i + ".codec_type"];
+                string id;
+                probe.TryGetValue("streams.stream." + i + ".id", out id);
                 if (type == "video" && videoIndex < 0)
                     videoIndex = i;
-                if (type == "audio" && (audioIndex < 0 || i == Settings.AudioStreamIndex))
+                if (type == "audio" && !audioByID && (audioIndex < 0 || i == Settings.AudioStreamIndex || IsStreamID(id, Settings.AudioStreamID)))
+                {
                     audioIndex = i;
+                    audioByID = IsStreamID(id, Settings.AudioStreamID);
+                }
+                if (type == "subtitle" && !subtitleByID && (i == Settings.SubtitleStreamIndex || IsStreamID(id, Settings.SubtitleStreamID)))
+                {
+                    subtitleIndex = i;
+                    subtitleByID = IsStreamID(id, Settings.SubtitleStreamID);
+                }
             }
             HasVideo = !Settings.IgnoreVideo && videoIndex >= 0;
             HasAudio = !Settings.IgnoreAudio && (audioIndex >= 0 || Settings.CreateBlankAudio);
@@ -167,6 +180,7 @@ namespace ValleTec.Encoder
             }
             m_VideoMap = "0:" + videoIndex;
             m_AudioMap = m_BlankAudio ? "1:a" : "0:" + audioIndex;
+            m_SubtitleMap = Settings.BakeSubtitle && subtitleIndex >= 0 ? "0:" + subtitleIndex : null;
 
             DurationSeconds = ProbeDouble(probe, "format.duration");
             string formatName;
@@ -236,6 +250,15 @@ namespace ValleTec.Encoder
         }
 
         /// <summary>
+        /// Whether ffprobe's id of a stream ("0x81"; "N/A" where the container has none) is the
+        /// container ID the settings chose (-1: none chosen).
+        /// </summary>
+        private static bool IsStreamID(string probed, int id)
+        {
+            return id >= 0 && probed != null && probed.StartsWith("0x") && Convert.ToInt32(probed, 16) == id;
+        }
+
+        /// <summary>
         /// A stream that cannot seek is probed on its first bytes, which are then fed to the
         /// decoder ahead of the rest.
         /// </summary>
@@ -300,6 +323,10 @@ namespace ValleTec.Encoder
                 args.Append(" -threads ").Append(Settings.ThreadCount);
             if (Settings.MaxAnalyze > 0)
                 args.Append(" -analyzeduration ").Append(Settings.MaxAnalyze);
+            // Time stamps that jump by more than the threshold (seconds), as where clips join,
+            // are made to run on.
+            if (Settings.DiscontinuousThreshold > 0)
+                args.Append(" -dts_delta_threshold ").Append(Settings.DiscontinuousThreshold);
             if (startByte > 0)
                 args.Append(" -skip_initial_bytes ").Append(startByte);
             if (startSeconds > 0 && !m_Still)
@@ -327,8 +354,11 @@ namespace ValleTec.Encoder
                 string filter = "scale=" + Width + ":" + Height;
                 if (Settings.DeInterlace)
                     filter = "yadif," + filter;
-                args.Append(" -map ").Append(m_VideoMap);
-                args.Append(" -vf ").Append(filter);
+                // A baked subtitle is drawn onto the picture before it is deinterlaced and scaled.
+                if (m_SubtitleMap != null)
+                    filter = "[" + m_SubtitleMap + "]overlay," + filter;
+                args.Append(" -filter_complex ").Append(FFmpegProcess.Quote("[" + m_VideoMap + "]" + filter + "[v]"));
+                args.Append(" -map [v]");
                 args.Append(" -pix_fmt ").Append(MediaFrame.PixelFormatName(PixelFormat));
                 args.Append(" -vsync cfr -r ").Append(RateNumerator).Append('/').Append(RateDenominator);
                 args.Append(" -f rawvideo pipe:1");
