@@ -63,6 +63,21 @@ namespace ValleTec.Tests.Downloader
             return result;
         }
 
+        /// <summary>
+        /// The source's frame rate, and a size never above the source's (4:3 unless it is wide), as
+        /// DownloaderDetails and ConverterDetails set them before the encode.
+        /// </summary>
+        private static void FitToSource(EncoderCMDSettings settings)
+        {
+            VideoInfo info = VideoInfo.GetFromPath(settings.InputPath);
+            settings.VideoFrameRateDenominator = info.FramerateDenominator;
+            settings.VideoFrameRateNumerator = info.FramerateNumerator;
+            if (settings.VideoSize.Height > info.CompleteResolution.Height)
+                settings.VideoSize = info.CompleteResolution;
+            if (!info.IsWidescreen)
+                settings.VideoSize = new System.Windows.Size((settings.VideoSize.Height / 3) * 4, settings.VideoSize.Height);
+        }
+
         [Fact]
         public void PluginSearcherFindsTheTestSiteVideos()
         {
@@ -135,13 +150,7 @@ namespace ValleTec.Tests.Downloader
             Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(download.OutputPath));
 
             // DownloaderDetails.DownloadThread_ProgressItemSuccess: never above the source's size.
-            VideoInfo info = VideoInfo.GetFromPath(settings.InputPath);
-            settings.VideoFrameRateDenominator = info.FramerateDenominator;
-            settings.VideoFrameRateNumerator = info.FramerateNumerator;
-            if (settings.VideoSize.Height > info.CompleteResolution.Height)
-                settings.VideoSize = info.CompleteResolution;
-            if (!info.IsWidescreen)
-                settings.VideoSize = new System.Windows.Size((settings.VideoSize.Height / 3) * 4, settings.VideoSize.Height);
+            FitToSource(settings);
             EncoderCMDProgressItem encode = new EncoderCMDProgressItem(System.Windows.Threading.Dispatcher.CurrentDispatcher);
             encode.Title = "Encoding";
             encode.Settings = settings;
@@ -179,13 +188,7 @@ namespace ValleTec.Tests.Downloader
             settings.OutputPath = Path.Combine(m_Folder, "Song.wav");
             Ffmpeg("-f lavfi -i sine=duration=3 -c:a libmp3lame \"" + settings.InputPath + "\"");
 
-            VideoInfo info = VideoInfo.GetFromPath(settings.InputPath);
-            settings.VideoFrameRateDenominator = info.FramerateDenominator;
-            settings.VideoFrameRateNumerator = info.FramerateNumerator;
-            if (settings.VideoSize.Height > info.CompleteResolution.Height)
-                settings.VideoSize = info.CompleteResolution;
-            if (!info.IsWidescreen)
-                settings.VideoSize = new System.Windows.Size(settings.VideoSize.Height / 3 * 4, settings.VideoSize.Height);
+            FitToSource(settings);
             EncoderCMDProgressItem encode = new EncoderCMDProgressItem(System.Windows.Threading.Dispatcher.CurrentDispatcher);
             encode.Settings = settings;
             Assert.Equal("success", RunStep(encode));
