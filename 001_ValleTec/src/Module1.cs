@@ -2992,7 +2992,7 @@ internal partial class Module1
                             // On OutOfMemoryException the code falls back to a minimal growth of
                             // only 4 slots (16 bytes). The end pointer keeps its offset inside the
                             // moved block.
-                            System.IntPtr newBlock = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr((void*)listBegin), new System.IntPtr((int)(*pexit_list_size * 4 + 8)));
+                            System.IntPtr newBlock = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr((void*)listBegin), new System.IntPtr((int)(*pexit_list_size * 4 + 16)));
                             listEnd = (delegate*<void>*)((nint)newBlock.ToPointer() - (nint)listBegin + (nint)listEnd);
                             listBegin = (delegate*<void>*)newBlock.ToPointer();
                             *pexit_list_size = *pexit_list_size + 4;
