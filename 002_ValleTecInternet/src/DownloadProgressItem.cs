@@ -18,6 +18,7 @@ namespace ValleTec.Internet
         public string OutputPath { get; set; }
 
         private bool m_IsDownloading;
+        private bool m_DownloadFailed;
         private Exception m_DownloadError;
 
         public DownloadProgressItem()
@@ -115,6 +116,7 @@ namespace ValleTec.Internet
             string outputPath = TempManager.GetTempFile();
             try
             {
+                m_DownloadFailed = false;
                 m_IsDownloading = true;
                 wc.DownloadFileAsync(new Uri(InputURL), outputPath);
 
@@ -132,6 +134,7 @@ namespace ValleTec.Internet
             {
                 Logger.WriteLine("Failed to open the File Stream");
                 Logger.WriteLine(e);
+                m_DownloadFailed = true;
             }
 
             if (m_DownloadError != null && !m_ShouldCancel)
@@ -139,7 +142,7 @@ namespace ValleTec.Internet
                 throw new WebException("Unable to download " + InputURL + ": " + m_DownloadError.Message, m_DownloadError);
             }
 
-            if (!m_ShouldCancel)
+            if (!m_ShouldCancel && !m_DownloadFailed)
             {
                 if (File.Exists(OutputPath))
                 {
