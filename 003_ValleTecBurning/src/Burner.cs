@@ -47,6 +47,7 @@ namespace ValleTec.Burning
         #region Management variables
 
         private bool m_IsEnumDevices;
+        private readonly object m_enumLock = new object();
         #endregion
 
         #region Engine variables
@@ -492,12 +493,16 @@ namespace ValleTec.Burning
         {
             // Waits until no other enumeration is running. The finally block resets
             // m_IsEnumDevices on every exit path, so later callers do not wait forever.
-            while (m_IsEnumDevices)
+            bool acquired = false;
+            while (!acquired)
             {
-                Thread.Sleep(100);
+                lock (m_enumLock)
+                {
+                    acquired = !m_IsEnumDevices;
+                    m_IsEnumDevices = true;
+                }
+                if (!acquired) Thread.Sleep(100);
             }
-
-            m_IsEnumDevices = true;
             try
             {
                 return EnumerateDevicesCore();
