@@ -277,21 +277,22 @@ namespace ValleTec.Burning
                 m_CurrentBytes = 0;
                 // Eject is saved so that simulation can switch it off temporarily. It is restored
                 // on the success and early-return paths, but not when an exception is thrown.
-                bool eject = Settings.Eject;
+                BurnSettings settings = (m_DiscCopyBurner != null && Burner == m_DiscCopyBurner && m_ImageBurnerSettings != null) ? m_ImageBurnerSettings : Settings;
+                bool eject = settings.Eject;
                 if (SimulateThisBurn)
                 {
-                    Settings.Simulate = true;
-                    Settings.Eject = false;
+                    settings.Simulate = true;
+                    settings.Eject = false;
                 }
                 else
                 {
-                    Settings.Simulate = false;
+                    settings.Simulate = false;
                 }
                 
                 // Blu-ray media always forces the Blu-ray write method, whatever was configured.
                 if (this.Burner.IsBD)
                 {
-                    Settings.WriteMethod=WriteMethod.BluRay;
+                    settings.WriteMethod=WriteMethod.BluRay;
                 }
                 
                 
@@ -299,7 +300,7 @@ namespace ValleTec.Burning
                 // ends at 100%.
                 if ((SimulateThisBurn) && (!Burner.CanSimulate))
                 {
-                    Settings.Eject = eject;
+                    settings.Eject = eject;
                     return;
                 }
                 if (m_AudioCDBurner != null)
@@ -360,7 +361,7 @@ namespace ValleTec.Burning
                     }
                 }
 
-                Settings.Eject = eject;
+                settings.Eject = eject;
             }
             catch (BurnerException ex)
             {
