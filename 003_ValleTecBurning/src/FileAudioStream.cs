@@ -196,10 +196,16 @@ namespace ValleTec.Burning
 				if (!IsOpen)
 				{
 					//Stats requires the stream to be open, so open it.
-					if (!Open())
+					try
+					{
+						if (!Open())
+							return -1;
+					}
+					catch
+					{
 						return -1;
-					else
-						wasClosed = true;
+					}
+					wasClosed = true;
 				}
 
 	 			// When Size had to open the file itself, the finally block closes it again, so
