@@ -54,16 +54,17 @@ namespace ValleTec.Burning
         public string FindISOFromSDI(string path) {
             //loop through all files in the directory the path is in
             string[] files = Directory.GetFiles(Path.GetDirectoryName(path));
-            // Returns the first file in the folder whose full path differs from the given one,
-            // compared case-insensitively; that file is taken as the image, so any other file in
-            // the folder can be picked instead.
+            // Returns the first file in the folder whose full path differs from the given one and
+            // whose name without extension matches it, compared case-insensitively; that file is
+            // taken as the image.
             for (int i = 0; i < files.Length; ++i) {
                 //make sure it isnt the sdi file we started with.
-                if (!files[i].ToLower().Equals(path.ToLower())) {
+                if (!files[i].ToLower().Equals(path.ToLower())
+                    && Path.GetFileNameWithoutExtension(files[i]).ToLower().Equals(Path.GetFileNameWithoutExtension(path).ToLower())) {
                     return files[i];
                 }
             }
-            // Null when the folder holds only the given file.
+            // Null when no other file in the folder shares the given file's name.
             return null;
         }
         /// <summary>
