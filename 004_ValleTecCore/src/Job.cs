@@ -38,6 +38,7 @@ namespace ValleTec.Core
             // Reset when the work begins, so a Cancel call made before the worker starts is
             // discarded.
             m_ShouldCancel = false;
+            ErrorMessage = null;
 
             try
             {
