@@ -544,8 +544,9 @@ namespace ValleTec.Core.UI
             {
                 return false;
             }
-            // These two lines reset the dirty flag and the file name suffix. The SaveFile object
-            // itself is left unchanged.
+            // A blank instance of the current save file type replaces the old one, then the dirty
+            // flag and the file name suffix are reset.
+            SaveFile = Activator.CreateInstance(m_SaveFileType) as SaveFile;
             IsDirty = false;
             TitleExtra = "";
             return true;
