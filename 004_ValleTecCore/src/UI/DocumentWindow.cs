@@ -252,6 +252,7 @@ namespace ValleTec.Core.UI
                     {
                         disposable.Dispose();
                     }
+                    ContentBox.Content = null;
                 }
             }
 
@@ -305,6 +306,18 @@ namespace ValleTec.Core.UI
                 // Only DocumentControl content is pushed. Any other content is replaced without
                 // being remembered.
                 m_DocumentControlStack.Push(doc);
+            }
+            DocumentControl sub = e.SubDocumetControl as DocumentControl;
+            if (sub != null)
+            {
+                sub.DisplayModalControl -= new DisplayModalControlEventHandler(DocumentControl_DisplayModalControl);
+                sub.DisplayModalControl += new DisplayModalControlEventHandler(DocumentControl_DisplayModalControl);
+                sub.CloseModalControl -= new RoutedEventHandler(DocumentControl_CloseModalControl);
+                sub.CloseModalControl += new RoutedEventHandler(DocumentControl_CloseModalControl);
+                sub.DisplaySubDocumentControl -= new DisplaySubDocumentControlEventHandler(DocumentControl_DisplaySubDocumentControl);
+                sub.DisplaySubDocumentControl += new DisplaySubDocumentControlEventHandler(DocumentControl_DisplaySubDocumentControl);
+                sub.CloseSubDocumentControl -= new RoutedEventHandler(DocumentControl_CloseSubDocumentControl);
+                sub.CloseSubDocumentControl += new RoutedEventHandler(DocumentControl_CloseSubDocumentControl);
             }
             ContentBox.Content = e.SubDocumetControl;
         }
