@@ -152,8 +152,8 @@ namespace ValleTec.Core
                     return;
 
                 serviceController.Start();
-                // Waits with no time limit; timeoutMilliseconds is not passed here.
-                serviceController.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running);
+                // Waits at most timeoutMilliseconds; a timeout throws and is wrapped below.
+                serviceController.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running, TimeSpan.FromMilliseconds(timeoutMilliseconds));
             }
             catch (Exception e)
             {
@@ -182,7 +182,7 @@ namespace ValleTec.Core
                     return;
 
                 serviceController.Stop();
-                serviceController.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped);
+                serviceController.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(timeoutMilliseconds));
             }
             catch (Exception e)
             {
@@ -212,14 +212,14 @@ namespace ValleTec.Core
                     System.Threading.Thread.Sleep(100);
 
                     serviceController.Stop();
-                    serviceController.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped);
+                    serviceController.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(timeoutMilliseconds));
                     // Refresh drops the cached status so the Start call below works from the
                     // current state after the stop.
                     serviceController.Refresh();
                 }
 
                 serviceController.Start();
-                serviceController.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running);
+                serviceController.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running, TimeSpan.FromMilliseconds(timeoutMilliseconds));
             }
             catch (Exception e)
             {
