@@ -102,8 +102,8 @@ namespace ValleTec.Encoding
 
         #region Overriden Methods
         /// <summary>
-        /// Only Add is handled. Removing, replacing or resetting items leaves Info and Duration as
-        /// they were, so indexes into Info stop matching the items.
+        /// Added items get a new Info entry. Removing, replacing, moving or resetting items updates
+        /// Info to match and recalculates the times and Duration of all items.
         /// </summary>
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
             {
@@ -147,6 +147,58 @@ namespace ValleTec.Encoding
                         // The transition belongs to the file just added, so it only shifts where
                         // the next file starts.
                         Duration -= decoder.TransitionDuration;
+                        }
+                    }
+                }
+            else
+                {
+                lock (Info)
+                    {
+                    if (e.Action == NotifyCollectionChangedAction.Remove)
+                        {
+                        Info.RemoveRange(e.OldStartingIndex, e.OldItems.Count);
+                        }
+                    else if (e.Action == NotifyCollectionChangedAction.Replace)
+                        {
+                        for (int i = 0; i < e.NewItems.Count; i++)
+                            {
+                            info = new StreamInfo();
+                            info.State = DecoderState.Closed;
+                            Info[e.NewStartingIndex + i] = info;
+                            }
+                        }
+                    else if (e.Action == NotifyCollectionChangedAction.Move)
+                        {
+                        info = Info[e.OldStartingIndex];
+                        Info.RemoveAt(e.OldStartingIndex);
+                        Info.Insert(e.NewStartingIndex, info);
+                        }
+                    else
+                        {
+                        Info.Clear();
+                        for (int i = 0; i < this.Count; i++)
+                            {
+                            info = new StreamInfo();
+                            info.State = DecoderState.Closed;
+                            Info.Add(info);
+                            }
+                        }
+
+                    // Recalculate the times of all files in the same way as for added files.
+                    Duration = TimeSpan.Zero;
+                    for (int i = 0; i < this.Count; i++)
+                        {
+                        decoder = this[i];
+                        info = Info[i];
+                        info.Duration = decoder.Duration;
+                        info.StartTime = Duration;
+                        info.EndTime = info.StartTime + info.Duration;
+                        Info[i] = info;
+                        Duration += decoder.Duration;
+                        if (decoder.Transition != ME.TransitionType.None)
+                            {
+                            Duration -= decoder.TransitionDuration;
+                            }
                         }
                     }
                 }
