@@ -558,8 +558,8 @@ namespace ValleTec.Encoding.DirectShow
         }
         /// <summary>
         /// Releases every COM reference held by this object. The graph builder is released first,
-        /// so the objects cast from it, such as BasicVideo, MediaControl and PreviewWindow, are
-        /// released afterwards through their own wrappers. Each step is null-guarded, so ShutDown
+        /// and the objects cast from it, such as BasicVideo, MediaControl and PreviewWindow, share
+        /// its wrapper and are only cleared with it. Each step is null-guarded, so ShutDown
         /// works after a partial Initialize.
         /// </summary>
         public void ShutDown()
@@ -569,6 +569,10 @@ namespace ValleTec.Encoding.DirectShow
             {
                 Marshal.ReleaseComObject(this.GraphBuilder);
                 this.GraphBuilder = null;
+                this.BasicVideo = null;
+                this.MediaControl = null;
+                this.MediaSeeking = null;
+                this.PreviewWindow = null;
             }
 
             if (this.BasicVideo != null)
