@@ -117,10 +117,12 @@ namespace ValleTec.Encoding.VideoEditor
 
         public AudioStoryboardItem Clone()
         {
-            // IsBlank, OverlayPercent and Width are not copied into the clone.
+            // OverlayPercent is not copied into the clone.
             return new AudioStoryboardItem()
             {
                 AudioInfo = AudioInfo,
+                IsBlank = IsBlank,
+                Width = Width,
                 Duration = Duration,
                 EndTime = EndTime,
                 Filename = Filename,
