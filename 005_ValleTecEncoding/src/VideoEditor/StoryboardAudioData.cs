@@ -178,8 +178,9 @@ namespace ValleTec.Encoding.VideoEditor
         {
             EndTime = item.EndTime;
             OverlayPercent = item.OverlayPercent;
-            // Throws on blank clips because AudioInfo is null.
-            Path = item.AudioInfo.Path;
+            // Blank clips have no AudioInfo, so Path stays null for them.
+            if (item.AudioInfo != null)
+                Path = item.AudioInfo.Path;
             StartTime = item.StartTime;
             Volume = item.Volume;
         }
