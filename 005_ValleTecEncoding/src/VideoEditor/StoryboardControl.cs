@@ -175,9 +175,11 @@ namespace ValleTec.Encoding.VideoEditor
         }
         public void MoveRight(StoryboardItem[] items)
         {
-            for (int i = 0; i < items.Length; i++)
+            StoryboardItem[] ordered = (StoryboardItem[])items.Clone();
+            Array.Sort(ordered, (a, b) => this.Items.IndexOf(b).CompareTo(this.Items.IndexOf(a)));
+            for (int i = 0; i < ordered.Length; i++)
             {
-                MoveRight(items[i], false);
+                MoveRight(ordered[i], false);
             }
             if (items.Length > 0)
             {
