@@ -163,11 +163,12 @@ namespace ValleTec.Encoding.VideoEditor
             // Duration is set first because its callback overwrites EndTime; the later assignments
             // then restore the source values.
             Duration = new TimeSpan(item.Duration.Ticks);
-            Filename = string.Copy(item.Filename);
+            Filename = item.Filename == null ? null : string.Copy(item.Filename);
             StartTime = new TimeSpan(item.StartTime.Ticks);
             EndTime = new TimeSpan(item.EndTime.Ticks);
             TrimmedDuration = new TimeSpan(item.TrimmedDuration.Ticks);
             IsBlank = item.IsBlank;
+            Volume = item.Volume;
         }
         #endregion
     }
