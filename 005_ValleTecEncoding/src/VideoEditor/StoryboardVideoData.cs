@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Windows;
 using System.Xml.Serialization;
@@ -54,7 +55,7 @@ namespace ValleTec.Encoding.VideoEditor
             {
                 if (EffectZoomStartRect.IsEmpty)
                     return null;
-                return EffectZoomStartRect.ToString();
+                return EffectZoomStartRect.ToString(CultureInfo.InvariantCulture);
             }
 
             set
@@ -78,7 +79,7 @@ namespace ValleTec.Encoding.VideoEditor
             {
                 if (EffectZoomEndRect.IsEmpty)
                     return null;
-                return EffectZoomEndRect.ToString();
+                return EffectZoomEndRect.ToString(CultureInfo.InvariantCulture);
             }
 
             set
@@ -532,7 +533,7 @@ namespace ValleTec.Encoding.VideoEditor
         {
             get
             {
-                return CropRect.ToString();
+                return CropRect.ToString(CultureInfo.InvariantCulture);
             }
             set
             {
