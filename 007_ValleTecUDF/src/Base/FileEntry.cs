@@ -48,7 +48,7 @@ namespace ValleTec.UDF.Base
 		{
 			List<ad> allocationDescriptors = new List<ad>();
 			uint index = (uint)rawOffset + AllocationDescriptorsOffset;
-			uint maxIndex = (uint)rawOffset + LengthOfAllocationDescriptors + index;
+			uint maxIndex = LengthOfAllocationDescriptors + index;
 			eAllocatorDescriptorType type = (eAllocatorDescriptorType)((UInt16)IcbTag.Flags & 0x07);
 			ad descriptor = null;
 			if (type != eAllocatorDescriptorType.Embedded)
