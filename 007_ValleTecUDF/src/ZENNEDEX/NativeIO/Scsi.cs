@@ -273,7 +273,7 @@ namespace ZENNEDEX.NativeIO
         /// </summary>
         public static string MakeSCSIErrorString(eScsiStatus targ_stat, byte sense_key, byte asc, byte ascq)
         {
-            // For example, status 0x02, sense key 0x05, ASC 0x15 and ASCQ 0x00 pack to 0x02051500,
+            // For example, status 0x02, sense key 0x05, ASC 0x21 and ASCQ 0x00 pack to 0x02052100,
             // which is the logical-block-out-of-range case.
             UInt32 error_code = MakeSCSIError(targ_stat, sense_key, asc, ascq);
 
@@ -493,7 +493,7 @@ namespace ZENNEDEX.NativeIO
                 case 0x02023003:
                     ret_str += "UDF_ERROR_CLEANING_DISC";
                     break;
-                case 0x02051500:
+                case 0x02052100:
                     ret_str += "UDF_ERROR_LOGICAL_BLOCK_ADDRESS_OUT_OF_RANGE";
                     break;
                 // Sense key, ASC and ASCQ are printed in hexadecimal so they can be compared
