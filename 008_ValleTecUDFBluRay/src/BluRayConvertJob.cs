@@ -119,7 +119,7 @@ namespace ValleTec.UDF.BluRay
 				convertProgress.TotalBytes = title.ByteSize;
 
 				//at the end of last item, reset the video path, so that when we import model again, we can get the same path 
-				if (i == Items.Length - 1) {
+				if (i == Array.FindLastIndex (Items, t => t != null)) {
 					convertProgress.Ending += (theSender, args) => {
 						this.Disc.ResetDiscPath();
 					};
