@@ -72,7 +72,6 @@ namespace ValleTec.UDF.BluRay
 
         object ReadThread_DoWork(BackgroundThread sender, object argument)
         {
-            this.m_KeepGoing = true;
             this.m_CanStop = false;
 
             BackgroundWorker bgWorker = new BackgroundWorker();
@@ -144,6 +143,7 @@ namespace ValleTec.UDF.BluRay
             this.m_BaseStream = this.m_BluRayVideoDisc.OpenClip(this.m_ClipName);
             this.m_BaseStream.EnableAsync = false;
 
+            this.m_KeepGoing = true;
             m_ReadThread.Run();
             return true;
         }
@@ -190,6 +190,7 @@ namespace ValleTec.UDF.BluRay
 
             this.m_BufferStream.Flush();
             long ret = this.m_BaseStream.Seek(pos, seek);
+            this.m_KeepGoing = true;
             m_ReadThread.Run();
             return ret;
         }
