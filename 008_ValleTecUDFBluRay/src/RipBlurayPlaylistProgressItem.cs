@@ -40,7 +40,7 @@ namespace ValleTec.UDF.BluRay
 			PlaylistInputStream tis = new PlaylistInputStream(this.Disc, info);
 			this.m_TotalBytes = tis.Length;
 			/*hdmv to file conversion*/
-			FileStream dest = File.OpenWrite(this.OutputPath);
+			FileStream dest = File.Create(this.OutputPath);
 
 			byte[] buffer = new byte[204800];
 			int len = tis.Read(buffer, 0, buffer.Length);
