@@ -620,7 +620,7 @@ namespace ValleTec.UDF.DVD
 				m_CurrentBytes = (ulong)(m_CompletedBytes + tsReader.TotalBytesRead);
 				// Start is set again after every unit, so when the loop ends it marks where the
 				// last unit began.
-				start = tsWriter.BytesWritten / 2048;
+				start = newAdmapTable[ titlesetIndex][ newAdmapTable[ titlesetIndex].Count - 2];
 
 				if( tsReader.IsEOF || m_ShouldCancel )
 				{
