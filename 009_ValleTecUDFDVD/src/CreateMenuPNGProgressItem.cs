@@ -269,6 +269,7 @@ namespace ValleTec.UDF.DVD
             new System.Drawing.Point(-1, 0)};
 
             System.Drawing.Point step = new System.Drawing.Point(1, -1);
+            var visited = new HashSet<System.Drawing.Point> { startPoint };
             do
             {
                 bool previousPixelWasEmpty = false;
@@ -360,7 +361,7 @@ namespace ValleTec.UDF.DVD
                     points.Add(point);
                 }
 
-            } while (direction != startPoint);
+            } while (direction != startPoint && visited.Add(direction));
 
             image.UnlockBits(imageData);
 
