@@ -95,9 +95,10 @@ namespace InternetVideoDownloader
 			animation.To = end.X;
 			animation.Duration = moveDuration;
 			animation.DecelerationRatio = 0.55;
-			// Stop lets Left/Top fall back to their set values, which start at the bottom slot,
-			// not to the animated end, so a later call begins from there.
+			// Stop lets Left/Top fall back to their set values, which are set to the animated
+			// end here, so a later call begins from there.
 			animation.FillBehavior = FillBehavior.Stop;
+			window.Left = end.X;
 			window.BeginAnimation(Window.LeftProperty, animation);
 
 			animation = new DoubleAnimation();
@@ -106,6 +107,7 @@ namespace InternetVideoDownloader
 			animation.Duration = moveDuration;
 			animation.DecelerationRatio = 0.55;
 			animation.FillBehavior = FillBehavior.Stop;
+			window.Top = end.Y;
 			window.BeginAnimation(Window.TopProperty, animation);
 		}
 
