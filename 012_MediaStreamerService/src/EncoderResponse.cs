@@ -36,7 +36,7 @@ namespace MediaStreamerService
             this.m_EncoderProcess.Decoder = (IDecoderInterface)decodeSettings;
             this.m_EncoderProcess.EncodeSettings = encodeSettings;
 
-            // Encoder failures are swallowed, but Cleanup below still runs.
+            // Encoder failures are passed on to the caller, and Cleanup still runs.
             try
             {
                 this.m_EncoderProcess.ValidateSettings();
@@ -44,6 +44,8 @@ namespace MediaStreamerService
             }
             catch
             {
+                this.m_EncoderProcess.Cleanup();
+                throw;
             }
 
             this.m_EncoderProcess.Cleanup();
