@@ -60,6 +60,7 @@ namespace MediaStreamerService
             this.FileGuid = Guid.Empty;
 
             m_BackgroundEncode.DoWork += this.BackgroundEncode_DoWork;
+            m_BackgroundEncode.RunWorkerCompleted += (sender, e) => this.m_EncodeIsRunning = false;
             // Every encoded frame is checked so the output can be split at 10-second boundaries.
             this.m_EncoderProcess.FrameEncoded += EncoderProcess_FrameEncoded;
         }
@@ -254,12 +255,19 @@ namespace MediaStreamerService
                 this.m_BackgroundEncode.RunWorkerAsync();
             }
 
-            // Blocks until the encoder has moved its first segment into the folder; if the encode
-            // never writes one, this never ends.
-            while (files.Length <= 0)
+            // Blocks until the encoder has moved its first segment into the folder, or until the
+            // encode stops without writing one.
+            while (files.Length <= 0 && this.m_EncodeIsRunning)
             {
                 Thread.Sleep(TimeSpan.FromMilliseconds(500));
                 files = Directory.GetFiles(this.m_OutputFolder);
+            }
+
+            files = Directory.GetFiles(this.m_OutputFolder);
+            if (files.Length <= 0)
+            {
+                this.SendHeader(DateTime.Now, this.GetMimeType("m3u8"), 0, "500 Internal Server Error");
+                return;
             }
             Array.Sort(files, StringComparer.Ordinal);
 
