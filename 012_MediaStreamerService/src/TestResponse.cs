@@ -17,6 +17,8 @@ namespace MediaStreamerService
 
             FileInfo fi = new FileInfo(testFilePath);
             m_TestFileStream = File.OpenRead(testFilePath);
+            try
+            {
 
             SendHeader(fi.LastWriteTime, "video/x-ms-wmv", fi.Length, "200 OK");
 
@@ -39,6 +41,11 @@ namespace MediaStreamerService
                 SendToBrowser(buffer);
             }
             ConnectedSocket.Close();
+            }
+            finally
+            {
+                m_TestFileStream.Close();
+            }
         }
     }
 }
