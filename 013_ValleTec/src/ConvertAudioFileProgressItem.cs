@@ -109,8 +109,13 @@ namespace ValleTec
                     EncodeSettings.ApplySettings(SoundRecorder);
                 }
 
-                SoundRecorder.StartFromFile(OutputFile, InputFile);
                 m_ProcessingFile = true;
+                if (SoundRecorder.StartFromFile(OutputFile, InputFile) != 0)
+                {
+                    ErrorMessage = String.Format("Conversion could not start: {0}",
+                                                SoundRecorder.LastError);
+                    m_ProcessingFile = false;
+                }
                 // This blocks the calling thread until finalization or a failed stop clears the
                 // flag, or until a cancel is requested. It checks every 100 ms.
                 while (m_ProcessingFile == true && m_ShouldCancel == false)
@@ -158,6 +163,7 @@ namespace ValleTec
                 if (e.nResult != 0)
                 {
                     ValleTec.Core.Logger.WriteLine(" - Failed - {0}", e.nResult.ToString());
+                    ErrorMessage = String.Format("Conversion failed: {0}", e.nResult.ToString());
                 }
                 else
                 {
