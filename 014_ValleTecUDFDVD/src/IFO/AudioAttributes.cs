@@ -242,9 +242,8 @@ namespace ValleTec.UDF.DVD.IFO
                 {
 			      case AudioCoding.AC3:		nStreamId |= 0x80; break;
 			      case AudioCoding.MPEG1:	        nStreamId |= 0xC0; break;
-			      // MPEG2 starts at 0xC9 rather than 0xC0, so an MPEG2 stream at index 0 does not
-			      // share an ID with an MPEG1 stream at index 9.
-			      case AudioCoding.MPEG2:		nStreamId |= 0xC9; break;
+			      // MPEG2 shares the 0xC0 base with MPEG1; the stream index keeps the IDs apart.
+			      case AudioCoding.MPEG2:		nStreamId |= 0xC0; break;
 			      case AudioCoding.LPCM:		nStreamId |= 0xA0; break;
 			      case AudioCoding.DTS:		nStreamId |= 0x88; break;
 			      default:		nStreamId = 0;	break;
