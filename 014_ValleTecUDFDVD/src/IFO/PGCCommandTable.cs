@@ -4,8 +4,8 @@ using System.IO;
 namespace ValleTec.UDF.DVD.IFO
 {
     /// <summary>
-    /// Command table of a program chain: three 16-bit counts at offsets 0, 2 and 4, the table size
-    /// at 6, then 8-byte commands from offset 8.
+    /// Command table of a program chain: three 16-bit counts at offsets 0, 2 and 4, the offset of
+    /// the table's last byte (its size less one) at 6, then 8-byte commands from offset 8.
     /// </summary>
     public class PGCCommandTable : IFODataSection 
     {
@@ -76,7 +76,7 @@ namespace ValleTec.UDF.DVD.IFO
             {
                 // The stored size is read as a signed 16-bit value, so a size above 32767 comes
                 // back negative and ReadBytes would get a negative length.
-                int length = (int)CommandTableSize;
+                int length = (int)CommandTableSize - 7;
                 m_DataStream.Seek(m_Offset + 8, SeekOrigin.Begin);
                 return m_DataStream.ReadBytes(length);
             }
@@ -88,7 +88,7 @@ namespace ValleTec.UDF.DVD.IFO
             // bytes to clear.
             if (CommandTableSize > 8)
             {
-                byte[] data = new byte[CommandTableSize - 8];
+                byte[] data = new byte[CommandTableSize - 7];
                 Array.Clear(data, 0, data.Length);
                 // The zeroing and the count reset happen only when the whole command area fits
                 // inside the stream, so a size that points past the end leaves the table
