@@ -64,6 +64,8 @@ namespace ValleTec.UDF.DVD.IFO
                 // section sees the grown data.
                 this.m_DataStream = new BigEndianStream(this.m_MemoryStream);
                 TitleCount = 1;
+                m_DataStream.Seek(4, SeekOrigin.Begin);
+                m_DataStream.WriteInt32(this.m_DataBuffer.Length - 1);
                 m_Titles = new IFO.VMG_PTT_SRPT_DataSection[TitleCount];
                 m_Titles[0] = new VMG_PTT_SRPT_DataSection(m_DataStream, 8);
             }
