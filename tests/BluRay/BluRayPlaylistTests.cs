@@ -26,9 +26,11 @@ namespace ValleTec.Tests.BluRay
             rip.Disc = bd;
             rip.BlurayTitle = new BlurayTitleInfo { PlaylistIndex = 0 };
             rip.OutputPath = Path.Combine(folder, "rip.m2ts");
+            byte[] expected = File.ReadAllBytes(Path.Combine(stream, "00000.m2ts")).Concat(File.ReadAllBytes(Path.Combine(stream, "00001.m2ts"))).ToArray();
+            // an earlier, longer rip at the output path is replaced, not overwritten in part
+            File.WriteAllBytes(rip.OutputPath, new byte[expected.Length + 4096]);
             rip.OnStart();
 
-            byte[] expected = File.ReadAllBytes(Path.Combine(stream, "00000.m2ts")).Concat(File.ReadAllBytes(Path.Combine(stream, "00001.m2ts"))).ToArray();
             Assert.Equal(expected, File.ReadAllBytes(rip.OutputPath));
             Assert.Equal(expected.Length, rip.CurrentBytes);
         }

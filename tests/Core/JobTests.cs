@@ -54,6 +54,17 @@ namespace ValleTec.Tests.Core
         }
 
         [Fact]
+        public void JobThatFailedOnceCompletesWhenRunAgain()
+        {
+            bool fail = true;
+            var job = new WorkJob { Work = () => { if (fail) throw new InvalidOperationException("broken"); } };
+            Assert.Equal("errored", RunJob(job, false));
+            fail = false;
+            Assert.Equal("completed", RunJob(job, false));
+            Assert.Null(job.ErrorMessage);
+        }
+
+        [Fact]
         public void JobCanceledWhileRunningRaisesCanceled()
         {
             var started = new ManualResetEvent(false);

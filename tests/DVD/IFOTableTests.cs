@@ -31,6 +31,10 @@ namespace ValleTec.Tests.DVD
             Assert.Equal(1, vts.VTSI_MAT.TitleAudioAttributeCount);
             Assert.Equal(AudioCoding.AC3, vts.VTSI_MAT.TitleAudioAttributes[0].CodingMode);
             Assert.Equal(2, vts.VTSI_MAT.TitleAudioAttributes[0].Channels);
+            Assert.Equal(0x80, vts.VTSI_MAT.TitleAudioAttributes[0].AudioStreamID);
+            // MPEG-1 and MPEG-2 audio streams share the IDs from 0xC0
+            vts.VTSI_MAT.TitleAudioAttributes[0].CodingMode = AudioCoding.MPEG2;
+            Assert.Equal(0xC0, vts.VTSI_MAT.TitleAudioAttributes[0].AudioStreamID);
 
             // the second title: two chapters, the second at program 2 of PGC 2
             Assert.Equal(2u, vts.VTS_PTT_SRPT.Titles[1].ChaptersCount);
@@ -40,6 +44,9 @@ namespace ValleTec.Tests.DVD
             Assert.Equal(2, pgc.ProgramCount);
             Assert.Equal(8, pgc.PlaybackTime.TotalSeconds, 0);
             Assert.Equal(1, pgc.CommandTable.PostCommandCount);
+            // the command data holds the table's commands, 8 bytes each, and nothing after them
+            PGCCommandTable commands = pgc.CommandTable;
+            Assert.Equal(8 * (commands.PreCommandCount + commands.PostCommandCount + commands.CellCommandCount), commands.CommandTableData.Length);
 
             // the manager's copy of the titleset attributes, at offsets inside its own section
             VTS_ATRT_DataSection atrt = vmg.VMG_VTS_ATRT.TitleSetInfo[0];
@@ -76,6 +83,13 @@ namespace ValleTec.Tests.DVD
             Assert.Equal(AudioCoding.AC3, saved.VTSI_MAT.TitleAudioAttributes[0].CodingMode);
             Assert.Equal(5, saved.VTS_PGCITI.PGCs[1].CellPlayback[0].StillTime);
             Assert.Equal(2, saved.VTS_PGCITI.PGCs[1].ProgramCount);
+
+            // a title imported into an empty title table is there when the table is read again
+            var empty = new VMG_PTT_SRPT_DataTable(new MemoryStream(new byte[] { 0, 0, 0, 0, 0, 0, 0, 7 }), 0);
+            empty.Import(vmg.VMG_PTT_SRPT.Titles[1]);
+            var reread = new VMG_PTT_SRPT_DataTable(new MemoryStream(empty.DataBuffer), 0);
+            Assert.Single(reread.Titles);
+            Assert.Equal(2, reread.Titles[0].Title);
         }
 
         [Fact]

@@ -289,6 +289,20 @@ namespace ValleTec.Tests.Encoding
         }
 
         [Fact]
+        public void RemovingAClipMovesTheTimesOfTheClipsAfterIt()
+        {
+            var stream = new DecoderStream();
+            stream.Add(new ImageDecoderSettings(m_Clips.Still, new System.Windows.Size(400, 300), TimeSpan.FromSeconds(2)));
+            stream.Add(new ImageDecoderSettings(m_Clips.Still, new System.Windows.Size(400, 300), TimeSpan.FromSeconds(3)));
+            stream.RemoveAt(0);
+
+            Assert.Single(stream.Info);
+            Assert.Equal(TimeSpan.Zero, stream.Info[0].StartTime);
+            Assert.Equal(TimeSpan.FromSeconds(3), stream.Info[0].EndTime);
+            Assert.Equal(TimeSpan.FromSeconds(3), stream.Duration);
+        }
+
+        [Fact]
         public void InputThatFailsToOpenStopsTheChain()
         {
             string gone = Path.Combine(m_Clips.Folder, "gone.mp4");

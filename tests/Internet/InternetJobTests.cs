@@ -87,6 +87,18 @@ namespace ValleTec.Tests.Internet
         }
 
         [Fact]
+        public void DownloadProgressItemWithAMalformedURLLeavesTheExistingFile()
+        {
+            File.WriteAllText(Path.Combine(m_Folder, "file.bin"), "mine");
+            var item = new DownloadProgressItem();
+            item.InputURL = "no scheme/file.bin";
+            item.OutputFolder = m_Folder;
+            item.Overwrite = true;
+            Run(item);
+            Assert.Equal("mine", File.ReadAllText(Path.Combine(m_Folder, "file.bin")));
+        }
+
+        [Fact]
         public void FTPUploadProgressItemCreatesTheFolderAndUploads()
         {
             string input = Path.Combine(m_Folder, "my clip.mp4");
