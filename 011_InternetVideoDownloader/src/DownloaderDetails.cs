@@ -1,327 +1,279 @@
-using System;
-using System.Text;
-using System.Windows;
-using System.Windows.Media;
 using ValleTec.Core;
+using ValleTec.Encoding;
+using ValleTec.Internet;
+using System;
+using System.Drawing;
 using System.IO;
+using System.Windows;
+using System.Windows.Threading;
+using Size = System.Windows.Size;
 
 namespace InternetVideoDownloader
 {
-    public class Details : DependencyObject
+    /// <summary>
+    /// Runs one video through parsing, downloading and optional encoding. Each stage has its own
+    /// background thread.
+    /// </summary>
+    public class DownloaderDetails : Details
     {
-        #region DependencyProperty Registration
+        public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected",
+            typeof(bool), typeof(DownloaderDetails), new PropertyMetadata(false));
+        public static readonly DependencyProperty PageURLProperty = DependencyProperty.Register("PageURL",
+            typeof(string), typeof(DownloaderDetails), new PropertyMetadata(""));
+        /// <summary>
+        /// Thumbnail size in device-independent units.
+        /// </summary>
+        public static readonly Size THUMBNAIL_SIZE = new Size(52, 30);
 
-        public static readonly DependencyProperty PercentCompleteProperty =
-            DependencyProperty.Register("PercentComplete", typeof(double), typeof(Details), new PropertyMetadata(0.0));
-
-        public static readonly DependencyProperty FilenameProperty =
-            DependencyProperty.Register("Filename", typeof(string), typeof(Details));
-
-        public static readonly DependencyProperty QualityInfoProperty =
-            DependencyProperty.Register("QualityInfo", typeof(string), typeof(Details), new PropertyMetadata(""));
-
-        public static readonly DependencyProperty FileIconProperty =
-            DependencyProperty.Register("FileIcon", typeof(ImageSource), typeof(Details));
-
-        public static readonly DependencyProperty StatusProperty =
-            DependencyProperty.Register("Status", typeof(string), typeof(Details), new PropertyMetadata(""));
-
-        public static readonly DependencyProperty ThumbnailProperty =
-            DependencyProperty.Register("Thumbnail", typeof(ImageSource), typeof(Details));
-
-        public static readonly DependencyProperty IsWaitingProperty =
-            DependencyProperty.Register("IsWaiting", typeof(bool), typeof(Details), new PropertyMetadata(false));
-
-        public static readonly DependencyProperty IsBusyProperty =
-            DependencyProperty.Register("IsBusy", typeof(bool), typeof(Details), new PropertyMetadata(false));
-
-        public static readonly DependencyProperty IsCompletedProperty =
-            DependencyProperty.Register("IsCompleted", typeof(bool), typeof(Details), new PropertyMetadata(false));
-
-        public static readonly DependencyProperty HasErrorProperty =
-            DependencyProperty.Register("HasError", typeof(bool), typeof(Details), new PropertyMetadata(false));
-
-        #endregion
-
-        #region Properties
-        public double PercentComplete
+        public bool IsSelected 
         {
-            get { return (double)GetValue(PercentCompleteProperty); }
-            set { SetValue(PercentCompleteProperty, value); }
-        }
-
-        public string Filename
-        {
-            get { return (string)GetValue(FilenameProperty); }
-            set { SetValue(FilenameProperty, value); }
-        }
-
-        public string QualityInfo
-        {
-            get { return (string)GetValue(QualityInfoProperty); }
-            set { SetValue(QualityInfoProperty, value); }
-        }
-
-        public ImageSource FileIcon
-        {
-            get { return (ImageSource)GetValue(FileIconProperty); }
-            set { SetValue(FileIconProperty, value); }
-        }
-
-        public string Status
-        {
-            get { return (string)GetValue(StatusProperty); }
-            set { SetValue(StatusProperty, value); }
-        }
-
-        public ImageSource Thumbnail
-        {
-            get { return (ImageSource)GetValue(ThumbnailProperty); }
-            set { SetValue(ThumbnailProperty, value); }
-        }
-
-        public bool IsWaiting
-        {
-            get { return (bool)GetValue(IsWaitingProperty); }
+            get
+            {
+                return (bool)GetValue(IsSelectedProperty);
+            }
             set
             {
-                if (value == true)
-                    IsBusy = false;
-
-                SetValue(IsWaitingProperty, value);
+                SetValue(IsSelectedProperty, value);
             }
         }
 
-        public bool IsBusy
+        public string PageURL
         {
-            get { return (bool)GetValue(IsBusyProperty); }
+            get
+            {
+                return (string)GetValue(PageURLProperty);
+            }
             set
             {
-                if (value == true)
-                    IsWaiting = false;
-
-                SetValue(IsBusyProperty, value);
+                SetValue(PageURLProperty, value);
             }
         }
 
-        public bool IsCompleted
-        {
-            get { return (bool)GetValue(IsCompletedProperty); }
-            set
-            {
-                if (value == true)
-                {
-                    IsBusy = false;
-                    IsWaiting = false;
-                }
+        public string DownloadURL { get; set; }
+        public string DownloadPath { get; set; }
 
-                SetValue(IsCompletedProperty, value);
-            }
-        }
+        private ProgressItemBackgroundThread m_ParserThread = new ProgressItemBackgroundThread("PageParsingThread");
+        private ProgressItemBackgroundThread m_DownloadThread = new ProgressItemBackgroundThread("URLDownloadThread");
+        private ProgressItemBackgroundThread m_EncodeThread = new ProgressItemBackgroundThread("EncodeThread");
+        private EncoderCMDSettings m_EncodeSettings;
 
-        public bool HasError
-        {
-            get { return (bool)GetValue(HasErrorProperty); }
-            set
-            {
-                if (value == true)
-                {
-                    IsBusy = false;
-                    IsWaiting = false;
-                    IsCompleted = false;
-                }
-
-                SetValue(HasErrorProperty, value);
-            }
-        }
-
-        public string OutputPath
-        { get; set; }
-
-        #endregion
-
-        #region ctor
-        public Details()
-        {
-            Status = "Waiting...";
-            IsWaiting = true;
-            Thumbnail = InternetDownloaderDocument.WAITING_THUMBNAIL;
-        }
-        #endregion
-
-        #region global Events
-        protected void ProgressItemThread_ProgressItemUpdated(object sender, ProgressItemEventArgs e)
-        {
-            double percent = e.ProgressItem.PercentComplete * 100;
-
-            this.Status = string.Format("{0}: {1}%", e.ProgressItem.Title, percent.ToString("0.0"));
-            this.PercentComplete = percent;
-        }
-
-        protected void ProgressItemThread_ProgressItemCanceled(object sender, ProgressItemEventArgs e)
-        {
-            if (e.ProgressItem.ErrorMessage != null)
-            {
-                this.HasError = true;
-                this.Status = "Error";
-                this.Filename = e.ProgressItem.ErrorMessage;
-                this.Thumbnail = InternetDownloaderDocument.ERROR_THUMBNAIL;
-            }
-        }
-
-        protected void ProgressItemThread_ProgressItemError(object sender, ProgressItemEventArgs e)
-        {
-            HasError = true;
-            this.Status = "Error: " + e.ProgressItem.ErrorMessage;
-            this.Thumbnail = InternetDownloaderDocument.ERROR_THUMBNAIL;
-        }
-        #endregion
-
-        #region Load
-        public void LoadQualityInfo(ValleTec.Core.VideoInfo info)
-        {
-            this.FileIcon = info.Icon;
-            this.Thumbnail = ValleTec.Encoding.Thumbnail.GenerateBitmapFromBytes(info.ThumbnailData, (int)DownloaderDetails.THUMBNAIL_SIZE.Width, (int)DownloaderDetails.THUMBNAIL_SIZE.Height);
-            LoadQualityInfo(info.Comment, info.CompleteResolution, info.FileSizeString);
-        }
-
-        public void LoadQualityInfo(string format, Size resolution, string size)
-        {
-            string quality = "";
-            if (resolution.Height >= 720)
-            {
-                quality = "High Definition";
-            }
-            else if (ValleTec.Core.VideoInfo.IsResolutionWidescreen(resolution))
-            {
-                quality = "Widescreen";
-            }
-            else
-            {
-                quality = "Fullscreen";
-            }
-
-            QualityInfo = string.Format("Quality: {0} - {1} ({2}p, {3}x{2}), {4}", format, quality, resolution.Height, resolution.Width, size);
-        }
-
-        public void LoadQualityInfo(AudioInfo info)
-        {
-            string format = info.Format;
-            if (info.Path.EndsWith("mp3", StringComparison.CurrentCultureIgnoreCase))
-            {
-                format = "MP3";
-            }
-            else if (info.Path.EndsWith("m4a", StringComparison.CurrentCultureIgnoreCase))
-            {
-                format = "M4A";
-            }
-            else if (info.Path.EndsWith("wav", StringComparison.CurrentCultureIgnoreCase))
-            {
-                format = "WAV";
-            }
-            else if (info.Path.EndsWith("flac", StringComparison.CurrentCultureIgnoreCase))
-            {
-                format = "FLAC";
-            }
-            QualityInfo = string.Format("Quality: {0} - {1}kb/s, {2}", format, info.Bitrate / 1024, info.FileSizeString);
-            FileIcon = info.Icon;
-            Thumbnail = InternetDownloaderDocument.AUDIO_ONLY_THUMBNAIL;
-        }
-        #endregion
-    }
-
-    public class ConverterDetails : Details
-    {
-        public string InputPath
-        { get; set; }
-
-        private ValleTec.Core.ProgressItemBackgroundThread m_EncodeThread = new ProgressItemBackgroundThread("EncodeThread");
-
-        private ValleTec.Encoding.EncoderCMDSettings m_EncodeSettings;
-
+        public bool AutoDownload { get; set; }
+        public int DownloadThreadCount { get; set; }
         public event EventHandler FileCompleted;
 
-        public ConverterDetails()
+        /// <summary>
+        /// All three stages send progress, error and cancel to shared handlers. Each success
+        /// handler starts the next stage.
+        /// </summary>
+        public DownloaderDetails()
         {
-            m_EncodeThread.ProgressItemSuccess += new EventHandler<ProgressItemEventArgs>(EncodeThread_ProgressItemSuccess);
-            m_EncodeThread.ProgressItemUpdated += new EventHandler<ProgressItemEventArgs>(ProgressItemThread_ProgressItemUpdated);
-            m_EncodeThread.ProgressItemError += new EventHandler<ProgressItemEventArgs>(ProgressItemThread_ProgressItemError);
-            m_EncodeThread.ProgressItemCanceled += new EventHandler<ProgressItemEventArgs>(ProgressItemThread_ProgressItemCanceled);
+            m_ParserThread.ProgressItemSuccess += ParserThread_ProgressItemSuccess;
+            m_ParserThread.ProgressItemError += ProgressItemThread_ProgressItemError;
+            m_ParserThread.ProgressItemCanceled += ProgressItemThread_ProgressItemCanceled;
+            m_DownloadThread.ProgressItemSuccess += DownloadThread_ProgressItemSuccess;
+            m_DownloadThread.ProgressItemUpdated += ProgressItemThread_ProgressItemUpdated;
+            m_DownloadThread.ProgressItemError += ProgressItemThread_ProgressItemError;
+            m_DownloadThread.ProgressItemCanceled += ProgressItemThread_ProgressItemCanceled;
+            m_EncodeThread.ProgressItemSuccess += EncodeThread_ProgressItemSuccess;
+            m_EncodeThread.ProgressItemUpdated += ProgressItemThread_ProgressItemUpdated;
+            m_EncodeThread.ProgressItemError += ProgressItemThread_ProgressItemError;
+            m_EncodeThread.ProgressItemCanceled += ProgressItemThread_ProgressItemCanceled;
+            DownloadThreadCount = 1;
         }
 
-        public void Convert(string inputPath, ValleTec.Encoding.EncoderCMDSettings encodeSettings)
+        private void ParserThread_ProgressItemSuccess(object sender, ProgressItemEventArgs e)
         {
-            m_EncodeSettings = encodeSettings;
-            Thumbnail = InternetDownloaderDocument.DOWNLOAD_THUMBNAIL;
-            encodeSettings.InputPath = inputPath;
-
-            ValleTec.Core.VideoInfo info = ValleTec.Core.VideoInfo.GetFromPath(encodeSettings.InputPath);
-
-            string ext = ValleTec.Encoding.EncoderCMDSettings.GetOutputDevice(encodeSettings.OutputType).FileExtension;
-
-            encodeSettings.OutputPath = FileUtil.GenerateFilePath(FileUtil.DefaultVideoPath, Path.GetFileNameWithoutExtension(inputPath), ext);
-            File.Create(encodeSettings.OutputPath).Close();
-            OutputPath = encodeSettings.OutputPath;
-            FileIcon = Util.LoadBitmap(System.Drawing.Icon.ExtractAssociatedIcon(encodeSettings.OutputPath).ToBitmap());
-
-            if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.mp3)
+            var Parser = m_ParserThread.ProgressItem as ParsePageProgressItem;
+            Filename = Parser.Download.Title;
+            if (AutoDownload)
             {
-                QualityInfo = string.Format("Quality: MP3, {0}", FileUtil.UpConvertBytes(info.FileSize, true));
-            }
-            else if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.wav)
-            {
-                QualityInfo = string.Format("Quality: WAV, {0}", FileUtil.UpConvertBytes(info.FileSize, true));
-            }
-            else if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.m4a)
-            {
-                QualityInfo = string.Format("Quality: M4A, {0}", FileUtil.UpConvertBytes(info.FileSize, true));
-            }
-            else if (encodeSettings.OutputType == ValleTec.Encoding.EncoderCMDOutput.flac)
-            {
-                QualityInfo = string.Format("Quality: FLAC, {0}", FileUtil.UpConvertBytes(info.FileSize, true));
+                // Passes reparse as false so the page is not read again and the result just parsed
+                // is used.
+                Download(PageURL, false);
             }
             else
             {
-                LoadQualityInfo(InternetDownloaderDocument.GetFormatFriendlyName(encodeSettings.OutputType.ToString()), encodeSettings.VideoSize, FileUtil.UpConvertBytes(info.FileSize, true));
+                // Without auto-download the item stops here until Download is called.
+                IsWaiting = true;
+                Status = "Waiting...";
+                Thumbnail = InternetDownloaderDocument.WAITING_THUMBNAIL;
             }
+        }
 
-            Thumbnail = InternetDownloaderDocument.ENCODE_THUMBNAIL;
-
-            encodeSettings.VideoFrameRateDenominator = info.FramerateDenominator;
-            encodeSettings.VideoFrameRateNumerator = info.FramerateNumerator;
-            if (encodeSettings.VideoSize.Height > info.CompleteResolution.Height)
+        private void DownloadThread_ProgressItemSuccess(object sender, ProgressItemEventArgs e)
+        {
+            // Encode settings decide the path. With them, success starts the encode step and
+            // completion waits for it. Without them, the downloaded file is final.
+            if (m_EncodeSettings != null)
             {
-                encodeSettings.VideoSize = info.CompleteResolution;
-            }
+                Thumbnail = InternetDownloaderDocument.ENCODE_THUMBNAIL;
+                // Reads the downloaded temp file. The encoder reuses its frame rate, so the output
+                // keeps the source timing.
+                var VideoInfo = ValleTec.Core.VideoInfo.GetFromPath(m_EncodeSettings.InputPath);
+                m_EncodeSettings.VideoFrameRateDenominator = VideoInfo.FramerateDenominator;
+                m_EncodeSettings.VideoFrameRateNumerator = VideoInfo.FramerateNumerator;
+                // Caps the output at the source height so the encoder never scales up. When the
+                // cap applies, the source width also replaces the chosen width.
+                if (m_EncodeSettings.VideoSize.Height > VideoInfo.CompleteResolution.Height)
+                {
+                    m_EncodeSettings.VideoSize = VideoInfo.CompleteResolution;
+                }
+                if (!VideoInfo.IsWidescreen)
+                {
+                    // Forces a 4:3 frame from the chosen height, so a height of 480 gives a width
+                    // of (480 / 3) * 4 = 640. Size holds doubles, so a height of 500 gives about
+                    // 666.67.
+                    m_EncodeSettings.VideoSize = new Size((m_EncodeSettings.VideoSize.Height / 3) * 4, m_EncodeSettings.VideoSize.Height);
+                }
 
-            if (!info.IsWidescreen)
+                // Takes the dispatcher of the thread that raised this event.
+                var ProgressItem = new EncoderCMDProgressItem(Dispatcher.CurrentDispatcher);
+                ProgressItem.Title = "Encoding";
+                ProgressItem.Settings = m_EncodeSettings;
+                m_EncodeThread.ProgressItem = ProgressItem;
+                m_EncodeThread.Run();
+            }
+            else
             {
-                encodeSettings.VideoSize = new Size(encodeSettings.VideoSize.Height / 3 * 4, encodeSettings.VideoSize.Height);
+                // FileCompleted is raised only after the last step, either the download or the
+                // encode.
+                IsCompleted = true;
+                if (FileCompleted != null)
+                {
+                    FileCompleted(this, new EventArgs());
+                }
             }
-
-            Filename = Path.GetFileName(OutputPath);
-            IsBusy = true;
-            ValleTec.Encoding.EncoderCMDProgressItem progItem = new ValleTec.Encoding.EncoderCMDProgressItem(System.Windows.Threading.Dispatcher.CurrentDispatcher);
-            progItem.Title = "Encoding";
-            progItem.Settings = encodeSettings;
-
-            m_EncodeThread.ProgressItem = progItem;
-
-            m_EncodeThread.Run();
         }
 
         private void EncodeThread_ProgressItemSuccess(object sender, ProgressItemEventArgs e)
         {
             IsCompleted = true;
-            EventHandler e2 = FileCompleted;
-            if (e2 != null)
+            if (FileCompleted != null)
             {
-                e2(this, new EventArgs());
+                FileCompleted(this, new EventArgs());
+            }   
+        }
+        
+        public void Parse(string url, bool download, EncoderCMDSettings encodeSettings = null)
+        {
+            Status = "Parsing...";
+            PageURL = url;
+            AutoDownload = download;
+            Thumbnail = InternetDownloaderDocument.PARSING_THUMBNAIL;
+            m_ParserThread.ProgressItem = new ParsePageProgressItem
+            {
+                Title = "Parsing",
+                PageURL = url
+            };
+            // Null leaves earlier encode settings in place rather than clearing them.
+            if (encodeSettings != null)
+            {
+                m_EncodeSettings = encodeSettings;
+            }
+            IsBusy = true;
+            m_ParserThread.Run();
+        }
+
+        public void Download(string url, bool reparse, EncoderCMDSettings encodeSettings = null)
+        {
+            var ParsePage = m_ParserThread.ProgressItem as ParsePageProgressItem;
+            // A download needs the parse result. With no parse yet, or when a reparse is asked
+            // for, this parses first with auto-download on, and parse success calls back here.
+            if (ParsePage == null || reparse)
+            {
+                Parse(url, true, encodeSettings);
+            }
+            else
+            {
+                // A null argument keeps any settings stored earlier, so a download started from
+                // the waiting state still encodes as first chosen.
+                if (encodeSettings != null)
+                {
+                    m_EncodeSettings = encodeSettings;
+                }
+                Thumbnail = InternetDownloaderDocument.DOWNLOAD_THUMBNAIL;
+                var ProgressItem = new DownloadProgressItemEx();
+                ProgressItem.Title = "Downloading";
+                // Reuses the size, headers and cookies found while parsing, so the request is
+                // built the way the page asked for.
+                ProgressItem.TotalBytes = ParsePage.DownloadSize;
+                ProgressItem.InputURL = ParsePage.Download.URL;
+                ProgressItem.UserAgent = ParsePage.Download.UserAgent;
+                ProgressItem.Referer = ParsePage.Download.Referer;
+                ProgressItem.Cookies = ParsePage.Download.Cookies;
+                // DownloadThreadCount sets the number of parallel connections. The constructor
+                // sets it to 1.
+                ProgressItem.Connections = DownloadThreadCount;
+                if (m_EncodeSettings != null)
+                {
+                    // When encoding is set, the download goes to a temp file with the source
+                    // extension. The encode step then reads it from InputPath and writes the final
+                    // file in the download folder.
+                    ProgressItem.OutputPath = TempManager.GetTempFile(ParsePage.Download.Extension);
+                    m_EncodeSettings.InputPath = ProgressItem.OutputPath;
+                    var Extension = EncoderCMDSettings.GetOutputDevice(m_EncodeSettings.OutputType).FileExtension;
+                    // Backslashes are removed from the page title so it cannot add folders to the
+                    // generated path.
+                    m_EncodeSettings.OutputPath = FileUtil.GenerateFilePath(DownloadPath, ParsePage.Download.Title.Replace(@"\", ""), Extension);
+
+                    // Creates an empty file at the output path right away. The shell icon below is
+                    // taken from this existing file, and the path is then held before encoding
+                    // writes to it.
+                    File.Create(m_EncodeSettings.OutputPath).Close();
+                    OutputPath = m_EncodeSettings.OutputPath;
+                    FileIcon = Util.LoadBitmap(Icon.ExtractAssociatedIcon(m_EncodeSettings.OutputPath).ToBitmap());
+                    // Audio outputs show only the format and the source download size. Video
+                    // outputs also show the frame size through LoadQualityInfo.
+                    if (m_EncodeSettings.OutputType == EncoderCMDOutput.mp3)
+                    {
+                        QualityInfo = string.Format("Quality: MP3, {0}",
+                            FileUtil.UpConvertBytes(ParsePage.DownloadSize, true));
+                    }
+                    else if (m_EncodeSettings.OutputType == EncoderCMDOutput.wav)
+                    {
+                        QualityInfo = string.Format("Quality: WAV, {0}",
+                            FileUtil.UpConvertBytes(ParsePage.DownloadSize, true));
+                    }
+                    else if (m_EncodeSettings.OutputType == EncoderCMDOutput.m4a)
+                    {
+                        QualityInfo = string.Format("Quality: M4A, {0}",
+                            FileUtil.UpConvertBytes(ParsePage.DownloadSize, true));
+                    }
+                    else if (m_EncodeSettings.OutputType == EncoderCMDOutput.flac)
+                    {
+                        QualityInfo = string.Format("Quality: FLAC, {0}",
+                            FileUtil.UpConvertBytes(ParsePage.DownloadSize, true));
+                    }
+                    else
+                    {
+                        LoadQualityInfo(InternetDownloaderDocument.GetFormatFriendlyName(m_EncodeSettings.OutputType.ToString()), m_EncodeSettings.VideoSize, FileUtil.UpConvertBytes(ParsePage.DownloadSize, true));
+                    }
+                }
+                else
+                {
+                    OutputPath = FileUtil.GenerateFilePath(DownloadPath, ParsePage.Download.Title.Replace(@"\", ""), ParsePage.Download.Extension);
+                    ProgressItem.OutputPath = OutputPath;
+                }
+                Filename = Path.GetFileName(OutputPath);
+                IsBusy = true;
+                m_DownloadThread.ProgressItem = ProgressItem;
+                m_DownloadThread.Run();
             }
         }
 
+        /// <summary>
+        /// Cancels only the stages that are running. Idle stages are left alone.
+        /// </summary>
         public void Cancel()
         {
+            if (m_ParserThread.IsBusy)
+            {
+                m_ParserThread.Cancel();
+            }
+            if (m_DownloadThread.IsBusy)
+            {
+                m_DownloadThread.Cancel();
+            }
             if (m_EncodeThread.IsBusy)
             {
                 m_EncodeThread.Cancel();
