@@ -76,7 +76,7 @@ namespace ValleTec.Burning
             SolteLin.Burner.Device device = m_device;
             if (device == null)
             {
-                throw new BurnerException(-4, NO_DEVICE_TEXT);
+                throw new BurnerException(NO_DEVICE, NO_DEVICE_TEXT);
             }
 
             DiscCopy discCopy = new DiscCopy();
@@ -95,7 +95,7 @@ namespace ValleTec.Burning
                 // previous profile in place.
                 if (device.MediaState != MediaReady.Present)
                 {
-                    throw new BurnerException(-11, DEVICE_NOT_READY_TEXT);
+                    throw new BurnerException(DEVICE_NOT_READY, DEVICE_NOT_READY_TEXT);
                 }
 
                 // Save the original media profile
@@ -128,7 +128,7 @@ namespace ValleTec.Burning
                     // Reset so an unsupported disc does not leave a profile saved from the failed
                     // attempt.
                     m_OriginalMediaProfile = MediaProfile.Unknown;
-                    throw new BurnerException(-12, MEDIA_TYPE_NOT_SUPPORTED_TEXT);
+                    throw new BurnerException(MEDIA_TYPE_NOT_SUPPORTED, MEDIA_TYPE_NOT_SUPPORTED_TEXT);
                 }
             }
             catch

@@ -45,7 +45,7 @@ namespace ValleTec.Burning
                 // written.
                 if (m_device.MediaState != MediaReady.Present)
                 {
-                    throw new BurnerException(-11, DEVICE_NOT_READY_TEXT);
+                    throw new BurnerException(DEVICE_NOT_READY, DEVICE_NOT_READY_TEXT);
                 }
 
                 // The DataDisc is disposed on both the success and failure paths.
