@@ -572,7 +572,7 @@ namespace ValleTec.Core.UI
             dialog.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             // The filter shows as "Name (.ext)|*.ext". For example, Extension "prj" and Name
             // "Project" give "Project (.prj)|*.prj".
-            dialog.Filter = dialog.Filter = string.Format("{1} (.{0})|*.{0}", m_SaveFile.Extension, m_SaveFile.Name);
+            dialog.Filter = string.Format("{1} (.{0})|*.{0}", m_SaveFile.Extension, m_SaveFile.Name);
 
             // Display OpenFileDialog by calling ShowDialog method 
             Nullable<bool> result = dialog.ShowDialog();
