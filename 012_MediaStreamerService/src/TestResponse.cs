@@ -19,28 +19,27 @@ namespace MediaStreamerService
             m_TestFileStream = File.OpenRead(testFilePath);
             try
             {
+                SendHeader(fi.LastWriteTime, "video/x-ms-wmv", fi.Length, "200 OK");
 
-            SendHeader(fi.LastWriteTime, "video/x-ms-wmv", fi.Length, "200 OK");
+                byte[] buffer = new byte[10 * 1024];
+                int bytesRead;
 
-            byte[] buffer = new byte[10 * 1024];
-            int bytesRead;
-
-            while ((bytesRead = m_TestFileStream.Read(buffer, 0, buffer.Length)) != 0)
-            {
-                //stream out to the network socket.
-                if (!ConnectedSocket.Connected)
+                while ((bytesRead = m_TestFileStream.Read(buffer, 0, buffer.Length)) != 0)
                 {
-                    break;
-                }
+                    //stream out to the network socket.
+                    if (!ConnectedSocket.Connected)
+                    {
+                        break;
+                    }
 
-                if (bytesRead < buffer.Length)
-                {
-                    Array.Resize(ref buffer, bytesRead);
-                }
+                    if (bytesRead < buffer.Length)
+                    {
+                        Array.Resize(ref buffer, bytesRead);
+                    }
 
-                SendToBrowser(buffer);
-            }
-            ConnectedSocket.Close();
+                    SendToBrowser(buffer);
+                }
+                ConnectedSocket.Close();
             }
             finally
             {
