@@ -260,6 +260,8 @@ namespace MediaStreamerService
                 m_KeepRunning = true;
                 TempManager.Init();
                 DataTable hostTable;
+                //Open the shared db client before the listener and the update thread can both use it at once.
+                m_DBClient.Open();
                 //If the host id is empty use the default port.
                 if (Properties.Settings.Default.HostID == Guid.Empty)
                     m_Port = 12321;
