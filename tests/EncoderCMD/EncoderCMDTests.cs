@@ -11,9 +11,19 @@ using Xunit;
 namespace ValleTec.Tests.EncoderCMD
 {
     /// <summary>
+    /// EncoderCMD's progress lines are read from the console, which other tests (the streamer's
+    /// database stand-in) also write to, so these tests run on their own.
+    /// </summary>
+    [CollectionDefinition("EncoderCMD", DisableParallelization = true)]
+    public class EncoderCMDCollection
+    {
+    }
+
+    /// <summary>
     /// EncoderCMD converts a clip made with ffmpeg, by its own Main and through the step the
     /// downloader runs it with; the results are read back with ffprobe.
     /// </summary>
+    [Collection("EncoderCMD")]
     public class EncoderCMDTests : IClassFixture<MediaClips>
     {
         private readonly MediaClips m_Clips;
