@@ -226,17 +226,17 @@ namespace ValleTec.UDF.DVD
 							if (pgc.SubtitleStreamStatus[i].Status != 0)
 							{
 								int subtitleStreamNumber = pgc.SubtitleStreamStatus[i].FullStreamNumber;
-								// Widescreen titles use the wide stream number to find the
-								// subtitle attributes.
+								// Widescreen titles use the wide stream number for the stream ID;
+								// the attributes are listed by the subtitle's own index.
 								if (title.IsWidescreen)
 								{
 									subtitleStreamNumber = pgc.SubtitleStreamStatus[i].WideStreamNumber;
 								}
-								IFO.SubtitleAttributes  attr = Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleSubtitleAttribues[subtitleStreamNumber];
+								IFO.SubtitleAttributes  attr = Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleSubtitleAttribues[i];
 								TitleSubtitleInfo sInfo = new TitleSubtitleInfo();
 								sInfo.Name = attr.SubtitleDescription;
 								sInfo.ParentInfo = (TitleInfo)title;
-								sInfo.SubtitleID = attr.SubtitleStreamID;
+								sInfo.SubtitleID = Disc.Titlesets[titlesetIndex].IFO.VTSI_MAT.TitleSubtitleAttribues[subtitleStreamNumber].SubtitleStreamID;
 								sInfo.SubtitleIndex = i;
 								sInfo.GroupName = string.Format("sub{0}_{1}", titlesetIndex, pgcIndex);
 								bool nameFromOverrideData = false;

@@ -16,6 +16,7 @@ namespace ValleTec.Tests.DVD
     /// a jump to title 2.
     /// TracksDisc: no menu; title 1 (3 s) has the audio tracks 0x80 (fr, silent) and 0x81 (en, 880 Hz)
     /// and the en subtitle 0x20 (white boxes as hl.png) from 0.5 s to 2.5 s.
+    /// WideDisc: the 16:9 tracks clip whose one subtitle (fr) is stream 0x21 in the wide mode.
     /// </summary>
     static class DVDDiscs
     {
@@ -25,6 +26,7 @@ namespace ValleTec.Tests.DVD
         public static string MenuDisc { get { return Path.Combine(Folder, "menudisc"); } }
         public static string CellsDisc { get { return Path.Combine(Folder, "cellsdisc"); } }
         public static string TracksDisc { get { return Path.Combine(Folder, "tracksdisc"); } }
+        public static string WideDisc { get { return Path.Combine(Folder, "widedisc"); } }
         public static string LongClip { get { return Path.Combine(Folder, "long.mpg"); } }
 
         public static void Run(string exe, string args, string workDir)
@@ -93,6 +95,13 @@ namespace ValleTec.Tests.DVD
                 "<dvdauthor dest=\"tracksdisc\"><vmgm/><titleset><titles><audio lang=\"fr\"/><audio lang=\"en\"/><subpicture lang=\"en\"/>" +
                 "<pgc><vob file=\"tracks_spu.mpg\"/></pgc></titles></titleset></dvdauthor>");
             Run("dvdauthor", "-x tracks.xml", dir);
+
+            Run("sh", "-c \"spumux -s 1 sub.xml < tracks.mpg > wide_spu.mpg\"", dir);
+            File.WriteAllText(Path.Combine(dir, "wide.xml"),
+                "<dvdauthor dest=\"widedisc\"><vmgm/><titleset><titles><video aspect=\"16:9\" widescreen=\"nopanscan\"/>" +
+                "<subpicture lang=\"fr\"><stream id=\"0\" mode=\"letterbox\"/><stream id=\"1\" mode=\"widescreen\"/></subpicture>" +
+                "<pgc><vob file=\"wide_spu.mpg\"/></pgc></titles></titleset></dvdauthor>");
+            Run("dvdauthor", "-x wide.xml", dir);
             return dir;
         }
 

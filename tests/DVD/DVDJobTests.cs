@@ -37,6 +37,19 @@ namespace ValleTec.Tests.DVD
         }
 
         [Fact]
+        public void TitleInfoJobNamesAWideSubtitleFromItsOwnAttributes()
+        {
+            var job = new DVDTitleInfoJob();
+            job.InputPath = DVDDiscs.WideDisc;
+            job.Disc = new DVDVideoDisc();
+            Assert.Null(DVDDiscs.RunJob(job));
+
+            var subtitle = Assert.Single(job.Titles[0].SubtitleInfo);
+            Assert.Equal(SubtitleAttributes.GetSubtitleDescription(new byte[] { (byte)'f', (byte)'r' }), subtitle.Name);
+            Assert.Equal(0x21, subtitle.SubtitleID);
+        }
+
+        [Fact]
         public void ValidatorPressesMenuButtonsAndReachesBothTitles()
         {
             var disc = new DVDVideoDisc();
