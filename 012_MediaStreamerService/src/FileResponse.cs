@@ -93,8 +93,8 @@ namespace MediaStreamerService
             }
             else
             {
-                // An empty extension throws here, since ext[0] is read without a length check.
-                if (ext[0] != '.')
+                // An empty extension becomes "." and so stays unknown.
+                if (!ext.StartsWith("."))
                 {
                     ext = string.Format(".{0}", ext);
                 }

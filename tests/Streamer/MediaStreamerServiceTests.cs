@@ -37,6 +37,11 @@ namespace ValleTec.Tests.Streamer
             Assert.Equal("HTTP/1.1 200 OK", answer.Status);
             Assert.Equal("video/mp4", answer.Headers["Content-Type"]);
             Assert.Equal(File.ReadAllBytes(F.VideoPath), answer.Body);
+
+            answer = F.Request("GET", "/" + F.NoExtensionID + "?format=original");
+            Assert.Equal("HTTP/1.1 200 OK", answer.Status);
+            Assert.Equal("application/unknown", answer.Headers["Content-Type"]);
+            Assert.Equal(File.ReadAllBytes(F.VideoPath), answer.Body);
         }
 
         [Fact]

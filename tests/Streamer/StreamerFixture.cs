@@ -22,6 +22,7 @@ namespace ValleTec.Tests.Streamer
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "streamer-" + Guid.NewGuid().ToString("N"));
         public readonly Guid VideoID = Guid.NewGuid();
         public readonly Guid AudioID = Guid.NewGuid();
+        public readonly Guid NoExtensionID = Guid.NewGuid();
         public readonly Guid HostID = Guid.NewGuid();
         public readonly string VideoPath;
         public readonly string AudioPath;
@@ -40,7 +41,8 @@ namespace ValleTec.Tests.Streamer
             Run("ffmpeg", "-v error -f lavfi -i sine=frequency=440:duration=3 \"" + AudioPath + "\"");
 
             string mediaFiles = Path.Combine(Folder, "MediaFiles.txt");
-            File.WriteAllText(mediaFiles, string.Format("{0} 0 {1}\n{2} 1 {3}\n", VideoID, VideoPath, AudioID, AudioPath));
+            File.Copy(VideoPath, Path.Combine(Folder, "clip"));
+            File.WriteAllText(mediaFiles, string.Format("{0} 0 {1}\n{2} 1 {3}\n{4} 0 {5}\n", VideoID, VideoPath, AudioID, AudioPath, NoExtensionID, Path.Combine(Folder, "clip")));
             Port = FreePort();
             HostsPath = Path.Combine(Folder, "Hosts.txt");
             File.WriteAllText(HostsPath, string.Format("{0} {1}\n", HostID, Port));
