@@ -16,6 +16,8 @@ namespace ValleTec.Tests.DVD
             VMGIfo vmg = disc.Menu.IFO;
             Assert.Equal("DVDVIDEO-VMG", vmg.VMG_MAT.VMGIdentifier);
             Assert.Equal(1, vmg.VMG_MAT.TitlesetCount);
+            // the POS code follows the provider ID ("DVDAuthor ..."); dvdauthor leaves it zero
+            Assert.Equal(new byte[8], vmg.VMG_MAT.POSCode);
             Assert.Equal(2, vmg.VMG_PTT_SRPT.TitleCount);
             Assert.Equal(1, vmg.VMG_PTT_SRPT.Titles[1].Titleset);
             Assert.Equal(2, vmg.VMG_PTT_SRPT.Titles[1].Title);

@@ -364,13 +364,13 @@ namespace ValleTec.UDF.DVD.IFO
         }
 
         /// <summary>
-        /// Reads the same offset as ProviderID, so it returns the first 8 bytes of that field.
+        /// The 8 bytes that follow the 32-byte ProviderID.
         /// </summary>
         public byte[] POSCode
         {
             get
             {
-                m_DataStream.Seek(0x40, SeekOrigin.Begin);
+                m_DataStream.Seek(0x60, SeekOrigin.Begin);
                 return m_DataStream.ReadBytes(8);
             }
         }
