@@ -160,20 +160,19 @@ namespace ValleTec.UDF.BluRay.Remux
         {
             get 
             {
-                // Tag 5, length 4, then "DTS" and a digit. The digit depends on how many bytes
-                // follow the sync word, not on FrameSize: 1500 bytes gives '2'. Needs a non-null
-                // mData.
+                // Tag 5, length 4, then "DTS" and a digit from the header's FrameSize: a frame of
+                // 1500 bytes gives '2'. Needs a non-null mData.
                 byte[] desc = new byte[6];
                 desc[0] = 5;
                 desc[1] = 4;
                 desc[2] = (byte)'D';
                 desc[3] = (byte)'T';
                 desc[4] = (byte)'S';
-                if (this.mData.Length < 1024)
+                if (this.FrameSize < 1024)
                 {
                     desc[5] = (byte)'1';
                 }
-                else if (this.mData.Length < 2048)
+                else if (this.FrameSize < 2048)
                 {
                     desc[5] = (byte)'2';
                 }
