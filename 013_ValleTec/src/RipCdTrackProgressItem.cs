@@ -60,7 +60,9 @@ namespace ValleTec
                 }
 
                 // If the start fails, the wait loop is skipped so that an error is reported
-                // instead of blocking.
+                // instead of blocking. The flag is set first, so a rip that stops before
+                // CdRippingStart returns still clears it.
+                m_ProcessingFile = true;
                 if (SoundRecorder.CdRippingStart(CDDrive, CDTrack, OutputFile) != enumErrorCodes.RESULT_OK)
                 {
                     ErrorMessage = String.Format("Conversion stopped: {0}",
@@ -68,7 +70,6 @@ namespace ValleTec
                 }
                 else
                 {
-                    m_ProcessingFile = true;
                     // This blocks until CdRippingStopped clears the flag or a cancel is requested,
                     // checking every 100 ms.
                     while (m_ProcessingFile == true && m_ShouldCancel == false)
