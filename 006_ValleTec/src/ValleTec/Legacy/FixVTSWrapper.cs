@@ -101,7 +101,7 @@ namespace ValleTec.Legacy
                 }
                 else
                 {
-                    *((int*) (((long) this.m_VTSClean) + 0x10)) = 0;
+                    *((int*) (((long) this.m_VTSClean) + 20)) = 0;
                 }
             }
         }
