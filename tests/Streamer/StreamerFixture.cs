@@ -119,6 +119,10 @@ namespace ValleTec.Tests.Streamer
             catch (ArgumentException)
             {
             }
+            // Mono's WaitForExit does not wait for a process that is not its child: wait until the
+            // port is closed, so that a following Start does not reach the old service.
+            for (int i = 0; i < 100 && CanConnect(); i++)
+                Thread.Sleep(100);
             File.Delete(Path.Combine(Folder, "service.lock"));
         }
 
